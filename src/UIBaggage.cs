@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
-using BaseApplication;
+using static BaseApplication;
 
 public class UIBaggage : UIWindow
 {

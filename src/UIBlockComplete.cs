@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
-using BaseApplication;
+using static BaseApplication;
 
 public class UIBlockComplete : UIWindow
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;
-using BaseApplication;
+using static BaseApplication;
 
 public class UIBlocker : UIWindow
 {

@@ -1,0 +1,6 @@
+/// <summary>
+/// A set of rewards granted together.
+/// </summary>
+public class GameRewards
+{
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using Facebook.Unity;
+
+/// <summary>
+/// Social (Facebook) sign-in. A login under another account than the one saved asks first
+/// whether to switch; a successful login pays the pending GlobalVars.GiveFacebookGold.
+/// </summary>
+public class SocialLoginManager
+{
+    public static SocialLoginManager Instance { get; private set; }
+
+    public static void Init()
+    {
+        Instance = new SocialLoginManager();
+    }
+
+    public void Login(Action onSuccess = null, Action onFail = null, int from = -1)
+    {
+        FB.LogInWithReadPermissions(new List<string> { "public_profile" }, result =>
+        {
+            if (result.Error != null || result.Cancelled || result.AccessToken == null)
+            {
+                if (onFail != null)
+                {
+                    onFail();
+                }
+                return;
+            }
+            string userId = result.AccessToken.UserId;
+            string savedId = DB.GetString("SocialUserId");
+            if (savedId != "" && savedId != userId)
+            {
+                UIWindowManager.Singleton.GetUIWindow<UIFacebookSwitchNotice>();
+                UIFacebookSwitchNotice.ShowNotice(() => OnLogined(userId, onSuccess), () =>
+                {
+                    FB.LogOut();
+                    if (onFail != null)
+                    {
+                        onFail();
+                    }
+                });
+                return;
+            }
+            OnLogined(userId, onSuccess);
+        });
+    }
+
+    private void OnLogined(string userId, Action onSuccess)
+    {
+        DB.SetString("SocialUserId", userId);
+        if (GlobalVars.GiveFacebookGold > 0)
+        {
+            LocalUser.Current.Coins += GlobalVars.GiveFacebookGold;
+            GlobalVars.GiveFacebookGold = 0;
+        }
+        if (onSuccess != null)
+        {
+            onSuccess();
+        }
+    }
+}

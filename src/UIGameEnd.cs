@@ -1,0 +1,6 @@
+/// <summary>
+/// The level-end (win) window.
+/// </summary>
+public class UIGameEnd : UIWindow
+{
+}

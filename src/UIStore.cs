@@ -1,0 +1,10 @@
+/// <summary>
+/// The store window.
+/// </summary>
+public class UIStore : UIWindow
+{
+    public enum StoreTab
+    {
+        COIN,
+    }
+}
