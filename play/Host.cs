@@ -21,7 +21,10 @@ public static class Host
         NewChild(uiRoot, "CenterAnchor");
         GameObject loadingPanel = new GameObject("LoadingPanel");
         loadingPanel.AddComponent<UIPanel>();
-        loadingPanel.AddComponent<TweenAlpha>().enabled = false;
+        TweenAlpha fade = loadingPanel.AddComponent<TweenAlpha>();
+        fade.from = 1f;
+        fade.to = 0f;
+        fade.enabled = false;
         NewChild(loadingPanel, "LoadingHead").AddComponent<UISprite>();
         NewChild(loadingPanel, "LoadingBar").AddComponent<UISprite>();
     }
