@@ -122,6 +122,7 @@ public abstract class FestivalActivity
 
                 //清除活动进行中的星数.
                 StageStars = new int[stages.Count];
+                DB.SetIntArray(Key_Stage_Stars + festivalName, StageStars);
 
                 for (int i = 0; i < rewards.Count; i++)
                 {

@@ -500,7 +500,7 @@ public partial class FlyEffectManager {
         data.effectSprite = paras.spriteAtlast;
         data.action = paras.callback;
         data.audioTime = anim.audioTime;
-        data.audioName = anim.audioName;
+        data.audioName = string.IsNullOrEmpty(paras.audio) ? anim.audioName : paras.audio;
         if (paras.spriteAtlast == EffectSprite.UISingleSpriteOnUI || paras.spriteAtlast == EffectSprite.UIBoardSpriteOnUI)
         {
             data.startTime = Timer.GetSysTimeSinceStartUp();
@@ -670,6 +670,7 @@ public partial class FlyEffectManager {
 
         for (int i = 0; i < flyCount; i++)
         {
+            int idx = i;
             FlyAttractor attractor = new FlyAttractor();
             if (moveCase == EffectCase.Attractor)
             {
@@ -683,7 +684,7 @@ public partial class FlyEffectManager {
 
                 AddFlyEffectWithAttractor(attractor, flyCase, spriteName, fromPos, () => {
                     if (callback != null)
-                        callback(flyCount, i + 1);
+                        callback(flyCount, idx + 1);
                     if (effectTarget == null)
                     {
 #if UNITY_EDITOR
@@ -716,7 +717,7 @@ public partial class FlyEffectManager {
 
                 AddFlyEffectWithAttractorReverse(attractor, flyCase,spriteName, fromPos, () => {
                     if (callback != null)
-                        callback(flyCount, i + 1);
+                        callback(flyCount, idx + 1);
                     if (effectTarget == null)
                     {
 #if UNITY_EDITOR

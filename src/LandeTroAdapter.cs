@@ -18,4 +18,54 @@ public class LandeTroAdapter
             }
         }, placement);
     }
+
+    /// <summary>
+    /// A rewarded video for a gift; onRewarded runs when it was watched to the end.
+    /// </summary>
+    public void ShowGiftAd(Action onRewarded, string placement = null)
+    {
+        ShowVideo(onRewarded, placement);
+    }
+
+    public bool CanPlayVideo(string placement = null)
+    {
+        return LandeTroADS.Instance.IsVideoReady(placement);
+    }
+
+    /// <summary>
+    /// True when the placement's video asks the player to install an app.
+    /// </summary>
+    public bool IsDownloadAndWatch(string placement)
+    {
+        return LandeTroADS.Instance.IsInstallVideo(placement);
+    }
+
+    public void HideBanner()
+    {
+        LandeTroADS.Instance.HideBanner();
+    }
+
+    public bool IsGiftAdAvailable(string placement = null)
+    {
+        return LandeTroADS.Instance.IsVideoReady(placement);
+    }
+
+    public bool IsInsertADReady()
+    {
+        return LandeTroADS.Instance.IsInterstitialReady();
+    }
+
+    public void ShowInsertAD()
+    {
+        LandeTroADS.Instance.ShowInterstitial();
+    }
+
+    /// <summary>
+    /// Asks the SDK whether its ads are loaded, which makes it load the ones that are not.
+    /// </summary>
+    public void PingAD()
+    {
+        LandeTroADS.Instance.IsVideoReady();
+        LandeTroADS.Instance.IsInterstitialReady();
+    }
 }

@@ -168,6 +168,8 @@ public class Match3Application : BaseApplication
         if (!m_bLoadingFinished)
             return;
 
+        FlyEffectManager.Singleton.Update();
+        FlyEffectManager.Singleton.FixedUpdate();
 
         GameUserItemManager.Instance.Update();
 
@@ -835,6 +837,7 @@ public class Match3Application : BaseApplication
 
         new InGameNoticeManager();
         new CameraEffectManager();
+        FlyEffectManager.CheckInit();
         new FilterWord();
         new GameUserItemManager();
         SetLoadingProgress(64);

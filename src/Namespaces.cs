@@ -2,3 +2,4 @@
 // from them; declared here so that the usings resolve.
 namespace Assets.Scripts.Support { }
 namespace EvtaDex.UI { }
+namespace GameDefine { }

@@ -59,4 +59,21 @@ public class SocialLoginManager
             onSuccess();
         }
     }
+
+    /// <summary>
+    /// True once a social login succeeded on this device (until the logout).
+    /// </summary>
+    public bool HasLogined()
+    {
+        return DB.GetString("SocialUserId") != "";
+    }
+
+    /// <summary>
+    /// Makes the button the signed-in account's: the social sprite and the logout text.
+    /// </summary>
+    public void RefreshLoginBtn(UnityEngine.GameObject button)
+    {
+        button.GetComponent<UIButton>().normalSprite = "BtnFacebook";
+        UIToolkits.FindComponent<UILabel>(button.transform, "SocialText").text = Localization.Get("SocialLogout");
+    }
 }

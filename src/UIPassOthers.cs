@@ -334,7 +334,7 @@ public class UIPassOthers : UIWindow
                     // Counts linearly over one second from fromPos toward toPos minus the
                     // not-yet-passed count, e.g. from 10 to 4 with one left gives 10 + (-7 × t).
                     m_curShowingPos = m_fromPos + (int)((m_toPos - finishedCount - m_fromPos) * t / 1.0f );
-                    if (m_curShowingPos > m_toPos + finishedCount)
+                    if (m_curShowingPos < m_toPos + finishedCount)
                         m_curShowingPos = m_toPos + finishedCount;
                     m_meLabel.text = "No." + m_curShowingPos;
                 }

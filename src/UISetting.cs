@@ -232,9 +232,9 @@ public class UISetting : UIWindow
 					return;
 			}
 			
-			// && binds tighter than ||, so this reads as (before start AND after end) OR
-			// CodeNotExist.
-			if(System.DateTime.Now < reward.StartTime && System.DateTime.Now > reward.EndTime || state == RewardState.CodeNotExist)
+			// A code is refused before its start time, after its end time, or when the server
+			// does not know it.
+			if(System.DateTime.Now < reward.StartTime || System.DateTime.Now > reward.EndTime || state == RewardState.CodeNotExist)
 			{
 				UIMessageBox.Show(Localization.Get("RewardCodeNotExist"), true, null, "UIMessageTitle");
 					return;
@@ -300,7 +300,7 @@ public class UISetting : UIWindow
                             LocalUser.Current.StageStars[i] = 0;
                         }
                     }
-                    DB.SetIntArray("StageStars", LocalUser.Current.StageStars);
+                    DB.SetIntArray("StageScores", LocalUser.Current.StageScores);
                     DB.SetIntArray("StageStars", LocalUser.Current.StageStars);
                     DB.SetInt("StageAvailableCount", LocalUser.Current.StageAvailableCount);
                     DB.SetInt("FinishedStageCount", LocalUser.Current.FinishedStageCount);

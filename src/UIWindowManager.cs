@@ -126,6 +126,22 @@ public class UIWindowManager
         return CreateWindow<T>();
     }
 
+    /// <summary>
+    /// The window whose object holds trans, or null.
+    /// </summary>
+    public UIWindow GetWindowOf(Transform trans)
+    {
+        for (; trans != null; trans = trans.parent)
+        {
+            UIWindow window = m_windowList.Find(w => w.mUIObject == trans.gameObject);
+            if (window != null)
+            {
+                return window;
+            }
+        }
+        return null;
+    }
+
     public bool IsVisible<T>() where T : UIWindow
     {
         UIWindow window;

@@ -45,7 +45,17 @@ public class TestApplication : BaseApplication
     {
         base.Init();
         new UIWindowManager();
+        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
+        FlyEffectManager.CheckInit();
         ChangeState((int)StateEnum.Login);
+    }
+
+    // As Match3Application runs its managers.
+    protected override void DoFixedUpdate()
+    {
+        base.DoFixedUpdate();
+        FlyEffectManager.Singleton.Update();
+        FlyEffectManager.Singleton.FixedUpdate();
     }
 }
 

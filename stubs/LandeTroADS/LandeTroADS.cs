@@ -22,6 +22,14 @@ public class LandeTroADS
         return true;
     }
 
+    // Videos that ask for an app install (none unless a test turns them on).
+    public bool InstallVideos;
+
+    public bool IsInstallVideo(string placement = null)
+    {
+        return InstallVideos;
+    }
+
     // done(true) at the next frame: the video was watched to the end.
     public void ShowVideo(Action<bool> done, string placement = null)
     {

@@ -1,0 +1,12 @@
+/// <summary>
+/// The daily challenge: how far the player has come in it, whether it is open, and the reward
+/// levels that can be claimed today.
+/// </summary>
+public class ChallengeManager
+{
+    // The challenge stage reached (the runner's flag in UIPassOthers).
+    public static int CurrChallengeProgress;
+    // 1 once the challenge mode is open to the player.
+    public static int HasOpenChallenge;
+    public static int[] CanGetChallengeRewardLevelToday = new int[5];
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// How FlyEffectManager moves an effect each frame.
+/// </summary>
+public enum EffectCase
+{
+    Attractor,
+    AttractorReverse,
+    Straight,
+    TweenerFly,
+    TweenerAttach,
+}

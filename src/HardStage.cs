@@ -1,0 +1,7 @@
+/// <summary>
+/// A hard stage of the map.
+/// </summary>
+public class HardStage
+{
+    public int StageNum;
+}

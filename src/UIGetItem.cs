@@ -1,0 +1,6 @@
+/// <summary>
+/// The window that sells GlobalVars.UsingItem.
+/// </summary>
+public class UIGetItem : UIWindow
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The ranking panel under UIStageInfo: the players' best scores on the selected stage.
+/// </summary>
+public class UIRankBottom : UIWindow
+{
+    public void RefreshFriendsRank()
+    {
+    }
+}

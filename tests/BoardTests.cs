@@ -1,0 +1,179 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The board and the level engine, played the way GameStateDefaultImpl drives GameLogic: the game
+// area from StartObjects/GameArea, Init(-1), PlayStartEffect on the third frame, then Update and
+// FixedUpdate each frame; moves are the start's drags.
+public class BoardTests
+{
+    class LevelState : TestGameState
+    {
+        public string Popped = "";
+        public override void PopUpGameEndUI() { Popped += "GameEnd"; }
+        public override void PopUpRetryUI(bool bShowReduceHeart = true) { Popped += "Retry"; }
+    }
+
+    static LevelState Enter(int stage, Action<StageData> change = null)
+    {
+        Harness.Start();
+        new ArchivementManager();
+        new CollectionManager();
+        new ServerFlag();
+        new FestivalManager();
+        LevelState state = new LevelState();
+        GameState.Instance = state;
+        state.GameArea = UnityEngine.Object.Instantiate(Resources.Load("StartObjects/GameArea")) as GameObject;
+        state.GameArea.transform.parent = UIWindowManager.Singleton.GameAnchorObject[1].transform;
+        state.GameArea.name = "GameArea";
+        GlobalVars.CurStageNum = stage;
+        GlobalVars.CurStageData = StageData.CreateStageData();
+        GlobalVars.CurStageData.LoadCurrentStage();
+        change?.Invoke(GlobalVars.CurStageData);
+        new GameLogic();
+        GameLogic.Singleton.Init(-1);
+        Engine.RunFrames(3);
+        GameLogic.Singleton.PlayStartEffect();
+        return state;
+    }
+
+    static void Play(float seconds)
+    {
+        for (int i = 0; i < seconds * 30; ++i)
+        {
+            Engine.Step();
+            GameLogic.Singleton.Update();
+            GameLogic.Singleton.FixedUpdate();
+        }
+    }
+
+    static GameBlock Block(int x, int y) { return GameLogic.Singleton.m_gameArea.m_blocks[x, y]; }
+    static string Board() { return GameLogic.Singleton.DumpBoard(); }
+
+    [Fact]
+    public void BoardIsBuiltFromTheStage()
+    {
+        Enter(3);
+        Assert.StartsWith("Steps 15 | Red 12 | Bomb 1\nP G B Y P G B\n", Board());
+        Assert.Equal("Item1", Block(0, 0).m_blockSprite.spriteName);
+        Assert.Equal("Bomb5", Block(2, 3).m_blockSprite.spriteName);
+        Assert.Equal(BlockState.Locked, Block(2, 6).CurState);
+        Assert.NotNull(Engine.FindByPathTail("GameArea/Grid/Cell_6_6"));
+
+        Enter(2);
+        Assert.NotNull(Engine.FindByPathTail("Transporter1_3_4"));
+        Assert.NotNull(Engine.FindByPathTail("TransporterSideLeft_0_4"));
+    }
+
+    [Fact]
+    public void AMoveEatsDropsRefillsAndCostsAStep()
+    {
+        Enter(1);
+        string before = Board();
+        Harness.Run("drag Cell_0_0 Cell_1_0");
+        Assert.Equal(before, Board());
+
+        Harness.Run("drag Cell_4_3 Cell_5_3");
+        Assert.StartsWith("Steps 19 | Red 12", Board());
+        Play(2);
+        Assert.True(GameLogic.Singleton.m_gameArea.IsStable());
+        Assert.DoesNotContain(".", Board());
+    }
+
+    [Fact]
+    public void LevelEndsInTheGameEndOrTheRetryWindow()
+    {
+        LevelState state = Enter(1, s => s.CollectCount = new[] { 3, 0, 0, 0 });
+        Harness.Run("drag Cell_4_3 Cell_5_3");
+        Play(3);
+        Assert.Equal("GameEnd", state.Popped);
+
+        state = Enter(1, s => s.StepLimit = 1);
+        Harness.Run("drag Cell_4_3 Cell_5_3");
+        Play(3);
+        Assert.Equal("Retry", state.Popped);
+        Assert.True(GameLogic.Singleton.IsStageFinish());
+    }
+
+    [Fact]
+    public void CtrlZUndoesTheLastMove()
+    {
+        Enter(1);
+        string before = Board();
+        Harness.Run("drag Cell_4_3 Cell_5_3");
+        Play(2);
+        GameLogic.Singleton.CtrlZ();
+        Assert.Equal(before, Board());
+    }
+
+    [Fact]
+    public void QuitBySelfEndsWithoutAWindow()
+    {
+        LevelState state = Enter(1);
+        GameLogic.Singleton.SetGameFailReason(TGameFailReason.QuitBySelf);
+        GameLogic.Singleton.PlayEndGameAnim(false);
+        GameLogic.Singleton.HideUI(true);
+        Play(2);
+        Assert.Equal("", state.Popped);
+        Assert.False(state.GameArea.activeSelf);
+    }
+
+    [Fact]
+    public void APausedGameTakesNoMove()
+    {
+        Enter(1);
+        GameLogic.Singleton.PauseGame();
+        Harness.Run("drag Cell_4_3 Cell_5_3");
+        Assert.StartsWith("Steps 20", Board());
+    }
+
+    [Fact]
+    public void ARunOfFourEatsAllFour()
+    {
+        Enter(1);
+        Harness.Run("drag Cell_3_5 Cell_3_6");
+        Assert.StartsWith("Steps 19 | Red 11", Board());
+    }
+
+    [Fact]
+    public void AnEatenLockedPieceLosesItsLockAndStays()
+    {
+        Enter(3);
+        GameBlock locked = Block(2, 6);
+        Harness.Run("drag Cell_4_6 Cell_5_6");
+        Assert.StartsWith("Steps 14 | Red 10", Board());
+        Play(0.5f);
+        Assert.Same(locked, Block(2, 6));
+        Assert.Equal(BlockState.Normal, locked.CurState);
+    }
+
+    [Fact]
+    public void ASpecialCountsForItsOwnGoal()
+    {
+        Enter(3);
+        Harness.Run("drag Cell_4_3 Cell_5_3");
+        Assert.StartsWith("Steps 14 | Red 10 | Bomb 0", Board());
+    }
+
+    [Fact]
+    public void APortalFeedsItsExitFromItsEntry()
+    {
+        Enter(2);
+        GameBlock entry = Block(0, 6);
+        Harness.Run("drag Cell_5_0 Cell_5_1");
+        Play(2);
+        Assert.Same(entry, Block(6, 0));
+    }
+
+    [Fact]
+    public void BeltsCarryTheirPiecesOnAfterAStep()
+    {
+        Enter(2);
+        GameBlock last = Block(6, 4);
+        GameBlock first = Block(0, 4);
+        Harness.Run("drag Cell_1_2 Cell_2_2");
+        Play(2);
+        Assert.Same(last, Block(0, 4));
+        Assert.Same(first, Block(1, 4));
+    }
+}

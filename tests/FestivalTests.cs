@@ -1,0 +1,232 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The festival activities and the chase windows (issue 8), with the data set in a fresh save.
+public class FestivalTests
+{
+    static void StartWithStage(int stageAvailable)
+    {
+        Harness.Start();
+        GlobalVars.cameraUI = GameObject.Find("NGUIRootUI/CameraUI");
+        GlobalVars.Ads = new LandeTroAdapter();
+        LocalUser.Current.StageAvailableCount = stageAvailable;
+        LocalUser.Current.Coins = 0;
+    }
+
+    // The managers in Match3Application's order, and the fly effects run each frame.
+    static void MakeManagers()
+    {
+        new ServerFlag();
+        new FestivalManager();
+        new ItemTimeLimitManager();
+        new ChasingManager();
+        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
+        FlyEffectManager.CheckInit();
+        new GameUserItemManager();
+        new HudManager();
+        new GameObject("FlyDriver").AddComponent<FlyDriver>();
+    }
+
+    class FlyDriver : MonoBehaviour
+    {
+        void FixedUpdate()
+        {
+            FlyEffectManager.Singleton.Update();
+            FlyEffectManager.Singleton.FixedUpdate();
+        }
+    }
+
+    static void OpenedDaysAgo(string festival, int days)
+    {
+        DB.SetString(FestivalActivity.Key_User_Open_Date + festival, Convert.ToString(DateTime.Now.AddDays(-days)));
+    }
+
+    // A part of the window, shown or not.
+    static T Part<T>(string path)
+    {
+        string[] parts = path.Split(new[] { '/' }, 2);
+        return UIToolkits.FindComponent<T>(GameObject.Find(parts[0]).transform, parts[1]);
+    }
+
+    static string Label(string path)
+    {
+        return Part<UILabel>(path).text;
+    }
+
+    static string Sprite(string path)
+    {
+        return Part<UISprite>(path).spriteName;
+    }
+
+    [Fact]
+    public void G1_ChristmasMapGrantsTheLevelRewardAndStarBoxAndPlaysTheNextStage()
+    {
+        StartWithStage(25);
+        OpenedDaysAgo("Christmas", 2);
+        DB.SetInt("Key_FinishStageIdChristmas", 5);
+        DB.SetString("Key_Stage_StarsChristmas", "3,3,3,3,0");
+        MakeManagers();
+        ChristmasActivity christmas = FestivalManager.Instance.christmasActivity;
+        Assert.True(christmas.IsActive);
+        Assert.InRange(christmas.GetActivityCountDown().TotalDays, 33.9, 34);
+
+        FestivalManager.Instance.ShowFestivalMap();
+        Engine.Step();
+        Assert.True(FestivalManager.Instance.isFestivalMode);
+        Assert.Equal(100, LocalUser.Current.Coins);
+        Assert.Equal(1, DB.GetInt("Key_Had_RewardChristmas5"));
+        Assert.True(DB.GetLong(HeartManager.Key_Free_Heart_End) > DateTime.Now.AddMinutes(29).Ticks);
+        Assert.Equal("christmas_map_1", Sprite("UIChristmasMap/MapBackground"));
+        Assert.Equal("12", Label("UIChristmasMap/LabelStars"));
+        Assert.Equal("3", Label("UIChristmasMap/LabelEnergy"));
+
+        Harness.Run("click UIChristmasMap/ButtonBox\nclick UIChristmasMap/ButtonPlay");
+        Assert.Equal(150, LocalUser.Current.Coins);
+        Assert.Equal(1, DB.GetInt("Key_Had_RewardChristmas12"));
+        Assert.Equal(6, FestivalManager.Instance.GetCurrentStageId());
+    }
+
+    [Fact]
+    public void LastRetryResetsTheRunAndTheEnergyRefillsADayLater()
+    {
+        StartWithStage(25);
+        OpenedDaysAgo("Christmas", 2);
+        DB.SetInt("Key_FinishStageIdChristmas", 7);
+        DB.SetInt(ChristmasActivity.Key_Energy_Count, 1);
+        MakeManagers();
+        ChristmasActivity christmas = FestivalManager.Instance.christmasActivity;
+
+        christmas.LevelFail();
+        Assert.Equal(0, FestivalManager.Instance.GetActivityEnergy());
+        Assert.Equal(0, DB.GetInt("Key_FinishStageIdChristmas"));
+        Assert.Equal(1, christmas.currentStageId);
+        Assert.Equal(0, christmas.energy.EnergyCount);
+
+        DB.SetLong("Key_Energy_UsedChristmas", DateTime.Now.AddHours(-25).Ticks);
+        christmas.RefreshActive();
+        Assert.Equal(3, DB.GetInt(ChristmasActivity.Key_Energy_Count));
+        Assert.Equal(1, christmas.energy.EnergyCount);
+    }
+
+    [Theory]
+    [InlineData(0, 25, 2)]   // server switch off
+    [InlineData(1, 19, 2)]   // below the open level
+    [InlineData(1, 25, 40)]  // the player's own period is over
+    public void ChristmasIsClosedByFlagLevelOrDate(int flag, int stage, int openedDaysAgo)
+    {
+        StartWithStage(stage);
+        DB.SetInt(ServerFlag.Key_Prefix + "OpenChristmas", flag);
+        OpenedDaysAgo("Christmas", openedDaysAgo);
+        MakeManagers();
+        Assert.False(FestivalManager.Instance.christmasActivity.IsActive);
+    }
+
+    [Fact]
+    public void ClosedActivityClearsItsRunOnce()
+    {
+        StartWithStage(5);
+        DB.SetInt("Key_FinishStageIdChristmas", 8);
+        DB.SetString("Key_Stage_StarsChristmas", "3,3");
+        DB.SetInt("Key_Had_RewardChristmas5", 1);
+        MakeManagers();
+        Assert.Equal(0, DB.GetInt("Key_FinishStageIdChristmas"));
+        Assert.Equal(0, DB.GetInt("Key_Had_RewardChristmas5"));
+        Assert.Equal(new int[10], DB.GetIntArray("Key_Stage_StarsChristmas", 0, 10));
+        Assert.Equal(1, DB.GetInt("Key_Clear_DataChristmas"));
+    }
+
+    [Fact]
+    public void G2_HalloweenRewardPlaysTheClaimAndGrantsTheReward()
+    {
+        StartWithStage(20);
+        OpenedDaysAgo("Halloween", 1);
+        DB.SetInt("Key_FinishStageIdHalloween", 5);
+        MakeManagers();
+        FestivalManager.Instance.ShowFestivalMap();
+        Engine.Step();
+        Assert.Equal("gift_1", Sprite("UIHalloweenReward/SpriteCar"));
+        Assert.Equal("200", Label("UIHalloweenReward/Item1/Label"));
+        Assert.Equal("Item_InfiniteHeart_3", Sprite("UIHalloweenReward/ItemEffect2"));
+        Assert.Equal("60min", Label("UIHalloweenReward/Item2/Label"));
+
+        Assert.False(Part<Transform>("UIHalloweenReward/Item2").gameObject.activeSelf);
+        Harness.Run("wait 5");
+        Assert.True(Part<Transform>("UIHalloweenReward/Item2").gameObject.activeSelf);
+        Harness.Run("click UIHalloweenReward/ButtonGetReward");
+        Assert.Equal(200, LocalUser.Current.Coins);
+        Assert.Equal(1, DB.GetInt("Key_Had_RewardHalloween5"));
+        Harness.Run("wait 3");
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIHalloweenReward>());
+    }
+
+    [Fact]
+    public void HalloweenRewardListPreviewsTheFirstRewardWithoutClaim()
+    {
+        StartWithStage(20);
+        OpenedDaysAgo("Halloween", 1);
+        DB.SetInt("Key_FinishStageIdHalloween", 3);
+        MakeManagers();
+        FestivalManager.Instance.ShowFestivalMap();
+        Harness.Run("click UIHalloweenMap/ButtonRewardList");
+        Assert.Equal("x200", Label("UIHalloweenReward/Item1/Label"));
+        Assert.False(Part<Transform>("UIHalloweenReward/ButtonGetReward").gameObject.activeSelf);
+        Assert.False(Part<Transform>("UIHalloweenReward/Item3").gameObject.activeSelf);
+        Assert.False(FestivalManager.Instance.isSeeReward);
+        Assert.Equal(0, LocalUser.Current.Coins);
+    }
+
+    static void SetChase(ChasingManager.ChasingState state, int keyStage, double keyHoursAgo)
+    {
+        DB.SetInt(ChasingManager.Key_State, (int)state);
+        DB.SetInt(ChasingManager.Key_Key_Stage, keyStage);
+        DB.SetLong(ChasingManager.Key_Key_Time, DateTime.Now.AddHours(-keyHoursAgo).Ticks);
+    }
+
+    [Fact]
+    public void G4_ChasingRewardClaimThenVideoAddsCoinsAndCloses()
+    {
+        StartWithStage(31);
+        SetChase(ChasingManager.ChasingState.GetKey, 30, 2);
+        MakeManagers();
+        LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIChasingReward>());
+        Engine.Step();
+        Assert.Equal("x50", Label("UIChasingReward/Item1/Label"));
+        Assert.Equal("+30min", Label("UIChasingReward/Item2/Label"));
+        Assert.False(Part<Transform>("UIChasingReward/Item3").gameObject.activeSelf);
+
+        Harness.Run("click UIChasingReward/ButtonClaim\nwait 3");
+        Assert.Equal(50, LocalUser.Current.Coins);
+        Assert.Equal(ChasingManager.ChasingState.Finish, ChasingManager.Instance.State);
+        Assert.True(Part<Transform>("UIChasingReward/ButtonClose").gameObject.activeSelf);
+
+        Harness.Run("click UIChasingReward/ButtonClaimDouble\nwait 1");
+        Assert.Equal(60, LocalUser.Current.Coins);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIChasingReward>());
+    }
+
+    [Fact]
+    public void G5_ChasingTipShowsStagesLeftAndTheKeyCountdown()
+    {
+        StartWithStage(27);
+        SetChase(ChasingManager.ChasingState.GetBox, 30, 1);
+        MakeManagers();
+        UIWindowManager.Singleton.GetUIWindow<UIChasingTip>().ShowWindow();
+        Engine.Step();
+        Assert.Equal("3", Label("UIChasingTip/LabelStageCount"));
+        Assert.Equal("levels left", Label("UIChasingTip/LabelDes"));
+        Assert.Matches("^2[23]:[0-5][0-9]:[0-5][0-9]$", Label("UIChasingTip/LabelCountDown"));
+    }
+
+    [Theory]
+    [InlineData(31, 2, ChasingManager.ChasingState.GetKey)]  // key stage passed in time
+    [InlineData(28, 25, ChasingManager.ChasingState.Fail)]   // key countdown ran out
+    public void KeyChaseEndsByStageOrCountdown(int stage, double keyHoursAgo, ChasingManager.ChasingState expected)
+    {
+        StartWithStage(stage);
+        SetChase(ChasingManager.ChasingState.GetBox, 30, keyHoursAgo);
+        MakeManagers();
+        Assert.Equal(expected, ChasingManager.Instance.State);
+        Assert.Equal((int)expected, DB.GetInt(ChasingManager.Key_State));
+    }
+}

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FlyEffectTests
+{
+    // A fresh world; the harness application makes the manager and runs it each frame.
+    static FlyEffectManager StartFly()
+    {
+        Harness.Start();
+        return FlyEffectManager.Singleton;
+    }
+
+    static Transform Flying(string panel, string spriteName)
+    {
+        return GameObject.Find(panel).GetComponentsInChildren<UISprite>().First(s => s.spriteName == spriteName).transform.parent;
+    }
+
+    static GameObject NewObj(string name, Vector3 pos)
+    {
+        GameObject obj = new GameObject(name);
+        obj.transform.position = pos;
+        return obj;
+    }
+
+    [Fact]
+    public void C1_GiftGuidePresetFlightLandsThenCallsBack()
+    {
+        FlyEffectManager fly = StartFly();
+        Vector3 to = new Vector3(100, 200, 0);
+        Vector3 landed = Vector3.zero;
+        // As UIGift.OnConfirm flies the reward icon to the progress bar.
+        float cbTime = fly.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, "EndRewardEffect", "GiftGuidFly", new Vector2(0, -300), (Vector2)to, 0, 0, () =>
+        {
+            landed = Flying("OverLayWindow", "EndRewardEffect").localPosition;
+        });
+        Engine.RunSeconds(cbTime + 0.2f);
+        Assert.True(landed == to);
+        Assert.Equal(0, fly.GetFlyingEffectCount());
+    }
+
+    [Fact]
+    public void C2_CollectTargetCopyScalesInThenOriginalShows()
+    {
+        FlyEffectManager fly = StartFly();
+        GameObject target = NewObj("Target", Vector3.zero);
+        target.AddComponent<UISprite>();
+        target.transform.localScale = new Vector3(2, 2, 1);
+        Transform copy = null;
+        Vector3 copyScale = Vector3.zero;
+        // As UIStageInfo shows each collect target once the stage board is in.
+        copy = fly.AddTweenerAnim("UICollectTarget", target.transform, () => { copyScale = copy.localScale; });
+        Assert.False(target.activeSelf);
+        Engine.RunSeconds(1f);
+        Assert.True(copyScale == new Vector3(2, 2, 1));
+        Assert.True(copy == null);
+        Assert.True(target.activeSelf);
+    }
+
+    [Fact]
+    public void C3_BoardParticleComesBackFromPoolAndFlies()
+    {
+        FlyEffectManager fly = StartFly();
+        // As GameBlock emits and recycles a bee's particle.
+        ParticleSystem bee = fly.GetAPartile("BeeEffect", null);
+        bee.gameObject.SetActive(true);
+        bee.Play(true);
+        fly.AddParticleToFreeList("BeeEffect", bee);
+        Vector3 landed = Vector3.zero;
+        fly.AddFlyPartile("BeeEffect", Vector3.zero, new Vector3(0, 300, 0), 0.5f, null, () => { landed = bee.transform.localPosition; });
+        Engine.RunSeconds(1f);
+        Assert.True(landed == new Vector3(0, 300, 0));
+        Assert.Equal(BaseApplication.BaseSingleton.Factor3D, bee.startSize);
+    }
+
+    [Fact]
+    public void C4_HomingFlightReachesTheTarget()
+    {
+        FlyEffectManager fly = StartFly();
+        FlyAttractor attr = new FlyAttractor { attractor = new Vector2(0, 500), attractorAcc = 400, gravity = 100, startTime = Time.realtimeSinceStartup, startAttractWaitTime = 0.3f, startSpeed = new Vector2(200, -100) };
+        float arrivedY = 0;
+        fly.AddFlyEffectWithAttractor(attr, "Coin", Vector2.zero, () => { arrivedY = Flying("FlyPanel", "Coin").localPosition.y; });
+        Engine.RunSeconds(3f);
+        Assert.True(arrivedY > 500);
+        Assert.True(fly.NeedWaitFlyingToCheckStageFinish);
+    }
+
+    [Fact]
+    public void BurstReportsEachArrivalsOwnIndex()
+    {
+        FlyEffectManager fly = StartFly();
+        GameObject to = NewObj("Coins", new Vector3(0, 0.1f, 0));
+        to.AddComponent<UISprite>().spriteName = "Coin";
+        List<int> arrived = new List<int>();
+        Camera camera = GameObject.Find("NGUIRootUI/CameraUI").GetComponent<Camera>();
+        fly.PlayFlyEffectWithCount(camera, NewObj("From", new Vector3(0, -0.1f, 0)).transform, to.transform, 4, (count, index) => arrived.Add(index), EffectCase.Attractor);
+        Engine.RunSeconds(5f);
+        Assert.Equal(new[] { 1, 2 }, arrived.OrderBy(i => i));
+    }
+}

@@ -1,0 +1,306 @@
+using System;
+using System.Linq;
+using kii;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+// Jobs F1-F9 (issue 7): the settings, friends, social login, notice, achievement and blocker
+// windows, opened and clicked as the program does, over a kii store seeded as the server.
+public class SocialTests
+{
+    // A fresh world with the managers in Match3Application's order; the device's account is "me".
+    static void Start(bool login = true)
+    {
+        Harness.Start();
+        LocalUser.Current = new LocalUser { StageAvailableCount = 1, StageStars = new int[80], StageScores = new int[80], DisplayName = "Me" };
+        GlobalVars.cameraUI = GameObject.Find("NGUIRootUI/CameraUI");
+        GlobalVars.Ads = new LandeTroAdapter();
+        new CapsConfig();
+        CapsConfig.Instance.LoadItems();
+        new CloudStore();
+        new CloudLoginManager();
+        SocialLoginManager.Init();
+        new ArchivementManager();
+        new CollectionManager();
+        new InGameNoticeManager();
+        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
+        FlyEffectManager.CheckInit();
+        new GameUserItemManager();
+        new PetManager();
+        new MissionManager();
+        CapsConfig.Instance.LoadBlockerDatas();
+        new HudManager();
+        new MapController();
+        new GameObject("Driver").AddComponent<Driver>();
+        DB.SetString("DeviceId", "me");
+        CloudLoginManager.SetupDeviceId();
+        if (login)
+        {
+            CloudLoginManager.Instance.AutoLogin();
+        }
+    }
+
+    // The managers that Match3Application runs each frame.
+    class Driver : MonoBehaviour
+    {
+        void FixedUpdate()
+        {
+            FlyEffectManager.Singleton.Update();
+            FlyEffectManager.Singleton.FixedUpdate();
+            InGameNoticeManager.Instance.Update();
+        }
+    }
+
+    static T Pop<T>() where T : UIWindow, new()
+    {
+        T window = UIWindowManager.Singleton.GetUIWindow<T>();
+        LoginState.Instance.PopUpWindow(window);
+        Engine.Step();
+        return window;
+    }
+
+    static KiiUser SeedUser(string name, int numberId, int stage)
+    {
+        KiiStore store = KiiStore.Open();
+        KiiUser user = store.Login(name);
+        user["NumberId"] = numberId;
+        user["DisplayName"] = name;
+        user["HeadUrl"] = "http://heads/" + name;
+        user["StageAvailableCount"] = stage;
+        store.SaveUser(user);
+        return user;
+    }
+
+    static void SeedCode(string code, RewardCodeGives gives, string value, int startDays, int endDays)
+    {
+        KiiObject obj = new KiiObject();
+        obj["Code"] = code;
+        obj["RewardType"] = gives.ToString();
+        obj["Value1"] = value;
+        obj["StartTime"] = DateTime.Now.AddDays(startDays);
+        obj["EndTime"] = DateTime.Now.AddDays(endDays);
+        KiiStore.Open().Bucket("RewardCode").Save(obj);
+    }
+
+    static string EnterCode(string code)
+    {
+        Pop<UISetting>();
+        return Harness.Run("type Android/RewordCodeTxt " + code + "\nclick Android/RewordCodeBtn\nshow");
+    }
+
+    [Fact]
+    public void F1_SwitchesAreSavedAndACodeGivesCoinsOnce()
+    {
+        Start();
+        SeedCode("GOLD500", RewardCodeGives.FreeCoins, "500", -1, 1);
+        GlobalVars.UsePush = 1;
+        GlobalVars.UseMusic = true;
+        GlobalVars.UseGDPR = true;
+        GDPRManager.isEuropn = true;
+        Pop<UISetting>();
+        Assert.Contains("UserID = 10001", Harness.Run("show"));
+        Harness.Run("click Android/OpenPushBtn\nclick Android/MusicBtn\nclick Android/GDPRBtn\nclick Android/HelpBtn");
+        Assert.Equal(0, DB.GetInt("UsePush"));
+        Assert.Equal(0, DB.GetInt("Music"));
+        Assert.Equal(0, DB.GetInt("UseGDPR"));
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIHowToPlay>());
+        Harness.Run("click UIHowToPlay/CloseBtn\nclick Android/CloseBtn");
+
+        int coins = LocalUser.Current.Coins;
+        Assert.Contains("You got 500 coins!", EnterCode("gold500"));
+        Assert.Equal(coins + 500, LocalUser.Current.Coins);
+        Harness.Run("click UIMessageBox/OkBtn");
+        Assert.Contains("This code has been used.", EnterCode("GOLD500"));
+        Assert.Equal(coins + 500, LocalUser.Current.Coins);
+    }
+
+    [Fact]
+    public void F1_ExpiredCodeIsRefused()
+    {
+        Start();
+        SeedCode("OLD", RewardCodeGives.FreeCoins, "500", -10, -1);
+        int coins = LocalUser.Current.Coins;
+        Assert.Contains("This code does not exist.", EnterCode("old"));
+        Assert.Equal(coins, LocalUser.Current.Coins);
+    }
+
+    [Fact]
+    public void F1_JumpStageSavesStarsAndScores()
+    {
+        Start();
+        SeedCode("JUMP", RewardCodeGives.JumpStage, "10", -1, 1);
+        Assert.Contains("Stage 11 is open now!", EnterCode("jump"));
+        Assert.Equal(99999, DB.GetIntArray("StageScores", 0, 80)[9]);
+        Assert.Equal(3, DB.GetIntArray("StageStars", 0, 80)[9]);
+        Assert.Equal(0, DB.GetIntArray("StageScores", 0, 80)[10]);
+        Assert.Equal(11, DB.GetInt("StageAvailableCount"));
+        Assert.Equal(10, KiiStore.Open().QueryUsers(u => u.Id == DB.GetString("CloudUserId")).Single().Get<int>("FinishedStageCount"));
+    }
+
+    [Fact]
+    public void F3_LoginUnderAnotherAccountIsConfirmedThenPaid()
+    {
+        Start();
+        DB.SetString("SocialUserId", "old-account");
+        int coins = LocalUser.Current.Coins;
+        Pop<UIFacebookPop>();
+        Harness.Run("click UIFacebookPop/SocialLoginBtn\nwait 0.2");
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIFacebookSwitchNotice>());
+        Assert.Equal(coins, LocalUser.Current.Coins);
+        Harness.Run("click UIFacebookSwitchNotice/OKBtn");
+        Assert.Equal(coins + 100, LocalUser.Current.Coins);
+        Assert.NotEqual("old-account", DB.GetString("SocialUserId"));
+
+        Pop<UISetting>();
+        Harness.Run("click Android/SocialLoginBtn\nclick UISocialLogout/OKBtn");
+        Assert.False(SocialLoginManager.Instance.HasLogined());
+    }
+
+    [Fact]
+    public void F4_ServerNoticesShowInTurnAndStayRead()
+    {
+        Start(false);
+        KiiBucket notices = KiiStore.Open().Bucket("Notice");
+        KiiObject sale = new KiiObject();
+        sale["DialogContent"] = "Sale";
+        sale["OKType"] = "ui";
+        sale["OKContent"] = "UIStore";
+        notices.Save(sale);
+        KiiObject news = new KiiObject();
+        news["DialogContent"] = "News";
+        news["OKType"] = "url";
+        news["OKContent"] = "http://example.com/news";
+        notices.Save(news);
+        CloudLoginManager.Instance.AutoLogin();
+
+        // The map pops the window that ShowNotice queued for it.
+        LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIServerNotice>());
+        Assert.Contains("= Sale", Harness.Run("show"));
+        Assert.Contains("= News", Harness.Run("click UIServerNotice/OKBtn\nshow"));
+        Assert.Equal("UIServerNotice", PaymentManager.GetInstance().CartType);
+        Harness.Run("click UIServerNotice/OKBtn");
+        Assert.Contains("http://example.com/news", Application.OpenedUrls);
+
+        new CloudStore();
+        Assert.Equal(2, CloudStore.Instance.LocalNotice.Count(n => n.IsRead));
+    }
+
+    [Fact]
+    public void F5_PushRewardIsShownAndClaimed()
+    {
+        Start();
+        GameRewards rewards = new GameRewards();
+        rewards.Items.Add(new GameRewards.RewardValue { Type = GameRewardType.Gold, Value = 100 });
+        rewards.Items.Add(new GameRewards.RewardValue { Type = GameRewardType.PetPoint, Value = 5 });
+        UINoticeAlert alert = UIWindowManager.Singleton.GetUIWindow<UINoticeAlert>();
+        alert.SetPushItem(new NotificationManager.NotificationItem { Content = "Come back!", AlertDay = 3, Rewards = rewards });
+        Pop<UINoticeAlert>();
+        string shown = Harness.Run("show");
+        Assert.Contains("= Come back!", shown);
+        Assert.Contains("Item1/Num = 100", shown);
+        Assert.Contains("Item1(Clone)/Num = 5", shown);
+        int coins = LocalUser.Current.Coins;
+        Harness.Run("click UINoticeAlert/MidBtn\nwait 2.1");
+        Assert.Equal(coins + 100, LocalUser.Current.Coins);
+        Assert.Equal(5, LocalUser.Current.PetPoint);
+        Assert.False(alert.Visible);
+    }
+
+    [Fact]
+    public void F6_ToastsShowOneAfterAnother()
+    {
+        Start();
+        InGameNoticeManager.Instance.AddNotice("Hello");
+        LocalUser.Current.FinishedStageCount = 5;
+        ArchivementManager.Instance.RefreshArchivement();
+        Assert.Contains("NoticeMap/Content = Hello", Harness.Run("show"));
+        Assert.Contains("AchivementBoard/Content = Pass 5 stages", Harness.Run("wait 2.1\nshow"));
+        Harness.Run("wait 2.1");
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIInGameNotice>());
+
+        CollectionManager.Instance.CollectCount = 3;
+        UIWindowManager.Singleton.GetUIWindow<UIInGameNotice>().PopCollectBoard();
+        Assert.Contains("LabelCollectCount = 3/10", Harness.Run("show"));
+    }
+
+    [Fact]
+    public void F7_AchievementTierIsClaimedOnce()
+    {
+        Start();
+        LocalUser.Current.FinishedStageCount = 7;
+        LocalUser.Current.TotalStar = 20;
+        ArchivementManager.Instance.RefreshArchivement();
+        Pop<UIArchivement>();
+        string shown = Harness.Run("show");
+        Assert.Contains("TabBtn1/Count = 2", shown);
+        Assert.Contains("Item/CollectInfo = Pass 5 stages", shown);
+        Assert.Contains("Item/TargetCount = [000000][34ab1e]7[-]/5[-]", shown);
+        int coins = LocalUser.Current.Coins;
+        shown = Harness.Run("click Item/GetRewardBtn\nshow");
+        Assert.Equal(coins + 100, LocalUser.Current.Coins);
+        Assert.Equal(1, DB.GetInt("Archivement1"));
+        Assert.Contains("TabBtn1/Count = 1", shown);
+        Assert.Contains("Item/CollectInfo = Collect 15 stars", shown);
+    }
+
+    [Fact]
+    public void F8_BlockerOpensAfterTheVideosLeft()
+    {
+        Start();
+        GlobalVars.CurBlockerIndex = 0;
+        LocalUser.Current.TotalStar = 30;
+        LocalUser.Current.StageAvailableCount = 21;
+        DB.SetInt("BlockerStage_21", 1);
+        Pop<UIBlocker>();
+        string shown = Harness.Run("show");
+        Assert.Contains("StarCountLabel = 30/50", shown);
+        Assert.Contains("WatchTip = Watch 2 times to unlock", shown);
+        Assert.Contains("CostGoldLabel = Unlock now for 300 coins", shown);
+        Assert.Contains("WatchTip = Watch 1 times to unlock", Harness.Run("click StageBoard/AskBtn\nwait 0.1\nshow"));
+        Harness.Run("click StageBoard/AskBtn\nwait 0.1");
+        Assert.Equal(1, DB.GetInt("UnlockedBlockers"));
+        Assert.Equal(1, GlobalVars.CurBlockerIndex);
+        Assert.Equal(1, DB.GetInt("NeedPlayArearTip"));
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIBlocker>());
+    }
+
+    [Fact]
+    public void F8_BlockerBoughtWithCoins()
+    {
+        Start();
+        GlobalVars.CurBlockerIndex = 1;
+        LocalUser.Current.Coins = 350;
+        Pop<UIBlocker>();
+        Harness.Run("click StageBoard/BuyBtn");
+        Assert.Equal(50, LocalUser.Current.Coins);
+        Assert.Equal(2, DB.GetInt("UnlockedBlockers"));
+    }
+
+    [Fact]
+    public void F9_AreasShowBlockersAndHeadsAndChangeTheMap()
+    {
+        Start(false);
+        KiiUser friend = SeedUser("ann", 10050, 45);
+        KiiObject link = new KiiObject();
+        link["Owner"] = KiiStore.Open().Login("me").Id;
+        link["FriendUserId"] = friend.Id;
+        KiiStore.Open().Bucket("Friend").Save(link);
+        CloudLoginManager.Instance.AutoLogin();
+        LocalUser.Current.StageAvailableCount = 25;
+        LocalUser.Current.StageStars[20] = 3;
+        LocalUser.Current.StageStars[21] = 2;
+        Pop<UIBlockerSelector>();
+        string shown = Harness.Run("show");
+        Assert.Contains("Map2/BlockerItem1/SelectBtn/Level = 5/60", shown);
+        Assert.False(GameObject.Find("Map3").transform.Find("BlockerItem1/SelectBtn").GetComponent<UIButton>().isEnabled);
+        Assert.Equal("http://heads/ann", GameObject.Find("Map3").GetComponentInChildren<SocialHeadTexture>().HeadUrl);
+
+        Harness.Run("click Map3/Map\nwait 0.5");
+        Assert.Equal(0, MapController.Instance.CurrentMapIndex);
+        Pop<UIBlockerSelector>();
+        Harness.Run("click Map2/Map\nwait 0.5");
+        Assert.Equal(1, MapController.Instance.CurrentMapIndex);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockerSelector>());
+    }
+}
