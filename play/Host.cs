@@ -123,10 +123,14 @@ public static class Host
         return go;
     }
 
-    // The visible windows are the active objects under the UI anchors, each with its active labels
-    // and sprites.
+    // In a level, the board; then the visible windows, the active objects under the UI anchors, each
+    // with its active labels and sprites.
     public static void Show(TextWriter output)
     {
+        if (BaseApplication.BaseSingleton != null && BaseApplication.BaseSingleton.CurStateEnum == StateEnum.Game && GameLogic.Singleton != null)
+        {
+            output.WriteLine(GameLogic.Singleton.DumpBoard());
+        }
         GameObject uiRoot = GameObject.Find("NGUIRootUI");
         foreach (Transform anchor in uiRoot.transform)
         {

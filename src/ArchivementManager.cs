@@ -9,6 +9,8 @@ using Newtonsoft.Json;
 public class ArchivementManager
 {
     public static ArchivementManager Instance;
+    // The achievements are ready once made (loading waits for them).
+    public static bool isInitFinished = false;
 
     public List<ArchivementData> ArchivementList;
 
@@ -21,6 +23,7 @@ public class ArchivementManager
     public ArchivementManager()
     {
         Instance = this;
+        isInitFinished = true;
         ArchivementList = new ConfigOperator().ReadTable("Archivement").ToObject<List<ArchivementData>>();
         m_eatBlocks = JsonConvert.DeserializeObject<Dictionary<TBlockColor, int>>(DB.GetString("EatBlocks", "{}"));
         RefreshArchivement();
@@ -100,5 +103,13 @@ public class ArchivementManager
         DB.SetInt("Archivement" + id.ToInt(), data.currentProgress + 1);
         RefreshArchivement();
         return true;
+    }
+
+    /// <summary>
+    /// Run each frame once loading has ended; the stand-in server answers at once, so nothing
+    /// waits here.
+    /// </summary>
+    public void Update()
+    {
     }
 }

@@ -20,6 +20,9 @@ public class CapsConfig
     public static int TotalStageCount;
     public static int[] MapAreaEndStageArray = new int[0];
 
+    // The gift bags of the store (table Config/GiftBags).
+    public static List<GiftBag> GiftBags = new List<GiftBag>();
+
     // The pay-score change of each event and the bounds of the pay levels (table Config/PayScores).
     public Dictionary<PayScores, PayScoreData> PayScoresMap;
 
@@ -28,6 +31,7 @@ public class CapsConfig
         Instance = this;
         HardStages = new ConfigOperator().ReadTable("HardStages").ToObject<List<HardStage>>();
         PayScoresMap = new ConfigOperator().ReadTable("PayScores").ToObject<Dictionary<PayScores, PayScoreData>>();
+        GiftBags = new ConfigOperator().ReadTable("GiftBags").ToObject<List<GiftBag>>();
         var map = new ConfigOperator().ReadTable("Map");
         TotalStageCount = map["TotalStageCount"].ToObject<int>();
         MapAreaEndStageArray = map["MapAreaEndStageArray"].ToObject<int[]>();
@@ -62,4 +66,17 @@ public class CapsConfig
     public static string BombEatEffect = "BombEatEffect";
     public static string RainbowEatEffect = "RainbowEatEffect";
     public static string WenXingEatEffect = "WenXingEatEffect";
+
+    // The level's speed (1 normal); reset on entering the map or a level.
+    public float GameSpeed = 1f;
+    // The challenge opens once this stage is reached.
+    public int OpenChallengeStageNum = 20;
+
+    /// <summary>
+    /// The store's gift bags, as the bought flags (LocalUser.HasBuyGiftBags) index them.
+    /// </summary>
+    public void LoadOldGiftBag()
+    {
+        GiftBags = new ConfigOperator().ReadTable("GiftBags").ToObject<List<GiftBag>>();
+    }
 }

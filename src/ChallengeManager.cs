@@ -9,4 +9,20 @@ public class ChallengeManager
     // 1 once the challenge mode is open to the player.
     public static int HasOpenChallenge;
     public static int[] CanGetChallengeRewardLevelToday = new int[5];
+
+    /// <summary>
+    /// True when a reward level of today's challenge is still to be claimed.
+    /// </summary>
+    public static bool CanGetChallengeReward()
+    {
+        return System.Array.Exists(CanGetChallengeRewardLevelToday, level => level > 0);
+    }
+
+    /// <summary>
+    /// True when the challenge is open and the player has not started it today.
+    /// </summary>
+    public static bool HasChallengeToday()
+    {
+        return HasOpenChallenge == 1 && LocalUser.Current.LastClickChallengeStartDay != GlobalVars.TimeNow.DayOfYear;
+    }
 }

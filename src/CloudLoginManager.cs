@@ -91,4 +91,45 @@ public class CloudLoginManager
         m_user["StageScores"] = user.StageScores;
         KiiStore.Open().SaveUser(m_user);
     }
+
+    /// <summary>
+    /// The config downloaded from the server ("DownloadedConfigContent": lines "key = value"),
+    /// read before the tables are built.
+    /// </summary>
+    public void LoadDownloadConfig()
+    {
+        m_config.Clear();
+        foreach (string line in DB.GetString("DownloadedConfigContent").Split('\n'))
+        {
+            int eq = line.IndexOf('=');
+            if (eq > 0)
+            {
+                m_config[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+            }
+        }
+    }
+
+    private System.Collections.Generic.Dictionary<string, string> m_config = new System.Collections.Generic.Dictionary<string, string>();
+
+    /// <summary>
+    /// The downloaded config's value for the key; false when it has none.
+    /// </summary>
+    public bool GetConfigString(string key, out string value)
+    {
+        return m_config.TryGetValue(key, out value);
+    }
+
+    public void OffLineMode()
+    {
+        CurrLoginState = KiiLoginState.OffLine;
+    }
+
+    /// <summary>
+    /// Signs in again after a failed or unstarted login.
+    /// </summary>
+    public void RetryAutoLogin()
+    {
+        SetupDeviceId();
+        AutoLogin();
+    }
 }

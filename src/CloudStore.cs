@@ -12,12 +12,15 @@ using kii;
 public class CloudStore
 {
     public static CloudStore Instance;
+    // The store is ready once made (loading waits for it).
+    public static bool isInitFinished = false;
 
     public List<NoticeItem> LocalNotice = new List<NoticeItem>();
 
     public CloudStore()
     {
         Instance = this;
+        isInitFinished = true;
         string saved = DB.GetString("ServerNotice");
         if (saved != "")
         {
@@ -179,5 +182,13 @@ public class CloudStore
         {
             UIWindowManager.Singleton.GetUIWindow<UIServerNotice>().ShowNotice();
         }
+    }
+
+    /// <summary>
+    /// Run each frame once loading has ended; the stand-in server answers at once, so nothing
+    /// waits here.
+    /// </summary>
+    public void Update()
+    {
     }
 }

@@ -47,4 +47,27 @@ public class GameEnviroment
 
     // Width of one area card in UIBlockerSelector.
     public int BlockerSelectorWidth = 640;
+
+    // The build's version number; a change drops the downloaded config at start-up.
+    public int clientVersionNumber = 30;
+    // The store channel the build is published on.
+    public string ChannelName;
+    // 1: full effects; 0 on devices low on memory.
+    public int EffectLevel = 1;
+    // Skips the cloud, payment and social managers at start-up (not used: they are needed later).
+    public bool FastEnter = false;
+    public bool OffLineMode = false;
+    public bool UseChallenge = true;
+    // The login window is shown to a returning player.
+    public bool useLoginUI = true;
+    public bool ABTestIncreaseIAP = false;
+    // 1 hides the store.
+    public int HideStore = 0;
+    // Spending past this (in the store's currency) counts as having removed the ads.
+    public float PurchaseRemoveAds = 20f;
+
+    public string GetChannelName()
+    {
+        return "GooglePlay";
+    }
 }

@@ -41,6 +41,8 @@ public static class GlobalVars
     public static PurchasedItem FreeStartStageItem = PurchasedItem.None;
     // The item that UIGetItem sells.
     public static PurchasedItem UsingItem = PurchasedItem.None;
+    // The player ran out of hearts; UINoMoreHearts counts the episode once.
+    public static bool NoMoreHeartState;
 
     // Locked items and stages are open to the developer.
     public static bool DeveloperMode;
@@ -55,6 +57,16 @@ public static class GlobalVars
 
     // True from entering a level until its loading screen hides; the back key waits.
     public static bool IsLoading;
+
+    /// <summary>
+    /// True while a festival activity runs; festivalDate is its end.
+    /// </summary>
+    public static bool IsFestival(out System.DateTime festivalDate)
+    {
+        FestivalActivity activity = FestivalManager.Instance == null ? null : FestivalManager.Instance.CurrentActivity;
+        festivalDate = activity == null ? System.DateTime.MinValue : activity.endDate;
+        return activity != null && activity.IsActive;
+    }
 
     public static void InvokeStarterStep(StarterStep step)
     {

@@ -115,4 +115,17 @@ public static class HeartManager
         HeartCount += count;
         DB.SetInt("HeartCount", HeartCount);
     }
+
+    /// <summary>
+    /// Leaving a stage without a move gives back the heart that entering took (none was taken in
+    /// a free-heart period).
+    /// </summary>
+    public static void ExitStageRecoverHeart()
+    {
+        if (new DateTime(DB.GetLong(Key_Free_Heart_End, 0)) > GlobalVars.TimeNow)
+        {
+            return;
+        }
+        AddHeart(1);
+    }
 }

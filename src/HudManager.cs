@@ -15,9 +15,131 @@ public class HudManager
     public HudManager()
     {
         Instance = this;
-        m_hud = UnityEngine.Object.Instantiate(Resources.Load("UIPerfab/HudManager")) as GameObject;
-        m_hud.name = "HudManager";
-        m_hud.transform.parent = UIWindowManager.Singleton.UIAnchorObject[(int)UIWindowManager.Anchor.Top].transform;
+        // The bar is the UIHud that the application's EnterLoading placed, made here when the
+        // map was not entered that way.
+        m_hud = GameObject.Find("UIHud");
+        if (m_hud == null)
+        {
+            m_hud = UnityEngine.Object.Instantiate(Resources.Load("UIPerfab/UIHud")) as GameObject;
+            m_hud.name = "UIHud";
+            m_hud.transform.parent = UIWindowManager.Singleton.UIAnchorObject[(int)UIWindowManager.Anchor.Center].transform;
+        }
+        Transform menu = m_hud.transform.Find("MainMenu");
+        UIToolkits.AddChildComponentMouseClick(menu, "MainBtn", OnMainBtn);
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/SettingBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UISetting>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/ArchivementBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIArchivement>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/StoreBtn", OnStoreBtn);
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/ChallengeBtn", () => LoginState.Instance.PopChallengeListUI());
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/QuitBtn", OnQuitClicked);
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/BagBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIBaggage>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/PiggyBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIPiggyBreak>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/GiftBagBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIGiftBag>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/FacebookBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIFacebookPop>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/AreaBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIBlockerSelector>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/AdsCoinsBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIAdsGetCoins>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/FestivalBtn", () =>
+        {
+            SetExtend(false);
+            FestivalManager.Instance.ShowFestivalMap();
+        });
+        // The hearts open the heart window, the coins the store.
+        UIToolkits.AddChildComponentMouseClick(m_hud.transform, "Hearts", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>()));
+        UIToolkits.AddChildComponentMouseClick(m_hud.transform, "Coins", OnStoreBtn);
+    }
+
+    // The items of SetShowItem, in its order.
+    private static readonly string[] ItemNames = { "Coins", "Hearts", "Stars", "PetPoint", "Mission", "GiftTime", "Festival", "Vip" };
+
+    // The main menu is shown, and opened out to its buttons.
+    public bool m_bShowMainMenu;
+    public bool IsMainMuneShowingExtend;
+
+    /// <summary>
+    /// Shows the items asked for, in the order of ItemNames, and hides the main menu.
+    /// </summary>
+    public void SetShowItem(bool coins, bool hearts, bool stars, bool petPoint, bool mission, bool giftTime, bool festival, bool vip)
+    {
+        bool[] shows = { coins, hearts, stars, petPoint, mission, giftTime, festival, vip };
+        for (int i = 0; i < ItemNames.Length; i++)
+        {
+            m_hud.transform.Find(ItemNames[i]).gameObject.SetActive(shows[i]);
+        }
+        SetMainMenu(false);
+    }
+
+    /// <summary>
+    /// The map's bar: the coins, hearts, stars and pet points, and the main menu.
+    /// </summary>
+    public void ShowMapItems()
+    {
+        SetShowItem(true, true, true, true, false, false, false, false);
+        SetMainMenu(true);
+    }
+
+    private void SetMainMenu(bool bShow)
+    {
+        m_hud.transform.Find("MainMenu").gameObject.SetActive(bShow);
+        m_bShowMainMenu = bShow;
+        if (!bShow)
+        {
+            SetExtend(false);
+        }
+    }
+
+    private void SetExtend(bool bExtend)
+    {
+        IsMainMuneShowingExtend = bExtend;
+        m_hud.transform.Find("MainMenu/Extend").gameObject.SetActive(bExtend);
+    }
+
+    /// <summary>
+    /// The main button opens the menu out to its buttons, or folds it.
+    /// </summary>
+    public void OnMainBtn()
+    {
+        SetExtend(!IsMainMuneShowingExtend);
+    }
+
+    /// <summary>
+    /// The menu's quit: the menu folds; in a level the quit is asked.
+    /// </summary>
+    public void OnQuitClicked()
+    {
+        SetExtend(false);
+        if (BaseApplication.BaseSingleton.mCurGameState is GameState)
+        {
+            GameState.Instance.PopUpQuitGameUI();
+        }
+    }
+
+    private void PopUp(UIWindow window)
+    {
+        SetExtend(false);
+        BaseApplication.BaseSingleton.mCurGameState.PopUpWindow(window);
+    }
+
+    private void OnStoreBtn()
+    {
+        SetExtend(false);
+        if (BaseApplication.BaseSingleton.mCurGameState is GameState)
+        {
+            GameState.Instance.PopUpStoreUI(UIStore.StoreTab.COIN, false);
+        }
+        else
+        {
+            LoginState.Instance.PopUpStoreUI(UIStore.StoreTab.COIN, false);
+        }
+    }
+
+    /// <summary>
+    /// The items show the player's coins, hearts, stars and pet points.
+    /// </summary>
+    public void Update()
+    {
+        m_hud.transform.Find("Coins").GetComponent<UILabel>().text = LocalUser.Current.Coins.ToString();
+        m_hud.transform.Find("Hearts").GetComponent<UILabel>().text = HeartManager.HeartCount.ToString();
+        m_hud.transform.Find("Stars").GetComponent<UILabel>().text = LocalUser.Current.TotalStar.ToString();
+        m_hud.transform.Find("PetPoint").GetComponent<UILabel>().text = LocalUser.Current.PetPoint.ToString();
     }
 
     private Vector2 ScreenPos(Transform trans)
@@ -34,12 +156,14 @@ public class HudManager
         {
             item.gameObject.SetActive(!bHideMainMenu && item.name == "MainMenu");
         }
+        m_bShowMainMenu = !bHideMainMenu;
+        SetExtend(false);
     }
 
     public void JustShowMainMenu()
     {
         HideAllItem(false);
-        m_hud.transform.Find("MainMenu").gameObject.SetActive(true);
+        SetMainMenu(true);
     }
 
     /// <summary>
@@ -73,6 +197,11 @@ public class HudManager
     /// </summary>
     public float PlayFlyEffect(HudFlyEffect effect, Transform from, int count)
     {
+        // Nothing flies for none, or without a place to fly from.
+        if (count <= 0 || from == null)
+        {
+            return 0f;
+        }
         string item = effect == HudFlyEffect.Gold ? "Coins" : "PetPoint";
         string sprite = effect == HudFlyEffect.Gold ? "BoxGold" : "PetPoint";
         return FlyEffectManager.Singleton.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, sprite, ScreenPos(from), ScreenPos(m_hud.transform.Find(item)), 0, 0, null);
@@ -89,5 +218,10 @@ public class HudManager
     public void PlayFlyItem(PurchasedItem item, Transform from, int count)
     {
         PlayFlyItems(new List<PurchasedItem> { item }, new List<Transform> { from }, new List<int> { count }, () => { });
+    }
+
+    public void FlyItem(PurchasedItem item, Transform from, int count)
+    {
+        PlayFlyItem(item, from, count);
     }
 }

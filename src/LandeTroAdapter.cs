@@ -1,10 +1,23 @@
 using System;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// The game's side of the LandeTro ad SDK.
 /// </summary>
 public class LandeTroAdapter
 {
+    // Each placement's settings (table Config/AdData).
+    private JObject m_adData = (JObject)new ConfigOperator().ReadTable("AdData");
+
+    /// <summary>
+    /// The placement's setting under the key; def when it has none.
+    /// </summary>
+    public T GetAdData<T>(string placement, T def, string key)
+    {
+        JToken value = placement == null ? null : m_adData.SelectToken(placement + "." + key);
+        return value == null ? def : value.ToObject<T>();
+    }
+
     /// <summary>
     /// onRewarded runs only when the video was watched to the end.
     /// </summary>
@@ -67,5 +80,27 @@ public class LandeTroAdapter
     {
         LandeTroADS.Instance.IsVideoReady();
         LandeTroADS.Instance.IsInterstitialReady();
+    }
+
+    // The player bought the removal of the ads, or spent enough for it.
+    public bool HasBuyRemoveAds;
+
+    /// <summary>
+    /// An interstitial under the tag, when one is ready and, unless bForce, the interval since the
+    /// last one has passed. True when it was shown.
+    /// </summary>
+    public bool ShowInsertAD(bool bForce, string tag)
+    {
+        if (!bForce && Timer.GetSysTimeSinceStartUp() - GlobalVars.LastADTime < GlobalVars.ADInterval)
+        {
+            return false;
+        }
+        if (!IsInsertADReady())
+        {
+            return false;
+        }
+        ShowInsertAD();
+        GlobalVars.RefreshADInterval();
+        return true;
     }
 }

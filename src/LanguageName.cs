@@ -1,3 +1,6 @@
+// UIBaggage and the label styles name the same languages as Language.
+global using Language = LanguageName;
+
 /// <summary>
 /// The languages of the text tables.
 /// </summary>
@@ -5,4 +8,5 @@ public enum LanguageName
 {
     English,
     SimplifiedChinese,
+    Thailand,
 }

@@ -26,6 +26,8 @@ public class LocalUser
 
     // When the last gift video was started (ticks of the clock).
     public long LastWatchGiftTick;
+    // When the last heart video was watched (ticks of the clock).
+    public long LastWatchHeartVideoTick;
 
     // How likely the player is to pay, changed by events; PayScoresCountArray counts each event.
     public float PayScore = 15f;
@@ -95,4 +97,97 @@ public class LocalUser
 
     // Pet points (CP), spent on the pets.
     public int PetPoint;
+
+    // The stage chosen on the map, from 1.
+    public int CurStageNum = 1;
+    public int[] RiddleScores = new int[0];
+    // Gift bags bought, by their index (old and new tables).
+    public int[] HasBuyGiftBags = new int[100];
+    public int[] HasBuyNewGiftBags = new int[100];
+    public int NeedMoveHeadToNextStage;
+    public int StageFTUEFinished;
+    public int Reputation;
+    public int Sentiment;
+    public int SentimentChance;
+    public int ChallengeTakePetCount;
+    // When the last video of each kind was watched (ticks of the clock).
+    public long LastWatchChallengeVideoTick;
+    public long LastWatchFreeCoinsVideoTick;
+    public int RemoveADS;
+    public string FreeItems = "";
+    public int VipStartDay;
+    public int VipRewardedDay;
+    public int VipGetRewardDay;
+    public int DailyGetRewardDay;
+    public int DailyRewardedDay;
+    // How hard the player finds the game, changed by events; HardScoresCountArray counts each.
+    public float HardScore = 15f;
+    public int[] HardScoresCountArray = new int[25];
+    // The A/B test of the in-app purchases: coins used and levels failed by stage range.
+    public int IAPTest_UseCoinsIn1_15;
+    public int IAPTest_UseCoinsIn16_30;
+    public int IAPTest_UseCoinsIn31_40;
+    public int IAPTest_FailedCount1_15;
+    public int IAPTest_FailedCount16_30;
+    public int IAPTest_StepChange;
+    public bool IAPTest_HideAd;
+    public int TotalStep;
+    public int[] HasPassedChallenge = new int[5];
+    // Days of the year: the last start, the last server login, the challenge list opened and the
+    // challenge started (-1: never).
+    public int LastLoginDay;
+    public int LastLoginToServerDay;
+    public int LastOpenChallengeUIDay = -1;
+    public int LastClickChallengeStartDay = -1;
+    public int LoginCountToday;
+
+    // Days in a row the game was started, kept as "ContinuousLoginCount".
+    public int ContinuousLoginCount
+    {
+        get { return DB.GetInt("ContinuousLoginCount"); }
+        set { DB.SetInt("ContinuousLoginCount", value); }
+    }
+
+    public void SumStars()
+    {
+        TotalStar = 0;
+        foreach (int star in StageStars)
+        {
+            TotalStar += star;
+        }
+    }
+
+    /// <summary>
+    /// The saved statistics, or new ones when there are none ("").
+    /// </summary>
+    public void InitStatisticsData(string data)
+    {
+        GameStatistics = data == "" ? new GameStatistics() : Newtonsoft.Json.JsonConvert.DeserializeObject<GameStatistics>(data);
+    }
+
+    /// <summary>
+    /// The event's change from the table Config/HardScores is added and saved.
+    /// </summary>
+    public void ChangeHardScore(HardScores score)
+    {
+        HardScore += new ConfigOperator().ReadTable("HardScores")[score.ToString()].ToObject<float>();
+        HardScoresCountArray[(int)score]++;
+        DB.SetFloat("HardScore", HardScore);
+        DB.SetIntArray("HardScoresCountArray", HardScoresCountArray);
+    }
+
+    /// <summary>
+    /// True on the first call of the day with the name; the names are kept in "EveryDayFlag",
+    /// which a new day clears.
+    /// </summary>
+    public bool CheckEveryDayFlag(string name)
+    {
+        string flags = DB.GetString("EveryDayFlag");
+        if (("," + flags + ",").Contains("," + name + ","))
+        {
+            return false;
+        }
+        DB.SetString("EveryDayFlag", flags + "," + name);
+        return true;
+    }
 }

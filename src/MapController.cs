@@ -58,6 +58,11 @@ public class MapController
         ChangeMapArea(GetMapAreaIndex(stage));
     }
 
+    public void ClickStage(int stage)
+    {
+        OnStageClicked(stage);
+    }
+
     /// <summary>
     /// A click on a stage opens its info; 0 stands for the stage already chosen.
     /// </summary>
@@ -93,5 +98,91 @@ public class MapController
     public void RefreshPortals()
     {
         GlobalVars.CurBlockerIndex = DB.GetInt("UnlockedBlockers");
+    }
+
+    // The map's stage buttons ("Map/Stage" + number) and the stage count they were made for.
+    private UnityEngine.GameObject m_map;
+    private int m_shownStageCount;
+
+    /// <summary>
+    /// Shows the area of the player's next stage: a button for each open stage of it, with the
+    /// stars won.
+    /// </summary>
+    public void Show()
+    {
+        if (m_map == null)
+        {
+            m_map = new UnityEngine.GameObject("Map");
+            m_map.transform.parent = UIWindowManager.Singleton.UIAnchorObject[(int)UIWindowManager.Anchor.Bottom].transform;
+        }
+        m_map.SetActive(true);
+        for (int i = m_map.transform.childCount - 1; i >= 0; i--)
+        {
+            UnityEngine.Object.DestroyImmediate(m_map.transform.GetChild(i).gameObject);
+        }
+        m_shownStageCount = LocalUser.Current.StageAvailableCount;
+        MoveToStage(m_shownStageCount);
+        int first = CurrentMapIndex == 0 ? 1 : CapsConfig.MapAreaEndStageArray[CurrentMapIndex - 1] + 1;
+        for (int stage = first; stage <= m_shownStageCount; stage++)
+        {
+            // A closed blocker before the stage stands in its place, and the stages behind it
+            // wait.
+            int blocker = CapsConfig.Blockers.FindIndex(b => b.Stage == stage);
+            if (blocker >= 0 && blocker >= DB.GetInt("UnlockedBlockers"))
+            {
+                UnityEngine.GameObject gate = new UnityEngine.GameObject("Blocker");
+                gate.transform.parent = m_map.transform;
+                gate.AddComponent<UILabel>().text = stage.ToString();
+                gate.AddComponent<UISprite>().spriteName = "Blocker";
+                UIToolkits.AddChildComponentMouseClick(gate, () => OnBlockerClicked(blocker));
+                break;
+            }
+            UnityEngine.GameObject button = new UnityEngine.GameObject("Stage" + stage);
+            button.transform.parent = m_map.transform;
+            button.AddComponent<UILabel>().text = stage.ToString();
+            int stars = stage <= LocalUser.Current.StageStars.Length ? LocalUser.Current.StageStars[stage - 1] : 0;
+            button.AddComponent<UISprite>().spriteName = "Star" + stars;
+            int clicked = stage;
+            UIToolkits.AddChildComponentMouseClick(button, () => OnStageClicked(clicked));
+        }
+    }
+
+    /// <summary>
+    /// The map is shown again when a new stage has opened.
+    /// </summary>
+    public void Update()
+    {
+        if (m_map != null && m_map.activeSelf && m_shownStageCount != LocalUser.Current.StageAvailableCount)
+        {
+            Show();
+        }
+    }
+
+    /// <summary>
+    /// Hides the area's stages, as a new area opens.
+    /// </summary>
+    public void HideAreaStages()
+    {
+        if (m_map != null)
+        {
+            m_map.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// A blocker opens with enough stars (UIBlockComplete), otherwise it asks for videos, an item
+    /// or coins (UIBlocker).
+    /// </summary>
+    private void OnBlockerClicked(int blocker)
+    {
+        GlobalVars.CurBlockerIndex = blocker;
+        if (LocalUser.Current.TotalStar >= CapsConfig.Blockers[blocker].UnLockStar)
+        {
+            LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIBlockComplete>());
+        }
+        else
+        {
+            LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIBlocker>());
+        }
     }
 }

@@ -20,4 +20,72 @@ public static class MapPopManager
         int index = m_popWindowsInMap.FindIndex(p => p.Key > priority);
         m_popWindowsInMap.Insert(index < 0 ? m_popWindowsInMap.Count : index, new KeyValuePair<int, UIWindow>(priority, window));
     }
+
+    /// <summary>
+    /// Pops the first window waiting on the map; false when none waits.
+    /// </summary>
+    public static bool PopActivite()
+    {
+        if (m_popWindowsInMap.Count == 0)
+        {
+            return false;
+        }
+        UIWindow window = m_popWindowsInMap[0].Value;
+        m_popWindowsInMap.RemoveAt(0);
+        LoginState.Instance.PopUpWindow(window);
+        return true;
+    }
+
+    /// <summary>
+    /// After a normal level, offers today's challenge when the player has not started it.
+    /// </summary>
+    public static bool PopStartChallengeFromNormalGame()
+    {
+        if (!ChallengeManager.HasChallengeToday())
+        {
+            return false;
+        }
+        LoginState.Instance.PopChallengeListUI();
+        return true;
+    }
+
+    /// <summary>
+    /// Pops UIGift with the gift bag for the place, when there is one.
+    /// </summary>
+    public static void PopGiftBag(GiftBagManager.PopPos pos)
+    {
+        if (GiftBagManager.Instance == null || GiftBagManager.Instance.GetCurrent(pos) == null)
+        {
+            return;
+        }
+        UIGift.popPos = pos;
+        LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIGift>());
+    }
+
+    /// <summary>
+    /// The daily reward pops on the map once a day ("DailyGetRewardDay").
+    /// </summary>
+    public static void PopDailyReward()
+    {
+        if (LocalUser.Current.DailyGetRewardDay == GlobalVars.TimeNow.DayOfYear)
+        {
+            return;
+        }
+        LocalUser.Current.DailyGetRewardDay = GlobalVars.TimeNow.DayOfYear;
+        DB.SetInt("DailyGetRewardDay", LocalUser.Current.DailyGetRewardDay);
+        LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIDailyRewards>());
+    }
+
+    /// <summary>
+    /// The lucky draw pops on the map once a day ("LuckyDrawDay").
+    /// </summary>
+    public static void PopLuckyDraw()
+    {
+        if (DB.GetInt("LuckyDrawDay") == GlobalVars.TimeNow.DayOfYear)
+        {
+            return;
+        }
+        DB.SetInt("LuckyDrawDay", GlobalVars.TimeNow.DayOfYear);
+        LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIActivityDraw>());
+    }
 }

@@ -2,4 +2,6 @@
 // from them; declared here so that the usings resolve.
 namespace Assets.Scripts.Support { }
 namespace EvtaDex.UI { }
+namespace EvtaDex.Puzzle { }
+namespace EvtaDex.Support { }
 namespace GameDefine { }

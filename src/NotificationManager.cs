@@ -10,4 +10,43 @@ public class NotificationManager
         public int AlertDay;
         public GameRewards Rewards;
     }
+
+    /// <summary>
+    /// The push notice the game was opened from.
+    /// </summary>
+    public enum NotificationType
+    {
+        Unknown,
+        Heart,
+        Daily,
+        PushBack,
+    }
+
+    public static NotificationManager Singleton { get; } = new NotificationManager();
+
+    /// <summary>
+    /// The notice that opened the game, kept as "PushBackFlag" by the notice tap.
+    /// </summary>
+    public NotificationType GetPushType()
+    {
+        return (NotificationType)DB.GetInt("PushBackFlag");
+    }
+
+    public void RemovePushBackFlag()
+    {
+        DB.DeleteKey("PushBackFlag");
+    }
+
+    /// <summary>
+    /// On leaving the game the coming notices are set: the hearts full again and a call back.
+    /// </summary>
+    public void PushNotification()
+    {
+        DB.SetString("LocalNotifications", NotificationType.Heart + "," + NotificationType.PushBack);
+    }
+
+    public void RemoveAllLocalNotifications()
+    {
+        DB.DeleteKey("LocalNotifications");
+    }
 }

@@ -15,4 +15,28 @@ public class PetManager
         LocalUser.Current.PetPoint += count;
         DB.SetInt("PetPoint", LocalUser.Current.PetPoint);
     }
+
+    public void UsePetPoint(int count)
+    {
+        AddPetPoint(-count);
+    }
+
+    /// <summary>
+    /// Opens the next pet slot; "PetPositionCount" counts the slots opened.
+    /// </summary>
+    public void UnlockPetPosition()
+    {
+        DB.SetInt("PetPositionCount", DB.GetInt("PetPositionCount") + 1);
+    }
+
+    /// <summary>
+    /// The pets' second start-up step, once the player is in: the slots opened are read.
+    /// </summary>
+    public void InitStage2()
+    {
+        PetPositionCount = DB.GetInt("PetPositionCount");
+    }
+
+    // The pet slots opened.
+    public int PetPositionCount;
 }

@@ -1,9 +1,18 @@
+using System.Collections.Generic;
+
 /// <summary>
-/// The piggy bank: coins saved up over the levels.
+/// The piggy bank: coins saved up over the levels. The more it holds, the more breaking it costs:
+/// free below 500 coins, then the levels 1, 2 and 3 from 500, 1000 and 1500; it is full at 2000.
 /// </summary>
 public class PiggyManager
 {
+    private const int FullCoin = 2000;
+    private const int LevelCoin = 500;
+
     public static PiggyManager Instance { get; private set; }
+
+    // The items that come out with the coins, by piggy type (table Config/PiggyRewards).
+    private Dictionary<PiggyType, Dictionary<PurchasedItem, int>> m_rewards = new ConfigOperator().ReadTable("PiggyRewards").ToObject<Dictionary<PiggyType, Dictionary<PurchasedItem, int>>>();
 
     public PiggyManager()
     {
@@ -22,5 +31,60 @@ public class PiggyManager
     public void ClearPiggy()
     {
         CurrCoin = 0;
+    }
+
+    public PiggyType CurrType
+    {
+        get { return (PiggyType)System.Math.Min(CurrCoin / LevelCoin, (int)PiggyType.Level3); }
+    }
+
+    public bool IsPiggyFull()
+    {
+        return CurrCoin >= FullCoin;
+    }
+
+    public Dictionary<PurchasedItem, int> GetRewardItem()
+    {
+        return m_rewards[CurrType];
+    }
+
+    /// <summary>
+    /// The piggy bought open: its coins and items are given and it is empty again.
+    /// </summary>
+    public void OpenPiggy()
+    {
+        OpenFreePiggy();
+    }
+
+    /// <summary>
+    /// The piggy broken: its coins and items are given and it is empty again.
+    /// </summary>
+    public void OpenFreePiggy()
+    {
+        PaymentManager.GetInstance().AddCoins(CurrCoin, true);
+        foreach (KeyValuePair<PurchasedItem, int> item in GetRewardItem())
+        {
+            GameUserItemManager.Instance.AddItem(item.Key, item.Value);
+        }
+        ClearPiggy();
+    }
+
+    // The piggy opens at this stage.
+    private const int OpenStage = 10;
+
+    // Levels finished with a full piggy, counted by the retry window.
+    public int FinishLevelTimes;
+
+    public bool IsPiggyOpen
+    {
+        get { return LocalUser.Current.StageAvailableCount > OpenStage; }
+    }
+
+    /// <summary>
+    /// True when the piggy opens at the stage.
+    /// </summary>
+    public bool GetOpenState(int stage)
+    {
+        return stage == OpenStage;
     }
 }

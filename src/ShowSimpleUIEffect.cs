@@ -11,6 +11,8 @@ public class ShowSimpleUIEffect : MonoBehaviour
 
     private Vector3 m_scale;
     private float m_time = -1f;
+    private float m_hideTime = -1f;
+    private System.Action m_onHidden;
 
     void Awake()
     {
@@ -44,6 +46,36 @@ public class ShowSimpleUIEffect : MonoBehaviour
         if (window != null)
         {
             window.OnShowEffectPlayOver(name);
+        }
+    }
+
+    /// <summary>
+    /// The element shrinks to nothing over the duration, is hidden, then onHidden runs.
+    /// </summary>
+    public void HideEffect(System.Action onHidden)
+    {
+        m_onHidden = onHidden;
+        m_hideTime = 0f;
+    }
+
+    void LateUpdate()
+    {
+        if (m_hideTime < 0f)
+        {
+            return;
+        }
+        m_hideTime += Time.unscaledDeltaTime;
+        if (m_hideTime < duration)
+        {
+            transform.localScale = m_scale * (1f - m_hideTime / duration);
+            return;
+        }
+        m_hideTime = -1f;
+        gameObject.SetActive(false);
+        transform.localScale = m_scale;
+        if (m_onHidden != null)
+        {
+            m_onHidden();
         }
     }
 }

@@ -76,4 +76,33 @@ public class SocialLoginManager
         button.GetComponent<UIButton>().normalSprite = "BtnFacebook";
         UIToolkits.FindComponent<UILabel>(button.transform, "SocialText").text = Localization.Get("SocialLogout");
     }
+
+    /// <summary>
+    /// True once the social SDK has been set up (by the first login).
+    /// </summary>
+    public bool HasCreatedSocialLoginAdapter()
+    {
+        return FB.IsInitialized;
+    }
+
+    // Whether the app is in the background; the social session is left alone meanwhile.
+    public bool IsPaused;
+
+    public void OnPause()
+    {
+        IsPaused = true;
+    }
+
+    public void OnResume()
+    {
+        IsPaused = false;
+    }
+
+    /// <summary>
+    /// Run each frame once loading has ended; the social SDK answers through its callbacks, so
+    /// nothing is polled.
+    /// </summary>
+    public void Update()
+    {
+    }
 }

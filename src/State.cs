@@ -120,8 +120,12 @@ public class State
     {
     }
 
+    /// <summary>
+    /// Leaving the state closes its pop-ups.
+    /// </summary>
     public virtual void DoDeInitState()
     {
+        CloseAllPopUpWindow();
     }
 
     public virtual void Update()

@@ -43,6 +43,18 @@ public static class StringHelper
         return text.StartsWith("一十") ? text.Substring(1) : text;
     }
 
+    /// <summary>
+    /// The time from now to end (none left: zero); seconds: the whole seconds left; minuteOnly:
+    /// under an hour is left, written "mm:ss".
+    /// </summary>
+    public static string GetTimeCountDownString(DateTime now, DateTime end, out long seconds, out bool minuteOnly)
+    {
+        TimeSpan left = end > now ? end - now : TimeSpan.Zero;
+        seconds = (long)left.TotalSeconds;
+        minuteOnly = left.TotalHours < 1;
+        return minuteOnly ? string.Format("{0:00}:{1:00}", left.Minutes, left.Seconds) : GetTimeCountDownString(left);
+    }
+
     public static string GetTimeCountDownString(TimeSpan span)
     {
         string time = string.Format("{0:00}:{1:00}:{2:00}", span.Hours, span.Minutes, span.Seconds);

@@ -17,4 +17,14 @@ public static class TypeExtend
     {
         return Convert.ToInt32(e);
     }
+
+    public static int Sum(this int[] values)
+    {
+        int sum = 0;
+        foreach (int v in values)
+        {
+            sum += v;
+        }
+        return sum;
+    }
 }

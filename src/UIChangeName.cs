@@ -37,4 +37,12 @@ public class UIChangeName : UIWindow
         GetChildComponent<UIInput>("NameInput").value = LocalUser.Current.DisplayName;
         mCurGameState.PopUpSubWindow(this);
     }
+
+    /// <summary>
+    /// The back key closes it as its close button does.
+    /// </summary>
+    public void OnBack()
+    {
+        mCurGameState.ClosePopUpWindow();
+    }
 }

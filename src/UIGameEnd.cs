@@ -10,4 +10,37 @@ public class UIGameEnd : UIWindow
     {
         return CapsConfig.GetItemPrice(PurchasedItem.ItemPreGame_PlusStep);
     }
+
+    /// <summary>
+    /// The board shows the stage just won.
+    /// </summary>
+    public void RefreshBoard()
+    {
+        GetChildComponent<UILabel>("StageNum").text = GlobalVars.CurStageNum.ToString();
+    }
+
+    public override void OnCreate()
+    {
+        AddChildComponentMouseClick("NextBtn", OnNext);
+    }
+
+    /// <summary>
+    /// The stage won counts as finished and the next one opens; then back to the map.
+    /// </summary>
+    private void OnNext()
+    {
+        LocalUser user = LocalUser.Current;
+        if (GlobalVars.CurStageNum > user.FinishedStageCount)
+        {
+            user.FinishedStageCount = GlobalVars.CurStageNum;
+            DB.SetInt("FinishedStageCount", user.FinishedStageCount);
+        }
+        if (GlobalVars.CurStageNum == user.StageAvailableCount && user.StageAvailableCount < CapsConfig.TotalStageCount)
+        {
+            user.StageAvailableCount++;
+            DB.SetInt("StageAvailableCount", user.StageAvailableCount);
+        }
+        GameState.Instance.ClosePopUpWindow();
+        GlobalVars.GotoMap();
+    }
 }

@@ -430,6 +430,7 @@ public class UIGift : UIWindow
                     // the bar from 0.75 to 1.0.
                     m_progressTarget = (GiftBagManager.Instance.WatchCount + 1.0f) / m_bag.Sale;
                     m_refreshProgress = true;
+                    GiftBagManager.Instance.WatchGiftPackAds();
                 });
             }
         }

@@ -86,10 +86,10 @@ public class UINewItem : UIWindow
 		
         }
 
-        // The balance is lowered by the new running total, not just goldNum, while OnBack credits
-        // the total once after 0.5 s. Example: AppendGold(10) then AppendGold(5) deducts 10 and
-        // then 15.
-        LocalUser.Current.Coins = LocalUser.Current.Coins - (m_instance.m_addGold + goldNum);
+        // The balance is lowered by goldNum at once, while OnBack credits the running total once
+        // after 0.5 s. Example: AppendGold(10) then AppendGold(5) deducts 10 and
+        // then 5.
+        LocalUser.Current.Coins = LocalUser.Current.Coins - goldNum;
         
 
         // The gold slot is taken on the first positive amount only; later calls reuse m_goldIndex.
@@ -119,9 +119,9 @@ public class UINewItem : UIWindow
             UIWindowManager.Singleton.CreateWindow<UINewItem>();
 
         }
-        // Same rule as AppendGold: pet points are deducted by the whole running total (earlier
-        // calls plus this one) before OnBack credits the total after 0.5 s.
-        PetManager.Singleton.AddPetPoint(-(m_instance.m_addPetPoint + petPointNum));
+        // Same rule as AppendGold: pet points are deducted by this call's amount
+        // before OnBack credits the total after 0.5 s.
+        PetManager.Singleton.AddPetPoint(-petPointNum);
         
 
         if (m_instance.m_addPetPoint == 0 && petPointNum > 0)

@@ -158,6 +158,11 @@ public class UIPassOthers : UIWindow
         {
             m_runTrans.gameObject.SetActive(false);
             m_failedTrans.gameObject.SetActive(true);
+            Timer.AddDelayFunc(2f, () =>
+           {
+               SceneMoveSpeed = 0f;
+               ChangeRunState(RunState.End);
+           });
         }
     }
 
@@ -246,13 +251,6 @@ public class UIPassOthers : UIWindow
             }
             if (SceneMoveSpeed < 0f)
                 SceneMoveSpeed = 0f;
-            // This runs every frame while Failed, so a delayed call is queued each frame until the
-            // state changes.
-            Timer.AddDelayFunc(2f, () =>
-           {
-               SceneMoveSpeed = 0f;
-               ChangeRunState(RunState.End);
-           });
         }
         if (m_runState == RunState.End)
         {

@@ -771,11 +771,10 @@ public class UIStageInfo : UIWindow
             for (int i = 0; i < GlobalVars.CurStageData.CollectCount.Length; i++)
             {
                 m_collectTarget[i].transform.gameObject.SetActive(false);
-                // Colors with a zero goal are skipped but still take up their index. Layout below
-                // places targets 0 to m_collectcount-1, so a zero in the middle would leave a gap.
+                // Colors with a zero goal are skipped; the others fill targets 0 to m_collectcount-1.
                 if (GlobalVars.CurStageData.CollectCount[i] == 0) continue;
                 m_collectcount++;
-                UISprite collectTargetIcon = m_collectTarget[i].transform.GetComponent<UISprite>();
+                UISprite collectTargetIcon = m_collectTarget[m_collectcount - 1].transform.GetComponent<UISprite>();
                 collectTargetIcon.spriteName = GameUitil.CollectColorToIcon(GlobalVars.CurStageData.CollectColors[i], false);
             }
             // Targets are centered horizontally. Two sit at ±35, three at -70, 0 and 70, and four

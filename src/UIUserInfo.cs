@@ -26,4 +26,12 @@ public class UIUserInfo : UIWindow
             mCurGameState.PopUpSubWindow(this);
         });
     }
+
+    /// <summary>
+    /// The back key closes it as its close button does.
+    /// </summary>
+    public void OnBack()
+    {
+        mCurGameState.ClosePopUpWindow();
+    }
 }

@@ -12,4 +12,11 @@ public static class WindowHelper
     {
         UIToolkits.SetActive(window.GetChildComponent<Transform>("LoadingData"), loading);
     }
+
+    /// <summary>
+    /// Run each frame once loading has ended; the helpers keep nothing that moves on by itself.
+    /// </summary>
+    public static void Update()
+    {
+    }
 }

@@ -44,7 +44,10 @@ public class TestApplication : BaseApplication
     public override void Init()
     {
         base.Init();
+        GlobalVars.cameraGame = GameObject.Find("NGUIRootGameArea/Camera");
+        GlobalVars.cameraUI = GameObject.Find("NGUIRootUI/CameraUI");
         new UIWindowManager();
+        GlobalVars.Ads = new LandeTroAdapter();
         typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
         FlyEffectManager.CheckInit();
         ChangeState((int)StateEnum.Login);

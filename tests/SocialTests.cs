@@ -1,11 +1,10 @@
 using System;
 using System.Linq;
 using kii;
-using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
-// Jobs F1-F9 (issue 7): the settings, friends, social login, notice, achievement and blocker
+// Jobs F1 and F3-F9 (issue 7): the settings, social login, notice, achievement and blocker
 // windows, opened and clicked as the program does, over a kii store seeded as the server.
 public class SocialTests
 {

@@ -38,7 +38,8 @@ public class StageTests
         new MapController();
         LocalUser.Current = new LocalUser { StageAvailableCount = available, StageStars = new int[100] };
         GlobalVars.CurStageNum = stage;
-        GlobalVars.CurStageData = null;
+        // Stages 1 to 3 ship; the others are given as loaded, with no goals.
+        GlobalVars.CurStageData = stage > 3 ? new StageData { LoadedStageNum = stage } : null;
         GlobalVars.CurAppFlow = TAppFlow.Map;
         GlobalVars.StartStageItem = new PurchasedItem[3];
         GlobalVars.FreeStartStageItem = PurchasedItem.None;
@@ -61,6 +62,222 @@ public class StageTests
         GameLogic.Singleton.Init(-1);
         GameLogic.Singleton.PlayStartEffect();
         return state;
+    }
+
+    // Runs the fly effects each frame, as Match3Application's Update does.
+    class FlyDriver : MonoBehaviour
+    {
+        void Update()
+        {
+            FlyEffectManager.Singleton.Update();
+            FlyEffectManager.Singleton.FixedUpdate();
+        }
+    }
+
+    // The map's stage click: LoginStateDefaultImpl.PopUpStageInfo.
+    static UIStageInfo PopStageInfo()
+    {
+        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
+        FlyEffectManager.CheckInit();
+        new GameObject("FlyDriver").AddComponent<FlyDriver>();
+        UIStageInfo info = UIWindowManager.Singleton.GetUIWindow<UIStageInfo>();
+        LoginState.Instance.PopUpWindow(info);
+        return info;
+    }
+
+    static T Child<T>(UIWindow window, string name)
+    {
+        return window.GetChildComponent<T>(name);
+    }
+
+    [Fact]
+    public void D1_StageInfoShowsTheStageStarsGoalsAndBoosters()
+    {
+        Start(2, 7);
+        LocalUser.Current.StageStars[1] = 2;
+        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 3);
+        UIStageInfo info = PopStageInfo();
+        string shown = Harness.Run("wait 1\nshow");
+        Assert.Contains("StageLabel = Level 2", shown);
+        Assert.Contains("WindowTitle : BoardTitleLevel", shown);
+        Assert.Contains("Item1Cost = 3", shown);
+        Assert.Contains("State1 : CheckBg", shown);
+        Assert.Equal("ItemPreGame_PlusStep", Child<UIButton>(info, "Item1Btn").normalSprite);
+        Assert.Equal("ItemPreGame_Locked", Child<UIButton>(info, "Item3Btn").normalSprite);
+        Assert.False(Child<UIButton>(info, "Item3Btn").isEnabled);
+        // Stage 2 collects green and yellow pieces; both goals fly in after the board's effect.
+        Assert.Contains("TargetItem1 : Item2", shown);
+        Assert.Contains("TargetItem2 : Item4", shown);
+        Assert.Equal(-35f, Child<Transform>(info, "TargetItem1").localPosition.x);
+        Assert.True(Child<UISprite>(info, "Star2").enabled);
+        Assert.False(Child<UISprite>(info, "Star3").enabled);
+        Assert.Contains("Horn3 : ", shown);
+        Assert.DoesNotContain("Horn2 : ", shown);
+    }
+
+    [Fact]
+    public void D1_HardStageGetsTheDevilLook()
+    {
+        Start(8, 8);
+        GlobalVars.CurStageData = new StageData { LoadedStageNum = 8, CollectCount = new[] { 0, 5, 0, 9 }, CollectColors = new[] { TBlockColor.None, TBlockColor.Red, TBlockColor.None, TBlockColor.Blue } };
+        UIStageInfo info = PopStageInfo();
+        string shown = Harness.Run("wait 1\nshow");
+        Assert.Contains("WindowTitle : title-difficult", shown);
+        Assert.Equal("btn-play-devil", Child<UIButton>(info, "PlayBtn").normalSprite);
+        Assert.False(Child<Transform>(info, "StarBoard").gameObject.activeSelf);
+        // The two goals are shown side by side whatever their slots.
+        Assert.Contains("TargetItem1 : Item5", shown);
+        Assert.Contains("TargetItem2 : Item3", shown);
+    }
+
+    [Fact]
+    public void D2_BoostersToggleAndOneNotOwnedOpensTheShop()
+    {
+        Start(20, 20);
+        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 3);
+        UIStageInfo info = PopStageInfo();
+        string shown = Harness.Run("click UIStageInfo/Item1Btn\nshow");
+        Assert.Equal(PurchasedItem.ItemPreGame_PlusStep, GlobalVars.StartStageItem[0]);
+        Assert.Contains("State1 : CheckSelect", shown);
+        Assert.DoesNotContain("Item1Cost", shown);
+        Harness.Run("click UIStageInfo/Item1Btn");
+        Assert.Equal(PurchasedItem.None, GlobalVars.StartStageItem[0]);
+        Harness.Run("click UIStageInfo/Item3Btn");
+        Assert.Equal(PurchasedItem.ItemPreGame_AddBomb, GlobalVars.StartStageItem[2]);
+        Assert.Equal(PurchasedItem.ItemPreGame_AddBomb, GlobalVars.UsingItem);
+        Assert.Equal("UIPreGame", PaymentManager.GetInstance().CartType);
+        Assert.Same(UIWindowManager.Singleton.GetUIWindow<UIGetItem>(), LoginState.Instance.GetPopUpWindow());
+        Assert.True(info.Visible);
+    }
+
+    [Fact]
+    public void D2_LockedBoosterIsRefused()
+    {
+        Start(9, 9);
+        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_AddEatColor, 2);
+        PopStageInfo();
+        Harness.Run("click UIStageInfo/Item2Btn");
+        Assert.Equal(PurchasedItem.None, GlobalVars.StartStageItem[1]);
+    }
+
+    [Fact]
+    public void D3_GiftVideoCountsDownThenGrantsAFreeBooster()
+    {
+        Start(45, 45);
+        LocalUser.Current.LastWatchGiftTick = DateTime.Now.Ticks - 100 * TimeSpan.TicksPerSecond;
+        UIStageInfo info = PopStageInfo();
+        string shown = Harness.Run("wait 0.1\nshow");
+        Assert.Contains("GiftCountDown = 01:20", shown);
+        Assert.False(Child<Transform>(info, "AdBtn").gameObject.activeSelf);
+        LoginState.Instance.ClosePopUpWindow();
+        LocalUser.Current.LastWatchGiftTick = DateTime.Now.Ticks - 200 * TimeSpan.TicksPerSecond;
+        LoginState.Instance.PopUpWindow(info);
+        Assert.True(Child<Transform>(info, "AdBtn").gameObject.activeSelf);
+        Harness.Run("click UIStageInfo/AdBtn\nwait 0.1");
+        Assert.Contains("Message = You got a free ", Harness.Run("show"));
+        Assert.Equal(PurchasedItem.None, GlobalVars.FreeStartStageItem);
+        Harness.Run("click UIMessageBox/OkBtn");
+        PurchasedItem free = GlobalVars.FreeStartStageItem;
+        Assert.NotEqual(PurchasedItem.None, free);
+        int slot = free - PurchasedItem.ItemPreGame_PlusStep;
+        Assert.Equal("CheckSelectFree", Child<UISprite>(info, "State" + (slot + 1)).spriteName);
+        Assert.Equal(14f, LocalUser.Current.PayScore);
+        Assert.Contains("video freeItem", LandeTroADS.Instance.Shown);
+    }
+
+    [Fact]
+    public void D4_PlaySpendsAHeartAndEntersTheLevel()
+    {
+        Start(2, 3);
+        UIStageInfo info = PopStageInfo();
+        Harness.Run("click UIStageInfo/PlayBtn\nclick UIStageInfo/PlayBtn");
+        Assert.Equal(4, HeartManager.HeartCount);
+        Assert.True(UIWindowManager.Singleton.IsVisible<UILoading>());
+        Assert.Equal(TAppFlow.GameMode_Normal, GlobalVars.CurAppFlow);
+        Assert.Equal(1, LocalUser.Current.GameStatistics.GetStageStatistics().PlayCount);
+        Harness.Run("wait 0.5");
+        Assert.Equal(StateEnum.Game, BaseApplication.BaseSingleton.CurStateEnum);
+        Assert.True(GlobalVars.IsLoading);
+    }
+
+    [Fact]
+    public void D4_CloseDropsTheChosenBoostersButKeepsTheFreeOne()
+    {
+        Start(20, 20);
+        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 3);
+        GlobalVars.FreeStartStageItem = PurchasedItem.ItemPreGame_AddBomb;
+        UIStageInfo info = PopStageInfo();
+        Assert.Equal("CheckSelectFree", Child<UISprite>(info, "State3").spriteName);
+        Harness.Run("click UIStageInfo/Item1Btn\nclick UIStageInfo/CloseBtn");
+        Assert.False(info.Visible);
+        Assert.Equal(PurchasedItem.None, GlobalVars.StartStageItem[0]);
+        Assert.Equal(PurchasedItem.ItemPreGame_AddBomb, GlobalVars.FreeStartStageItem);
+        Assert.Equal(5, HeartManager.HeartCount);
+    }
+
+    [Fact]
+    public void D4_InALevelPlayRestartsAndCloseGoesToTheMap()
+    {
+        LevelState state = EnterLevel(1);
+        GlobalVars.CurAppFlow = TAppFlow.GameMode_Normal;
+        UIStageInfo info = UIWindowManager.Singleton.GetUIWindow<UIStageInfo>();
+        state.PopUpWindow(info);
+        Harness.Run("click UIStageInfo/PlayBtn");
+        Assert.False(info.Visible);
+        Assert.Equal(TGameFlow.EGameState_Playing, GameLogic.Singleton.GetGameFlow());
+        state.PopUpWindow(info);
+        Harness.Run("click UIStageInfo/CloseBtn");
+        Assert.Equal("Map", state.Popped);
+    }
+
+    [Fact]
+    public void D5_BottomPanelAndChasingTipFollowTheProgress()
+    {
+        Start(35, 35);
+        CloudLoginManager.Instance.CurrLoginState = KiiLoginState.LoginSuccess;
+        CloudLoginManager.Instance.CurrentUser = new CloudUserData();
+        CloudLoginManager.Instance.CurrentUser.Friends.Add(new CloudFriendData { DisplayName = "Ann", Scores = new int[100] });
+        CloudLoginManager.Instance.CurrentUser.Friends[0].Scores[34] = 5000;
+        LocalUser.Current.StageScores = new int[100];
+        LocalUser.Current.StageScores[34] = 1200;
+        TimeStageManager.Instance.Active = true;
+        DB.SetInt(ChasingManager.Key_State, (int)ChasingManager.ChasingState.GetBox);
+        DB.SetInt(ChasingManager.Key_Key_Stage, 38);
+        DB.SetLong(ChasingManager.Key_Key_Time, DateTime.Now.Ticks);
+        UIStageInfo info = PopStageInfo();
+        Assert.True(UIWindowManager.Singleton.IsVisible<UITimeStage>());
+        string shown = Harness.Run("show");
+        Assert.Contains("LabelStageCount = 3", shown);
+        LoginState.Instance.ClosePopUpWindow();
+        Assert.False(UIWindowManager.Singleton.IsVisible<UITimeStage>());
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIChasingTip>());
+        TimeStageManager.Instance.Active = false;
+        ChasingManager.Instance.State = ChasingManager.ChasingState.StartChasing;
+        LoginState.Instance.PopUpWindow(info);
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIRankBottom>());
+        shown = Harness.Run("show");
+        Assert.Contains("Name1 = Ann", shown);
+        Assert.Contains("Score2 = 1200", shown);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIChasingTip>());
+        LoginState.Instance.ClosePopUpWindow();
+        CloudLoginManager.Instance.CurrLoginState = KiiLoginState.OffLine;
+        LoginState.Instance.PopUpWindow(info);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIRankBottom>());
+    }
+
+    [Fact]
+    public void D5_EarlyStagesShowTheGiftGuideUntilItIsSkipped()
+    {
+        Start(3, 3);
+        CloudLoginManager.Instance.CurrLoginState = KiiLoginState.LoginSuccess;
+        CloudLoginManager.Instance.CurrentUser = new CloudUserData();
+        UIStageInfo info = PopStageInfo();
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIGiftGuide>());
+        LoginState.Instance.ClosePopUpWindow();
+        DB.SetInt("JumpGiftGuide", 1);
+        LoginState.Instance.PopUpWindow(info);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIGiftGuide>());
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIRankBottom>());
     }
 
     [Fact]
@@ -165,6 +382,23 @@ public class StageTests
         }
         Assert.Equal("No.4", rank.text);
         Assert.Equal(450f, runner.localPosition.x);
+    }
+
+    [Fact]
+    public void D10_ARaceStartedAfterAFailedOneRuns()
+    {
+        Start(40, 40);
+        UIPassOthers window = UIWindowManager.Singleton.GetUIWindow<UIPassOthers>();
+        window.ShowWindow();
+        ChallengeManager.CurrChallengeProgress = 3;
+        window.ChangeRunState(RunState.FailedRunning);
+        // The runner reaches its fail mark after 2.3 s, and the fail ends 2 s later.
+        Harness.Run("wait 4.5");
+        Assert.Equal(0f, UIPassOthers.SceneMoveSpeed);
+        Assert.Equal("4", window.mUIObject.transform.Find("Flag/StageNumLabel").GetComponent<UILabel>().text);
+        window.ChangeRunState(RunState.Passing);
+        Harness.Run("wait 1.1");
+        Assert.Equal(2f, UIPassOthers.SceneMoveSpeed);
     }
 
     [Fact]

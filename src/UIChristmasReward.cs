@@ -1,0 +1,6 @@
+/// <summary>
+/// The Christmas activity's reward.
+/// </summary>
+public class UIChristmasReward : UIWindow
+{
+}

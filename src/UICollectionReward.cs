@@ -1,0 +1,6 @@
+/// <summary>
+/// The collection's reward.
+/// </summary>
+public class UICollectionReward : UIWindow
+{
+}

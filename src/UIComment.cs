@@ -1,0 +1,6 @@
+/// <summary>
+/// The players' comments on a level.
+/// </summary>
+public class UIComment : UIWindow
+{
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The daily reward.
+/// </summary>
+public class UIDailyRewards : UIWindow
+{
+
+    public override void OnCreate()
+    {
+        AddChildComponentMouseClick("CloseBtn", () => mCurGameState.ClosePopUpWindow());
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The devil reward offered on a lost hard stage.
+/// </summary>
+public class UIDevilRewards : UIWindow
+{
+}

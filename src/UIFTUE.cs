@@ -1,0 +1,6 @@
+/// <summary>
+/// The first tutorial over a level.
+/// </summary>
+public class UIFTUE : UIWindow
+{
+}

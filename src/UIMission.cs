@@ -1,0 +1,6 @@
+/// <summary>
+/// The missions.
+/// </summary>
+public class UIMission : UIWindow
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The pets.
+/// </summary>
+public class UIPetList : UIWindow
+{
+}

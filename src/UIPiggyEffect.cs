@@ -1,0 +1,6 @@
+/// <summary>
+/// The piggy's fill effect after a level.
+/// </summary>
+public class UIPiggyEffect : UIWindow
+{
+}

@@ -1,0 +1,51 @@
+/// <summary>
+/// The lost-level window: retry opens the stage's info again, close goes back to the map. With
+/// SetShowReduceHeart it tells that a heart was lost.
+/// </summary>
+public class UIRetry : UIWindow
+{
+    private bool m_bShowReduceHeart;
+
+    public override void OnCreate()
+    {
+        AddChildComponentMouseClick("RetryBtn", OnRetry);
+        AddChildComponentMouseClick("CloseBtn", OnClose);
+    }
+
+    public void SetShowReduceHeart()
+    {
+        m_bShowReduceHeart = true;
+    }
+
+    public override void OnShow()
+    {
+        GetChildComponent<UILabel>("Stage").text = GlobalVars.CurStageNum.ToString();
+        GetChildComponent<UnityEngine.Transform>("ReduceHeart").gameObject.SetActive(m_bShowReduceHeart);
+        m_bShowReduceHeart = false;
+    }
+
+    /// <summary>
+    /// The buttons turned off while the gift guide was over this window work again.
+    /// </summary>
+    public void ActivieButtons()
+    {
+        EnableColliders(true);
+    }
+
+    public void ShowEffect()
+    {
+        GetChildComponent<UnityEngine.Transform>("Effect").gameObject.SetActive(true);
+    }
+
+    private void OnRetry()
+    {
+        GameState.Instance.ClosePopUpWindow();
+        GameState.Instance.PopUpStageInfo();
+    }
+
+    private void OnClose()
+    {
+        GameState.Instance.ClosePopUpWindow();
+        GlobalVars.GotoMap();
+    }
+}

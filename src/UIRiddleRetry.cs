@@ -1,0 +1,6 @@
+/// <summary>
+/// The riddle's retry.
+/// </summary>
+public class UIRiddleRetry : UIWindow
+{
+}

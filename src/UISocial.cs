@@ -1,0 +1,6 @@
+/// <summary>
+/// The social screen.
+/// </summary>
+public class UISocial : UIWindow
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The social login's connect window.
+/// </summary>
+public class UISocialLoginConnect : UIWindow
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The story text between areas.
+/// </summary>
+public class UIStory : UIWindow
+{
+}

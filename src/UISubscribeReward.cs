@@ -1,0 +1,6 @@
+/// <summary>
+/// The subscription's reward.
+/// </summary>
+public class UISubscribeReward : UIWindow
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The notice of an item unlocked.
+/// </summary>
+public class UIUnlockItem : UIWindow
+{
+}

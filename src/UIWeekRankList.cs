@@ -1,0 +1,6 @@
+/// <summary>
+/// The week's ranking.
+/// </summary>
+public class UIWeekRankList : UIWindow
+{
+}

@@ -1,0 +1,242 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// The whole program, started as play/ starts it: Match3Application allows one instance a process,
+// so each run is a new process of Play.dll with its own data folder and the commands on stdin.
+public class StartTests
+{
+    static string NewData()
+    {
+        return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "match3-start", Guid.NewGuid().ToString("N"))).FullName;
+    }
+
+    static string Play(string data, string commands)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        info.Environment["MATCH3_DATA"] = data;
+        using (Process process = Process.Start(info))
+        {
+            Task<string> error = process.StandardError.ReadToEndAsync();
+            process.StandardInput.Write(commands.Replace(";", "\n"));
+            process.StandardInput.Close();
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output + error.Result;
+        }
+    }
+
+    static JObject Prefs(string data)
+    {
+        return JObject.Parse(File.ReadAllText(Path.Combine(data, "prefs.json")));
+    }
+
+    // Saved values written as the game writes them (encoded fields too), before a start.
+    static void Save(string data, Action write)
+    {
+        Engine.DataFolder = data;
+        Engine.Reset();
+        DB.InitEncryptionField(new[] { "StageAvailableCount", "FinishedStageCount" });
+        write();
+        DB.Save();
+        DB.InitEncryptionField(new string[0]);
+    }
+
+    [Fact]
+    public void A1_StartLeadsToMapAndTopBar()
+    {
+        string output = Play(NewData(), "wait 2;show");
+        Assert.Contains("[UIHud]", output);
+        Assert.Contains("Hearts = 5", output);
+        Assert.Contains("Stage1 = 1", output);
+    }
+
+    [Fact]
+    public void A2_NewClientVersionKeepsProgressAndDropsDownloadedConfig()
+    {
+        string data = NewData();
+        Play(data, "wait 1");
+        Assert.Equal(1, (int)Prefs(data)["UsePush"]);
+        Save(data, () =>
+        {
+            DB.SetInt("ClientVersion", 29);
+            DB.SetString("DownloadedConfigContent", "x = 1");
+            DB.SetInt("StageAvailableCount", 3);
+        });
+        string output = Play(data, "wait 1;click UILogin/StartBtn;show");
+        JObject prefs = Prefs(data);
+        Assert.Equal(29, (int)prefs["LastClientVersion"]);
+        Assert.Equal(30, (int)prefs["ClientVersion"]);
+        Assert.Null(prefs["DownloadedConfigContent"]);
+        Assert.Contains("Stage3 = 3", output);
+    }
+
+    [Fact]
+    public void A3_ThirdDayInARowIsReported()
+    {
+        string data = NewData();
+        Save(data, () =>
+        {
+            DB.SetInt("LastLoginDay", DateTime.Now.DayOfYear - 1);
+            DB.SetInt("ContinuousLoginCount", 2);
+            DB.SetInt("OpenGameCount", 4);
+        });
+        string output = Play(data, "wait 1");
+        Assert.Contains("FB event: Login3days", output);
+        Assert.Equal(5, (int)Prefs(data)["OpenGameCount"]);
+        Assert.Equal(0, (int)Prefs(data)["LoginCountToday"]);
+    }
+
+    [Fact]
+    public void A4_PauseSavesStatisticsAndPausesAudio()
+    {
+        string data = NewData();
+        string output = Play(data, "wait 1;pause;resume");
+        Assert.Contains("App Paused = True", output);
+        Assert.Contains("DontUseGoldWhenNoHeart", (string)Prefs(data)["GameStatistics"]);
+    }
+
+    [Fact]
+    public void A6_BackOnTheMapOffersToQuit()
+    {
+        string output = Play(NewData(), "wait 1;back;show;click UIQuitConfirm/CancelBtn;show");
+        int confirm = output.IndexOf("[UIQuitConfirm]");
+        Assert.True(confirm > 0);
+        Assert.DoesNotContain("[UIQuitConfirm]", output.Substring(confirm + 1));
+    }
+
+    [Fact]
+    public void A5_PopUpOnTheMapSetsTopBarAndBlurUntilClosed()
+    {
+        string output = Play(NewData(), "wait 1;click MainBtn;click SettingBtn;show;back;show");
+        // Each show ends with the map.
+        string[] shows = output.Split("[Map]");
+        Assert.Contains("[UISetting]", shows[0]);
+        Assert.Contains("[ColorMaskSprite]", shows[0]);
+        Assert.DoesNotContain("Coins =", shows[0]);
+        Assert.DoesNotContain("[ColorMaskSprite]", shows[1]);
+        Assert.Contains("Coins = 0", shows[1]);
+    }
+
+    [Fact]
+    public void A7_ChallengeListLoadsTheRankingFromTheServer()
+    {
+        string data = NewData();
+        File.WriteAllText(Path.Combine(data, "kii-seed.json"), "{\"Buckets\":{\"ChallengeRank\":[{\"Id\":\"a\",\"Fields\":{\"user\":\"bob\",\"score\":120}}]}}");
+        string output = Play(data, "wait 1;click MainBtn;click ChallengeBtn;wait 1;show");
+        Assert.Contains("[UIChallengeList]", output);
+        Assert.Contains("List/Rank1 = 1. bob 120", output);
+    }
+
+    [Fact]
+    public void A8_StoreOpensWithTheCoins()
+    {
+        string output = Play(NewData(), "wait 1;click MainBtn;click StoreBtn;show");
+        Assert.Contains("[UIStore]", output);
+        Assert.Contains("Coins = 0", output);
+        Assert.DoesNotContain("Hearts =", output);
+    }
+
+    [Fact]
+    public void A9_PlayerTypeIsReportedFromPlayTimePerDay()
+    {
+        string data = NewData();
+        Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 25);
+            DB.SetString("StartDate", Convert.ToString(DateTime.Now.AddDays(-2.5)));
+            DB.SetFloat("PlayTime", 2 * 90 * 60);
+        });
+        string output = Play(data, "wait 1");
+        Assert.Contains("GA design: UserLogin:80Mins User", output);
+        Assert.Contains("GA design: Challenge:NoChallengeYesterday:80Mins User", output);
+    }
+
+    [Fact]
+    public void H1_ThaiLabelsAreRestyled()
+    {
+        Engine.Reset();
+        GameEnviroment.Instance.CurLanguage = LanguageName.Thailand;
+        GameObject obj = new GameObject("Title");
+        UILabel label = obj.AddComponent<UILabel>();
+        obj.AddComponent<LabelFont3Localize>();
+        obj.AddComponent<LabelFont5Localize>();
+        Engine.Step();
+        GameEnviroment.Instance.CurLanguage = LanguageName.English;
+        Assert.Equal(42, label.fontSize);
+        Assert.Equal(12, label.spacingY);
+        Assert.Equal(-8f, obj.transform.localPosition.y);
+    }
+
+    [Fact]
+    public void H2_SkinSlotTwoIsFishCrushNotCookieBlast()
+    {
+        Engine.Reset();
+        GameEnviroment.Instance.CurSkin = SkinName.CookieBlast;
+        GameObject obj = new GameObject("Logo");
+        SkinOffset offset = obj.AddComponent<SkinOffset>();
+        Engine.Step();
+        offset.xOffSet[2] = 50;
+        obj.SetActive(false);
+        obj.SetActive(true);
+        GameEnviroment.Instance.CurSkin = SkinName.JellyJam;
+        Assert.Equal("FishCrush", offset.SkinsName[2]);
+        Assert.Equal(0f, obj.transform.localPosition.x);
+    }
+
+    const string EnterStage1 = "wait 1;click Map/Stage1;click UIStageInfo/PlayBtn;wait 2;";
+
+    [Fact]
+    public void B1_PlayEntersTheLevel()
+    {
+        string output = Play(NewData(), EnterStage1 + "show");
+        Assert.Contains("[UIGameHead]", output);
+        Assert.Contains("Steps = 20", output);
+        Assert.DoesNotContain("[UIStageInfo]", output);
+        Assert.DoesNotContain("[Map]", output);
+    }
+
+    [Fact]
+    public void B5_QuitWithoutAMoveGoesToTheMapAndGivesTheHeartBack()
+    {
+        string data = NewData();
+        string output = Play(data, EnterStage1 + "back;wait 1;show");
+        Assert.Contains("Stage1 = 1", output.Substring(output.LastIndexOf("[UIHud]")));
+        Assert.Equal(5, (int)Prefs(data)["HeartCount"]);
+    }
+
+    [Fact]
+    public void B6_PopUpPausesTheLevelUntilClosed()
+    {
+        string output = Play(NewData(), EnterStage1 + "click MainBtn;click StoreBtn;drag Cell_4_3 Cell_5_3;wait 1;back;drag Cell_4_3 Cell_5_3;wait 2;show");
+        Assert.Contains("Steps = 19", output);
+        Assert.DoesNotContain("[UIStore]", output);
+    }
+
+    [Fact]
+    public void B7_BackAfterAMoveAsksToQuit()
+    {
+        string output = Play(NewData(), EnterStage1 + "drag Cell_4_3 Cell_5_3;wait 2;back;show");
+        Assert.Contains("[UIQuitGame]", output);
+    }
+
+    [Fact]
+    public void B8_GivingUpLeadsBackToTheMapWithItsPopUp()
+    {
+        string output = Play(NewData(), EnterStage1 + "drag Cell_4_3 Cell_5_3;wait 2;back;click UIQuitGame/QuitBtn;wait 3;click UIRetry/CloseBtn;wait 1;show");
+        Assert.Contains("GA design: QuitBySelf:CookyLevel001", output);
+        string map = output.Substring(output.LastIndexOf("[UIHud]"));
+        Assert.Contains("Stage1 = 1", map);
+        Assert.True(map.Contains("[UIDailyRewards]") || map.Contains("[UIActivityDraw]"));
+    }
+}
