@@ -5,15 +5,22 @@ namespace kii
     /// </summary>
     public class CloudInitializing
     {
-        public static CloudInitializing Instance { get; private set; }
+        private static CloudInitializing m_instance;
+
+        public static CloudInitializing Instance
+        {
+            get
+            {
+                if (m_instance == null)
+                {
+                    m_instance = new CloudInitializing();
+                }
+                return m_instance;
+            }
+        }
 
         public CloudServerType ServerType = CloudServerType.LandeTro;
-        public string Token;
-
-        public CloudInitializing()
-        {
-            Instance = this;
-            Token = DB.GetString("kiitoken");
-        }
+        // The session token saved by the last login.
+        public string Token = DB.GetString("kiitoken");
     }
 }

@@ -110,6 +110,14 @@ public static class HeartManager
         DB.SetLong(Key_Free_Heart_End, end.AddMinutes(minutes).Ticks);
     }
 
+    /// <summary>
+    /// A stage can be played with a heart held or in a free-heart period.
+    /// </summary>
+    public static bool CanUseHeart()
+    {
+        return HeartCount > 0 || new DateTime(DB.GetLong(Key_Free_Heart_End, 0)) > GlobalVars.TimeNow;
+    }
+
     public static void AddHeart(int count)
     {
         HeartCount += count;

@@ -35,6 +35,13 @@ public class HudManager
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/PiggyBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIPiggyBreak>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/GiftBagBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIGiftBag>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/FacebookBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIFacebookPop>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/SocialBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIFacebookConnect>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/FriendsBtn", () =>
+        {
+            SetExtend(false);
+            UIWindowManager.Singleton.GetUIWindow<UIAddFriend>().ShowFriendUI();
+        });
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/ChasingBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIChasingInfo>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/AreaBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIBlockerSelector>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/AdsCoinsBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIAdsGetCoins>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/FestivalBtn", () =>

@@ -23,17 +23,13 @@ public static class Initor
     }
 
     /// <summary>
-    /// The map and the tutorials are made on the first entry to the map.
+    /// The map is made on the first entry to it.
     /// </summary>
     public static void CheckMapInit()
     {
         if (MapController.Instance == null)
         {
             new MapController();
-        }
-        if (FtueManager.Instance == null)
-        {
-            new FtueManager();
         }
     }
 }

@@ -185,4 +185,38 @@ public class MapController
             LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIBlocker>());
         }
     }
+
+    /// <summary>
+    /// The chase's box appears on the map at the player's next stage (played once, see
+    /// ChasingManager.showBoxCreate).
+    /// </summary>
+    public void PlayChasingBox()
+    {
+        PlayChasingMark("ChasingBox", LocalUser.Current.StageAvailableCount);
+    }
+
+    /// <summary>
+    /// The chase's key appears on the map at the stage that holds it.
+    /// </summary>
+    public void PlayChasingKey()
+    {
+        PlayChasingMark("ChasingKey", ChasingManager.Instance.GetKeyStageId());
+    }
+
+    // The mark grows in on the shown map, labelled with its stage.
+    private void PlayChasingMark(string name, int stage)
+    {
+        if (m_map == null)
+        {
+            return;
+        }
+        UnityEngine.GameObject mark = new UnityEngine.GameObject(name);
+        mark.transform.parent = m_map.transform;
+        mark.AddComponent<UILabel>().text = stage.ToString();
+        mark.AddComponent<UISprite>().spriteName = name;
+        TweenScale grow = mark.AddComponent<TweenScale>();
+        grow.from = UnityEngine.Vector3.zero;
+        grow.duration = 0.5f;
+        grow.ResetToBeginning();
+    }
 }

@@ -8,12 +8,13 @@ public class UILogin : UIWindow
 {
     public override void OnCreate()
     {
+        GetChildComponent<UILabel>("StartBtn").text = Localization.Get("StartGame");
         AddChildComponentMouseClick("StartBtn", () => EnterGame(null));
     }
 
     /// <summary>
-    /// The top bar and the colour mask are made, the flow becomes the map and the map state sets
-    /// the map up.
+    /// The top bar, the colour mask and the tutorials are made, the flow becomes the map and the
+    /// map state sets the map up.
     /// </summary>
     public static void EnterGame(Action onEntered)
     {
@@ -24,6 +25,7 @@ public class UILogin : UIWindow
         }
         Match3Application.Singleton.EnterLoading();
         new HudManager();
+        new FtueManager();
         GlobalVars.CurAppFlow = TAppFlow.Map;
         BaseApplication.BaseSingleton.mCurGameState.DoInitState();
         if (GlobalVars.UseMusic)

@@ -229,4 +229,30 @@ public class FestivalTests
         Assert.Equal(expected, ChasingManager.Instance.State);
         Assert.Equal((int)expected, DB.GetInt(ChasingManager.Key_State));
     }
+
+    [Fact]
+    public void G3_ChasingInfoGoesToTheNextStageAndCloseShowsTheNewKey()
+    {
+        StartWithStage(42);
+        SetChase(ChasingManager.ChasingState.GetBox, 45, 1);
+        MakeManagers();
+        HeartManager.ReadHeart();
+        new CapsConfig();
+        new MapController();
+        MapController.Instance.Show();
+        MapController.Instance.CurrentMapIndex = 0;
+        UIChasingInfo info = UIWindowManager.Singleton.GetUIWindow<UIChasingInfo>();
+        LoginState.Instance.PopUpWindow(info);
+        Assert.True(Part<Transform>("UIChasingInfo/IconChasing").gameObject.activeSelf);
+        Assert.False(Part<Transform>("UIChasingInfo/IconNormal").gameObject.activeSelf);
+        Harness.Run("click UIChasingInfo/ButtonChasing");
+        Assert.Equal(42, GlobalVars.CurStageNum);
+        Assert.Equal(2, MapController.Instance.CurrentMapIndex);
+
+        ChasingManager.Instance.showKeyCreate = true;
+        Harness.Run("click UIChasingInfo/ButtonClose\nwait 1");
+        Assert.False(info.Visible);
+        Assert.False(ChasingManager.Instance.showKeyCreate);
+        Assert.Equal("45", Label("Map/ChasingKey"));
+    }
 }

@@ -12,6 +12,9 @@ public static class Harness
     public static void Start()
     {
         Engine.DataFolder = Path.Combine(Path.GetTempPath(), "match3-tests", Guid.NewGuid().ToString("N"));
+        LocalUser.Current = new LocalUser();
+        // Delayed calls left by an earlier test's world do not run in this one.
+        ((System.Collections.IList)typeof(Timer).GetField("m_delayFuncs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
         Host.Start(typeof(TestApplication));
     }
 

@@ -138,6 +138,47 @@ public class SocialTests
     }
 
     [Fact]
+    public void F2_RecommendedFriendsAreAskedAndAnIdIsAdded()
+    {
+        Start(false);
+        SeedUser("ann", 10050, 3);
+        SeedUser("bob", 10060, 40);
+        CloudLoginManager.Instance.AutoLogin();
+        UIWindowManager.Singleton.GetUIWindow<UIAddFriend>().ShowAddFriendUI();
+        Engine.Step();
+        string shown = Harness.Run("show");
+        Assert.Contains("MessageItem/UserName = ann", shown);
+        Assert.Contains("MessageItem(Clone)/StageNum = 40", shown);
+        Harness.Run("click MessageItem/HeartBtn");
+        Assert.False(GameObject.Find("MessageItem").transform.Find("HeartBtn").gameObject.activeSelf);
+
+        Harness.Run("click UIAddFriend/TabBtn2\ntype NumberIdTxt 9999\nclick UIAddFriend/AddBtn");
+        Assert.Contains("= Please enter a valid player id.", Harness.Run("show"));
+        Harness.Run("wait 2.1\ntype NumberIdTxt 10060\nclick UIAddFriend/AddBtn");
+        Assert.Contains("= Sending the friend request...", Harness.Run("show"));
+        Assert.Contains("= Friend request sent!", Harness.Run("wait 2.1\nshow"));
+        string me = DB.GetString("CloudUserId");
+        Assert.Equal(new[] { "ann", "bob" }, KiiStore.Open().Bucket("GameMessage").Query(m => m.Get<string>("SenderId") == me)
+            .Select(m => KiiStore.Open().QueryUsers(u => u.Id == m.Get<string>("ReceiverId")).Single().UserName));
+    }
+
+    [Fact]
+    public void F2_OneKeyAsksEveryRecommendedPlayer()
+    {
+        Start(false);
+        SeedUser("ann", 10050, 3);
+        SeedUser("bob", 10060, 40);
+        CloudLoginManager.Instance.AutoLogin();
+        // The class is internal to the game: it is opened by its name.
+        UIWindow recommend = (UIWindow)typeof(UIWindowManager).GetMethod("GetUIWindow")
+            .MakeGenericMethod(typeof(UIAddFriend).Assembly.GetType("UIAddFriendRecommend")).Invoke(UIWindowManager.Singleton, null);
+        LoginState.Instance.PopUpWindow(recommend);
+        Harness.Run("click UIAddFriendRecommend/OneKeyBtn");
+        Assert.Equal(2, KiiStore.Open().Bucket("GameMessage").Query().Count);
+        Assert.False(recommend.Visible);
+    }
+
+    [Fact]
     public void F3_LoginUnderAnotherAccountIsConfirmedThenPaid()
     {
         Start();

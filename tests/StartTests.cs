@@ -46,7 +46,7 @@ public class StartTests
     {
         Engine.DataFolder = data;
         Engine.Reset();
-        DB.InitEncryptionField(new[] { "StageAvailableCount", "FinishedStageCount" });
+        DB.InitEncryptionField(new[] { "StageAvailableCount", "FinishedStageCount", "Coins" });
         write();
         DB.Save();
         DB.InitEncryptionField(new string[0]);
@@ -98,12 +98,17 @@ public class StartTests
     }
 
     [Fact]
-    public void A4_PauseSavesStatisticsAndPausesAudio()
+    public void A4_PauseAndQuitWithNoHeartsSaveStatistics()
     {
         string data = NewData();
+        Save(data, () =>
+        {
+            DB.SetInt("HeartCount", 0);
+            DB.SetInt("Coins", 500);
+        });
         string output = Play(data, "wait 1;pause;resume");
         Assert.Contains("App Paused = True", output);
-        Assert.Contains("DontUseGoldWhenNoHeart", (string)Prefs(data)["GameStatistics"]);
+        Assert.Contains("\"DontUseGoldWhenNoHeart\":1", (string)Prefs(data)["GameStatistics"]);
     }
 
     [Fact]
@@ -126,6 +131,18 @@ public class StartTests
         Assert.DoesNotContain("Coins =", shows[0]);
         Assert.DoesNotContain("[ColorMaskSprite]", shows[1]);
         Assert.Contains("Coins = 0", shows[1]);
+    }
+
+    [Fact]
+    public void A5_WindowTutorialRunsOnceAndHoldsTheBackKey()
+    {
+        string data = NewData();
+        string output = Play(data, "wait 1;click MainBtn;click StoreBtn;back;show;click UIFTUENew/NextBtn;show");
+        string[] shows = output.Split("[Map]");
+        Assert.Contains("Text = Buy coins here", shows[0]);
+        Assert.Contains("[UIStore]", shows[0]);
+        Assert.DoesNotContain("[UIFTUENew]", shows[1]);
+        Assert.Contains("FtueStore", (string)Prefs(data)["FtueFinished"]);
     }
 
     [Fact]
