@@ -43,7 +43,8 @@ public static class Host
         Engine.Step();
     }
 
-    // Runs commands until the input ends or says quit; then quits the way the device would.
+    // Runs commands until the input ends or says quit, then quits the way the device would; or until
+    // the game itself quits.
     public static void Run(TextReader input, TextWriter output)
     {
         string line;
@@ -67,6 +68,10 @@ public static class Host
                 output.WriteLine("error: " + e.Message);
             }
             output.Flush();
+            if (Engine.QuitRequested)
+            {
+                return;
+            }
         }
         Engine.Quit();
         output.Flush();

@@ -63,11 +63,11 @@ public class ChristmasActivity : FestivalActivity
 
     public override void Init()
     {
+        // Refilling the shared energy resets the Christmas retries to MaxEnergyCount through
+        // OnAddEnergy and may queue the push window; base.Init may refill already.
+        energy.onAddEneryg += OnAddEnergy;
         base.Init();
 
-        // Refilling the shared energy resets the Christmas retries to MaxEnergyCount through
-        // OnAddEnergy and may queue the push window.
-        energy.onAddEneryg += OnAddEnergy;
         // The saved retry count is kept only while shared energy is left. With none, the count is
         // zeroed in memory and the stored value is left alone.
         if (energy.EnergyCount > 0)

@@ -71,6 +71,8 @@ public class GiftBagManager
         {
             WatchCount++;
             DB.SetLong("GiftAdsWatchTime", GlobalVars.TimeNow.Ticks);
+            // The pop-up shows the new count and takes clicks again.
+            UIWindowManager.Singleton.GetUIWindow<UIGift>().OnShow();
         }, GIFT_ADS_PLACEMENT);
     }
 

@@ -39,7 +39,7 @@ public class HudManager
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/FriendsBtn", () =>
         {
             SetExtend(false);
-            UIWindowManager.Singleton.GetUIWindow<UIAddFriend>().ShowFriendUI();
+            UIWindowManager.Singleton.GetUIWindow<UIAddFriend>().ShowAddFriendUI();
         });
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/ChasingBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIChasingInfo>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/AreaBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIBlockerSelector>()));
@@ -199,8 +199,8 @@ public class HudManager
     }
 
     /// <summary>
-    /// Coins or pet points fly from the object into their item on the bar. Returns the flight's
-    /// time.
+    /// Coins or pet points fly from the object into their item on the bar, as a burst of icons
+    /// homing in on it. A homing flight has no set time, so 0 is returned.
     /// </summary>
     public float PlayFlyEffect(HudFlyEffect effect, Transform from, int count)
     {
@@ -210,8 +210,8 @@ public class HudManager
             return 0f;
         }
         string item = effect == HudFlyEffect.Gold ? "Coins" : "PetPoint";
-        string sprite = effect == HudFlyEffect.Gold ? "BoxGold" : "PetPoint";
-        return FlyEffectManager.Singleton.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, sprite, ScreenPos(from), ScreenPos(m_hud.transform.Find(item)), 0, 0, null);
+        FlyEffectManager.Singleton.PlayFlyEffectWithCount(GlobalVars.cameraUI.GetComponent<Camera>(), from, m_hud.transform.Find(item), count, null, EffectCase.Attractor, EffectSprite.UISingleSpriteOnUI);
+        return 0f;
     }
 
     public float PlayFlyEffect(HudFlyEffect effect, Component from, int count)

@@ -47,6 +47,10 @@ public class MapController
         if (area != CurrentMapIndex || bForce)
         {
             CurrentMapIndex = area;
+            if (m_map != null && m_map.activeSelf)
+            {
+                DrawArea();
+            }
         }
     }
 
@@ -93,11 +97,12 @@ public class MapController
     }
 
     /// <summary>
-    /// The gate on the map becomes the first blocker still closed.
+    /// The gate on the map becomes the first blocker still closed, and the map is redrawn.
     /// </summary>
     public void RefreshPortals()
     {
         GlobalVars.CurBlockerIndex = DB.GetInt("UnlockedBlockers");
+        Show();
     }
 
     // The map's stage buttons ("Map/Stage" + number) and the stage count they were made for.
@@ -106,7 +111,7 @@ public class MapController
 
     /// <summary>
     /// Shows the area of the player's next stage: a button for each open stage of it, with the
-    /// stars won.
+    /// stars won. ChangeMapArea shows another area.
     /// </summary>
     public void Show()
     {
@@ -116,14 +121,20 @@ public class MapController
             m_map.transform.parent = UIWindowManager.Singleton.UIAnchorObject[(int)UIWindowManager.Anchor.Bottom].transform;
         }
         m_map.SetActive(true);
+        m_shownStageCount = LocalUser.Current.StageAvailableCount;
+        ChangeMapArea(GetMapAreaIndex(m_shownStageCount), true);
+    }
+
+    // The open stages of the area shown (CurrentMapIndex).
+    private void DrawArea()
+    {
         for (int i = m_map.transform.childCount - 1; i >= 0; i--)
         {
             UnityEngine.Object.DestroyImmediate(m_map.transform.GetChild(i).gameObject);
         }
-        m_shownStageCount = LocalUser.Current.StageAvailableCount;
-        MoveToStage(m_shownStageCount);
         int first = CurrentMapIndex == 0 ? 1 : CapsConfig.MapAreaEndStageArray[CurrentMapIndex - 1] + 1;
-        for (int stage = first; stage <= m_shownStageCount; stage++)
+        int last = Math.Min(m_shownStageCount, CapsConfig.MapAreaEndStageArray[CurrentMapIndex]);
+        for (int stage = first; stage <= last; stage++)
         {
             // A closed blocker before the stage stands in its place, and the stages behind it
             // wait.

@@ -1081,6 +1081,7 @@ public class Match3Application : BaseApplication
         }
         AudioController.Instance.DisableAudio = !GlobalVars.UseSFX;
         AudioController.Instance.musicEnabled = GlobalVars.UseMusic;
+        GlobalVars.UseGDPR = DB.GetInt("UseGDPR", 1) == 1;
 
         if (!DB.HasKey("UseLevelCommmet"))
         {

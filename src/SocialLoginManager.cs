@@ -4,7 +4,7 @@ using Facebook.Unity;
 
 /// <summary>
 /// Social (Facebook) sign-in. A login under another account than the one saved asks first
-/// whether to switch; a successful login pays the pending GlobalVars.GiveFacebookGold.
+/// whether to switch; a successful login pays the pending GlobalVars.GiveFacebookGold, once.
 /// </summary>
 public class SocialLoginManager
 {
@@ -49,11 +49,13 @@ public class SocialLoginManager
     private void OnLogined(string userId, Action onSuccess)
     {
         DB.SetString("SocialUserId", userId);
-        if (GlobalVars.GiveFacebookGold > 0)
+        // The gold is given once ("HasGiveFacebookGold").
+        if (GlobalVars.GiveFacebookGold > 0 && DB.GetInt("HasGiveFacebookGold") == 0)
         {
             LocalUser.Current.Coins += GlobalVars.GiveFacebookGold;
-            GlobalVars.GiveFacebookGold = 0;
+            DB.SetInt("HasGiveFacebookGold", 1);
         }
+        GlobalVars.GiveFacebookGold = 0;
         if (onSuccess != null)
         {
             onSuccess();

@@ -29,11 +29,25 @@ public class UIGameEnd : UIWindow
     /// </summary>
     private void OnNext()
     {
+        if (FestivalManager.Instance.isFestivalMode)
+        {
+            // A festival stage counts for the activity, and its map shows again. The level engine
+            // keeps no score, so a win is one star.
+            FestivalActivity activity = FestivalManager.Instance.CurrentActivity;
+            int stage = FestivalManager.Instance.GetCurrentStageId();
+            activity.SetStageStars(stage - 1, System.Math.Max(activity.GetStageStars(stage - 1), 1));
+            activity.FinishedStageId = System.Math.Max(activity.FinishedStageId, stage);
+            GameState.Instance.ClosePopUpWindow();
+            GlobalVars.GotoMap();
+            FestivalManager.Instance.ShowFestivalMap();
+            return;
+        }
         LocalUser user = LocalUser.Current;
         if (GlobalVars.CurStageNum > user.FinishedStageCount)
         {
             user.FinishedStageCount = GlobalVars.CurStageNum;
             DB.SetInt("FinishedStageCount", user.FinishedStageCount);
+            UIWindowManager.Singleton.GetUIWindow<UIGiftGuide>().SetGiftGuidProgress();
         }
         if (GlobalVars.CurStageNum == user.StageAvailableCount && user.StageAvailableCount < CapsConfig.TotalStageCount)
         {

@@ -22,6 +22,11 @@ public class UIRetry : UIWindow
         GetChildComponent<UILabel>("Stage").text = GlobalVars.CurStageNum.ToString();
         GetChildComponent<UnityEngine.Transform>("ReduceHeart").gameObject.SetActive(m_bShowReduceHeart);
         m_bShowReduceHeart = false;
+        // A festival stage lost costs the activity a retry.
+        if (FestivalManager.Instance.isFestivalMode)
+        {
+            FestivalManager.Instance.CurrentActivity.LevelFail();
+        }
     }
 
     /// <summary>
@@ -47,5 +52,9 @@ public class UIRetry : UIWindow
     {
         GameState.Instance.ClosePopUpWindow();
         GlobalVars.GotoMap();
+        if (FestivalManager.Instance.isFestivalMode)
+        {
+            FestivalManager.Instance.ShowFestivalMap();
+        }
     }
 }

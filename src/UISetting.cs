@@ -300,6 +300,7 @@ public class UISetting : UIWindow
                             LocalUser.Current.StageStars[i] = 0;
                         }
                     }
+                    LocalUser.Current.SumStars();
                     DB.SetIntArray("StageScores", LocalUser.Current.StageScores);
                     DB.SetIntArray("StageStars", LocalUser.Current.StageStars);
                     DB.SetInt("StageAvailableCount", LocalUser.Current.StageAvailableCount);

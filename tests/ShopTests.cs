@@ -209,7 +209,7 @@ public class ShopTests
         Assert.Equal("x3", Label("Item1/ItemNum"));
         Harness.Run("click Item1/ItemBtn");
         Assert.Equal("Gives one heart.", Label("IntroBoard/ItemIntro"));
-        Harness.Run("click UIBaggage/UseBtn");
+        Harness.Run("click IntroBoard/UseBtn");
         Assert.Equal(3, HeartManager.HeartCount);
         Assert.Equal("x2", Label("Item1/ItemNum"));
         Harness.Run("click Item0/ItemBtn\nwait 1.2");

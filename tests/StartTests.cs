@@ -72,12 +72,15 @@ public class StartTests
             DB.SetInt("ClientVersion", 29);
             DB.SetString("DownloadedConfigContent", "x = 1");
             DB.SetInt("StageAvailableCount", 3);
+            DB.SetString("kiitoken", "short");
         });
         string output = Play(data, "wait 1;click UILogin/StartBtn;show");
         JObject prefs = Prefs(data);
         Assert.Equal(29, (int)prefs["LastClientVersion"]);
         Assert.Equal(30, (int)prefs["ClientVersion"]);
         Assert.Null(prefs["DownloadedConfigContent"]);
+        Assert.Equal("short", (string)prefs["savedtoken"]);
+        Assert.Null(prefs["kiitoken"]);
         Assert.Contains("Stage3 = 3", output);
     }
 
@@ -255,5 +258,16 @@ public class StartTests
         string map = output.Substring(output.LastIndexOf("[UIHud]"));
         Assert.Contains("Stage1 = 1", map);
         Assert.True(map.Contains("[UIDailyRewards]") || map.Contains("[UIActivityDraw]"));
+    }
+
+    [Fact]
+    public void MapBlockerStandsBeforeTheNextAreaAndOpensItsWindow()
+    {
+        string data = NewData();
+        Save(data, () => DB.SetInt("StageAvailableCount", 21));
+        string output = Play(data, "wait 1;click UILogin/StartBtn;click Map/Blocker;show");
+        Assert.Contains("Blocker = 21", output);
+        Assert.DoesNotContain("Stage21", output);
+        Assert.Contains("[UIBlocker]", output);
     }
 }
