@@ -6,8 +6,8 @@ using kii;
 
 /// <summary>
 /// The game's data on the server (the kii store): reward codes, game messages and friend
-/// requests, recommended friends, other players' progress, and the server notices, which are
-/// kept on the device with their read flags (DB "ServerNotice").
+/// requests, recommended friends, other players' progress, the push-back rewards and the server
+/// notices, which are kept on the device with their read flags (DB "ServerNotice").
 /// </summary>
 public class CloudStore
 {
@@ -161,7 +161,8 @@ public class CloudStore
     }
 
     /// <summary>
-    /// Adds the server's notices that are new to the device; an unread one is then shown.
+    /// Adds the server's notices that are new to the device; an unread one is then shown, and
+    /// the reward of a push-back notice.
     /// </summary>
     public void RefreshNotice()
     {
@@ -181,6 +182,18 @@ public class CloudStore
         if (LocalNotice.Exists(n => !n.IsRead))
         {
             UIWindowManager.Singleton.GetUIWindow<UIServerNotice>().ShowNotice();
+        }
+        // The push-back notice the game was opened from: the last one sent in the days away
+        // pops with its rewards.
+        int pushDay = DB.GetInt("PushBackDay");
+        DB.DeleteKey("PushBackDay");
+        KiiObject push = KiiStore.Open().Bucket("PushNotice").Query(o => pushDay > 0 && o.Get<int>("AlertDay") <= pushDay)
+            .OrderByDescending(o => o.Get<int>("AlertDay")).FirstOrDefault();
+        if (push != null)
+        {
+            UINoticeAlert alert = UIWindowManager.Singleton.GetUIWindow<UINoticeAlert>();
+            alert.SetPushItem(new NotificationManager.NotificationItem { Content = push.Get<string>("Content"), AlertDay = push.Get<int>("AlertDay"), Rewards = push.Get<GameRewards>("Rewards") });
+            MapPopManager.SetPopWindowInMap(alert, 0);
         }
     }
 

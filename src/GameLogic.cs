@@ -122,7 +122,14 @@ public class GameLogic
             }
             else if (PlayingStageData.StepLimit <= 0)
             {
-                PlayEndGameAnim(false);
+                if (GlobalVars.CurAppFlow == TAppFlow.GameMode_Normal)
+                {
+                    OfferPlayOn();
+                }
+                else
+                {
+                    PlayEndGameAnim(false);
+                }
             }
         }
         else if (m_gameFlow == TGameFlow.EGameState_End && !m_bEndShown && m_gameArea.CurTime >= m_endTime + EndAnimTime)
@@ -201,6 +208,57 @@ public class GameLogic
         m_bWin = false;
         m_bStepMoved = false;
         m_bEndShown = false;
+    }
+
+    /// <summary>
+    /// Out of steps in a normal level, the play-on offer (UIGameEndConfirm) shows with the first goal
+    /// still open: five more steps for coins or for a video. Closing it loses the level.
+    /// </summary>
+    private void OfferPlayOn()
+    {
+        UIGameEndConfirm offer = UIWindowManager.Singleton.GetUIWindow<UIGameEndConfirm>();
+        string videoId = GameEnviroment.Instance.CurSkin == SkinName.JellyJam ? "fiveMoves" : "";
+        offer.SetVideoState(s_lastPlayOnVideoTime, 0, videoId);
+        offer.SetButtonEvent(() =>
+        {
+            ResumeGame();
+            PlayEndGameAnim(false);
+        }, () =>
+        {
+            if (!PaymentManager.GetInstance().ConsumeCoins(UIWindowManager.Singleton.GetUIWindow<UIGameEnd>().CalcItemPrice()))
+            {
+                GameState.Instance.PopUpStoreUI();
+                return;
+            }
+            DB.SetInt("HasPay5MoreStepWithMoney", 1);
+            PlayOn();
+        }, () => GlobalVars.Ads.ShowVideo(() =>
+        {
+            s_lastPlayOnVideoTime = Timer.GetSysTimeSinceStartUp();
+            PlayOn();
+        }, videoId));
+        if (FestivalManager.Instance.isFestivalMode)
+        {
+            offer.ShowFestival();
+        }
+        for (int i = 0; i < PlayingStageData.CollectCount.Length && !FestivalManager.Instance.isFestivalMode; ++i)
+        {
+            if (PlayingStageData.CollectCount[i] > 0 && GetCollectRemain(i) > 0)
+            {
+                offer.ShowNormal(PlayingStageData.CollectColors[i], GetCollectRemain(i));
+                break;
+            }
+        }
+        GameState.Instance.PopUpWindow(offer);
+    }
+
+    // The last play-on video, on the system clock; 0 before the first.
+    private static float s_lastPlayOnVideoTime;
+
+    private void PlayOn()
+    {
+        PlayingStageData.StepLimit += 5;
+        GameState.Instance.ClosePopUpWindow();
     }
 
     public void PauseGame()

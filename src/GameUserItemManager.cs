@@ -147,6 +147,10 @@ public class GameUserItemManager
             DB.SetInt("TimeItem_" + item, GetTimeItemCount(item) - fromTime);
         }
         DB.SetInt("Item_" + item, DB.GetInt("Item_" + item) - (count - fromTime));
+        if (Match3Application.Singleton != null)
+        {
+            Match3Application.Singleton.SubmitUseItemData(item.ToString());
+        }
         return true;
     }
 

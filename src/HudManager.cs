@@ -41,13 +41,28 @@ public class HudManager
             SetExtend(false);
             UIWindowManager.Singleton.GetUIWindow<UIAddFriend>().ShowAddFriendUI();
         });
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/RecommendBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIAddFriendRecommend>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/ChasingBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIChasingInfo>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/AreaBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIBlockerSelector>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/AdsCoinsBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIAdsGetCoins>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/PiggyClearBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIPiggyClear>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/HeartFullBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIHeartFull>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/PayTypeBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIPayType>()));
+        UIToolkits.AddChildComponentMouseClick(menu, "Extend/GiftTimeBtn", () =>
+        {
+            // The timed coin bag runs until the saved "TimeBagExpireDate".
+            UIGiftTime.timeBag = CapsConfig.GiftBags.Find(p => p.Id == 7);
+            PopUp(UIWindowManager.Singleton.GetUIWindow<UIGiftTime>());
+        });
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/FestivalBtn", () =>
         {
             SetExtend(false);
-            FestivalManager.Instance.ShowFestivalMap();
+            // The festival map opens only while its activity is open.
+            FestivalManager.Instance.CurrentActivity.RefreshActive();
+            if (FestivalManager.Instance.CurrentActivity.IsActive)
+            {
+                FestivalManager.Instance.ShowFestivalMap();
+            }
         });
         // The hearts open the heart window, the coins the store.
         UIToolkits.AddChildComponentMouseClick(m_hud.transform, "Hearts", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>()));

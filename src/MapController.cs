@@ -123,6 +123,11 @@ public class MapController
         m_map.SetActive(true);
         m_shownStageCount = LocalUser.Current.StageAvailableCount;
         ChangeMapArea(GetMapAreaIndex(m_shownStageCount), true);
+        // The chase's key got: its reward pops up.
+        if (ChasingManager.Instance.IsActive && ChasingManager.Instance.State == ChasingManager.ChasingState.GetKey)
+        {
+            LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIChasingReward>());
+        }
     }
 
     // The open stages of the area shown (CurrentMapIndex).

@@ -32,8 +32,16 @@ public class NotificationManager
         return (NotificationType)DB.GetInt("PushBackFlag");
     }
 
+    /// <summary>
+    /// A push-back notice leaves the days away ("PushBackDay") for its reward, which
+    /// CloudStore.RefreshNotice pops.
+    /// </summary>
     public void RemovePushBackFlag()
     {
+        if (GetPushType() == NotificationType.PushBack)
+        {
+            DB.SetInt("PushBackDay", (GlobalVars.ServerTime.DayOfYear - LocalUser.Current.LastLoginDay + 365) % 365);
+        }
         DB.DeleteKey("PushBackFlag");
     }
 

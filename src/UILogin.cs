@@ -24,7 +24,7 @@ public class UILogin : UIWindow
             UIWindowManager.Singleton.GetUIWindow<UILogin>().HideWindow();
         }
         Match3Application.Singleton.EnterLoading();
-        new HudManager();
+        new CookyHudManager();
         new FtueManager();
         GlobalVars.CurAppFlow = TAppFlow.Map;
         BaseApplication.BaseSingleton.mCurGameState.DoInitState();

@@ -44,6 +44,12 @@ public class UIRetry : UIWindow
 
     private void OnRetry()
     {
+        // A festival with no retries left goes back to its map, as its Play refuses then.
+        if (FestivalManager.Instance.isFestivalMode && FestivalManager.Instance.GetActivityEnergy() <= 0)
+        {
+            OnClose();
+            return;
+        }
         GameState.Instance.ClosePopUpWindow();
         GameState.Instance.PopUpStageInfo();
     }

@@ -191,6 +191,8 @@ public class SocialTests
         Harness.Run("click UIFacebookSwitchNotice/OKBtn");
         Assert.Equal(coins + 100, LocalUser.Current.Coins);
         Assert.NotEqual("old-account", DB.GetString("SocialUserId"));
+        Harness.Run("click UIFacebookPop/SocialLoginBtn\nwait 0.2");
+        Assert.Equal(coins + 100, LocalUser.Current.Coins);
 
         Pop<UISetting>();
         Harness.Run("click Android/SocialLoginBtn\nclick UISocialLogout/OKBtn");
@@ -229,13 +231,21 @@ public class SocialTests
     [Fact]
     public void F5_PushRewardIsShownAndClaimed()
     {
-        Start();
+        Start(false);
         GameRewards rewards = new GameRewards();
         rewards.Items.Add(new GameRewards.RewardValue { Type = GameRewardType.Gold, Value = 100 });
         rewards.Items.Add(new GameRewards.RewardValue { Type = GameRewardType.PetPoint, Value = 5 });
-        UINoticeAlert alert = UIWindowManager.Singleton.GetUIWindow<UINoticeAlert>();
-        alert.SetPushItem(new NotificationManager.NotificationItem { Content = "Come back!", AlertDay = 3, Rewards = rewards });
-        Pop<UINoticeAlert>();
+        KiiObject push = new KiiObject();
+        push["AlertDay"] = 3;
+        push["Content"] = "Come back!";
+        push["Rewards"] = rewards;
+        KiiStore.Open().Bucket("PushNotice").Save(push);
+        // Opened from the push-back notice after 4 days away.
+        DB.SetInt("PushBackFlag", (int)NotificationManager.NotificationType.PushBack);
+        LocalUser.Current.LastLoginDay = GlobalVars.ServerTime.DayOfYear - 4;
+        NotificationManager.Singleton.RemovePushBackFlag();
+        CloudLoginManager.Instance.AutoLogin();
+        UINoticeAlert alert = Pop<UINoticeAlert>();
         string shown = Harness.Run("show");
         Assert.Contains("= Come back!", shown);
         Assert.Contains("Item1/Num = 100", shown);
@@ -273,14 +283,14 @@ public class SocialTests
         ArchivementManager.Instance.RefreshArchivement();
         Pop<UIArchivement>();
         string shown = Harness.Run("show");
-        Assert.Contains("TabBtn1/Count = 2", shown);
+        Assert.Contains("TabBtn1/Badge/Count = 2", shown);
         Assert.Contains("Item/CollectInfo = Pass 5 stages", shown);
         Assert.Contains("Item/TargetCount = [000000][34ab1e]7[-]/5[-]", shown);
         int coins = LocalUser.Current.Coins;
         shown = Harness.Run("click Item/GetRewardBtn\nshow");
         Assert.Equal(coins + 100, LocalUser.Current.Coins);
         Assert.Equal(1, DB.GetInt("Archivement1"));
-        Assert.Contains("TabBtn1/Count = 1", shown);
+        Assert.Contains("TabBtn1/Badge/Count = 1", shown);
         Assert.Contains("Item/CollectInfo = Collect 15 stars", shown);
     }
 

@@ -168,6 +168,20 @@ public class StartTests
     }
 
     [Fact]
+    public void A9_FirstItemUseIsReportedOnce()
+    {
+        string data = NewData();
+        Save(data, () =>
+        {
+            DB.SetInt("Item_Item_AddOneHeart", 2);
+            DB.SetInt("HeartCount", 1);
+        });
+        string output = Play(data, "wait 1;click MainBtn;click BagBtn;click Item0/ItemBtn;click IntroBoard/UseBtn;click Item0/ItemBtn;click IntroBoard/UseBtn;quit");
+        Assert.Single(output.Split('\n'), line => line.StartsWith("GA design: FirstUseItem:1Stage"));
+        Assert.Equal(2, (int)Prefs(data)["UsedItemCount"]);
+    }
+
+    [Fact]
     public void A9_PlayerTypeIsReportedFromPlayTimePerDay()
     {
         string data = NewData();
