@@ -270,6 +270,8 @@ public class GameArea
         {
             block.Eat(0);
             block.EnableAndPlayAnim(GameUitil.GetEatAnimStr(block.special));
+            // The piece's eat particle and sound, where it stood (AddPartile takes y growing down).
+            FlyEffectManager.Singleton.AddPartile(GameUitil.GetEatEffectStr(block.special), GameUitil.GetEatAudioStr(block.special), (int)GameLogic.GetXPos(block.x), (int)GameLogic.GetYPos(block.x, block.y), block.m_blockTransform.parent);
         }
         return runs.Count > 0;
     }

@@ -76,6 +76,14 @@ public class MapController
         {
             GlobalVars.CurStageNum = stage;
         }
+        // With no heart to spend, the no-hearts window opens for the stage instead.
+        if (!HeartManager.CanUseHeart())
+        {
+            UINoMoreHearts window = UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>();
+            UINoMoreHearts.ClickedStageNumber = GlobalVars.CurStageNum;
+            LoginState.Instance.PopUpWindow(window);
+            return;
+        }
         LoginState.Instance.PopUpStageInfo();
     }
 

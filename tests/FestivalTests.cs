@@ -109,6 +109,18 @@ public class FestivalTests
         Assert.Equal(1, christmas.energy.EnergyCount);
     }
 
+    [Fact]
+    public void EnergyRefilledAtStartRestoresTheRetries()
+    {
+        StartWithStage(25);
+        OpenedDaysAgo("Christmas", 2);
+        DB.SetInt(ChristmasActivity.Key_Energy_Count, 0);
+        DB.SetInt("Key_EnergyChristmas", 0);
+        DB.SetLong("Key_Energy_UsedChristmas", DateTime.Now.AddHours(-25).Ticks);
+        MakeManagers();
+        Assert.Equal(3, FestivalManager.Instance.GetActivityEnergy());
+    }
+
     [Theory]
     [InlineData(0, 25, 2)]   // server switch off
     [InlineData(1, 19, 2)]   // below the open level

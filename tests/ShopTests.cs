@@ -50,7 +50,7 @@ public class ShopTests
     [Fact]
     public void E1_NoMoreHeartsCountsDownAndUsesHeartItems()
     {
-        Start(0, 0);
+        Start(1200, 0);
         DB.SetLong("HeartTime", GlobalVars.TimeUtcNow.AddSeconds(-450).Ticks);
         HeartManager.ReadHeart();
         GameUserItemManager.Instance.AddItem(PurchasedItem.Item_AddOneHeart, 2);
@@ -65,6 +65,17 @@ public class ShopTests
         Harness.Run("click UINoMoreHearts/Heart5Btn");
         Assert.Equal(PurchasedItem.Item_Hearts, GlobalVars.UsingItem);
         Assert.IsType<UIGetItem>(LoginState.Instance.GetPopUpWindow());
+        Harness.Run("click UIGetItem/BuyBtn");
+        Assert.Equal(1, Count(PurchasedItem.Item_Hearts));
+        Assert.Equal(0, LocalUser.Current.Coins);
+    }
+
+    [Fact]
+    public void E1_AStageClickedWithNoHeartOpensTheHeartWindow()
+    {
+        Start(0, 0);
+        new MapController().ClickStage(1);
+        Assert.IsType<UINoMoreHearts>(LoginState.Instance.GetPopUpWindow());
     }
 
     [Fact]
@@ -111,6 +122,8 @@ public class ShopTests
         Assert.Equal(20, LocalUser.Current.PetPoint);
         Assert.Equal(0, GiftBagManager.Instance.WatchCount);
         Assert.True(GiftBagManager.Instance.AdsCDTime > TimeSpan.Zero);
+        Harness.Run("click Ads/CancelBtn");
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIGift>());
     }
 
     [Fact]

@@ -113,6 +113,8 @@ public class StageTests
         Assert.False(Child<UISprite>(info, "Star3").enabled);
         Assert.Contains("Horn3 : ", shown);
         Assert.DoesNotContain("Horn2 : ", shown);
+        // No video cooling down: the countdown stays hidden in its tip.
+        Assert.DoesNotContain("GiftCountDown", shown);
     }
 
     [Fact]
@@ -301,6 +303,28 @@ public class StageTests
         Harness.Run("click UIGameEndConfirm/ButtonClose");
         Assert.Equal(1, close);
         Assert.False(window.Visible);
+    }
+
+    [Fact]
+    public void D6_OutOfStepsOffersPlayOnAndClosingLosesTheLevel()
+    {
+        LevelState state = EnterLevel(1);
+        GlobalVars.CurAppFlow = TAppFlow.GameMode_Normal;
+        GameLogic.Singleton.PlayingStageData.StepLimit = 1;
+        Harness.Run("drag Cell_4_3 Cell_5_3");
+        for (int i = 0; i < 90; i++)
+        {
+            Engine.Step();
+            GameLogic.Singleton.Update();
+        }
+        Assert.Contains("NormalItemCount = x", Harness.Run("show"));
+        Harness.Run("click UIGameEndConfirm/ButtonClose");
+        for (int i = 0; i < 60; i++)
+        {
+            Engine.Step();
+            GameLogic.Singleton.Update();
+        }
+        Assert.Equal("Retry", state.Popped);
     }
 
     [Fact]
