@@ -49,6 +49,13 @@ public class UIGameEnd : UIWindow
             DB.SetInt("FinishedStageCount", user.FinishedStageCount);
             UIWindowManager.Singleton.GetUIWindow<UIGiftGuide>().SetGiftGuidProgress();
         }
+        // As a festival stage: the level engine keeps no score, so a win is one star.
+        if (user.StageStars.Length >= GlobalVars.CurStageNum && user.StageStars[GlobalVars.CurStageNum - 1] < 1)
+        {
+            user.StageStars[GlobalVars.CurStageNum - 1] = 1;
+            DB.SetIntArray("StageStars", user.StageStars);
+            user.SumStars();
+        }
         if (GlobalVars.CurStageNum == user.StageAvailableCount && user.StageAvailableCount < CapsConfig.TotalStageCount)
         {
             user.StageAvailableCount++;
