@@ -32,6 +32,7 @@ public class ChasingManager
 
     private int m_openLevel;
     private int m_keyMinutes;
+    private int m_keyStages;
     private JToken m_rewards;
 
     public ChasingManager()
@@ -40,6 +41,7 @@ public class ChasingManager
         JToken config = new ConfigOperator().ReadTable("Chasing");
         m_openLevel = (int)config["openLevel"];
         m_keyMinutes = (int)config["keyMinutes"];
+        m_keyStages = (int)config["keyStages"];
         m_rewards = config["rewards"];
     }
 
@@ -58,6 +60,23 @@ public class ChasingManager
         get
         {
             ChasingState state = (ChasingState)DB.GetInt(Key_State);
+            // The chase starts at the open level: the box waits at the player's next stage (kept as
+            // the key stage until the box is got).
+            if (state == ChasingState.UnStart && IsActive)
+            {
+                DB.SetInt(Key_Key_Stage, LocalUser.Current.StageAvailableCount);
+                showBoxCreate = true;
+                State = state = ChasingState.StartChasing;
+            }
+            // Passing the box stage gets the box: the key waits keyStages ahead for keyMinutes.
+            if (state == ChasingState.StartChasing && LocalUser.Current.StageAvailableCount > GetKeyStageId())
+            {
+                DB.SetInt(Key_Had_Box, 1);
+                DB.SetInt(Key_Key_Stage, LocalUser.Current.StageAvailableCount + m_keyStages);
+                DB.SetLong(Key_Key_Time, GlobalVars.TimeNow.Ticks);
+                showKeyCreate = true;
+                State = state = ChasingState.GetBox;
+            }
             if (state == ChasingState.GetBox)
             {
                 if (LocalUser.Current.StageAvailableCount > GetKeyStageId())

@@ -38,7 +38,7 @@ public class CloudLoginManager
     /// <summary>
     /// Signs in, registering the account on first use. A new account gets the next NumberId
     /// above 10000 (the ids that other players can add). The friends are loaded with the
-    /// progress they uploaded, then the server notices.
+    /// progress they uploaded, the server's newest client version, then the server notices.
     /// </summary>
     public void AutoLogin()
     {
@@ -59,6 +59,13 @@ public class CloudLoginManager
                 data.SocialPlateformId = friend.Get<string>("SocialPlateformId");
                 CurrentUser.Friends.Add(data);
             });
+        }
+        // The server's newest client ("ClientVersion": Version, Url): an older one is asked to update.
+        KiiObject newest = store.Bucket("ClientVersion").Query().FirstOrDefault();
+        if (newest != null && newest.Get<int>("Version") > GameEnviroment.Instance.clientVersionNumber)
+        {
+            GlobalVars.HasNewVersion = true;
+            DB.SetString("NewVersionUrl", newest.Get<string>("Url"));
         }
         CurrLoginState = KiiLoginState.LoginSuccess;
         CloudStore.Instance.RefreshNotice();

@@ -48,6 +48,12 @@ public class FtueManager
         CurrentFtue = items.Count == 0 ? null : new Ftue { Items = items };
     }
 
+    // The stage has tutorial steps in the level, finished or not.
+    public bool IsFtueStage(int stage)
+    {
+        return m_items.Exists(i => i.Stage == stage && i.Where == FtueType.Game);
+    }
+
     public void ChangeUIParent(bool bOnTop)
     {
         UIOnTop = bOnTop;

@@ -263,6 +263,50 @@ public class GameArea
         return runs;
     }
 
+    // Some swap of two neighbouring pieces that can be moved makes a run.
+    public bool HasMove()
+    {
+        for (int x = 0; x < GameLogic.BlockCountX; ++x)
+        {
+            for (int y = 0; y < GameLogic.BlockCountY; ++y)
+            {
+                for (int d = 0; d < 2; ++d)
+                {
+                    int nx = x + 1 - d, ny = y + d;
+                    if (nx >= GameLogic.BlockCountX || ny >= GameLogic.BlockCountY || m_blocks[x, y] == null || m_blocks[nx, ny] == null ||
+                        !m_blocks[x, y].SelectAble() || !m_blocks[nx, ny].SelectAble())
+                    {
+                        continue;
+                    }
+                    SwapBlocks(new Position(x, y), new Position(nx, ny));
+                    bool eats = FindRuns().Count > 0;
+                    SwapBlocks(new Position(x, y), new Position(nx, ny));
+                    if (eats)
+                    {
+                        return true;
+                    }
+                }
+            }
+        }
+        return false;
+    }
+
+    // A start booster: a random plain piece that can be moved becomes the special.
+    public void PlaceSpecial(TSpecialBlock special)
+    {
+        List<GameBlock> plain = new List<GameBlock>();
+        foreach (GameBlock block in m_blocks)
+        {
+            if (block != null && block.special == TSpecialBlock.Normal && block.SelectAble())
+            {
+                plain.Add(block);
+            }
+        }
+        GameBlock chosen = plain[m_random.Next(plain.Count)];
+        chosen.special = special;
+        chosen.RefreshBlockSprite();
+    }
+
     public bool EatRuns()
     {
         List<GameBlock> runs = FindRuns();

@@ -83,6 +83,7 @@ public class GameLogic
         m_eatColorBombCount = 0;
         m_eatOneStepTimeBomb = 0;
         m_gameArea.Init(PlayingStageData);
+        ApplyStartItems();
         m_transporter.InitLogic();
         m_transporter.GeneratePortalGameObject();
     }
@@ -131,6 +132,12 @@ public class GameLogic
                     PlayEndGameAnim(false);
                 }
             }
+            else if (!m_gameArea.HasMove())
+            {
+                // No swap makes a run and the board is not restored: the special window ends it.
+                m_failReason = TGameFailReason.CanNotRestore;
+                GameState.Instance.PopUpGameEndSpecialUI();
+            }
         }
         else if (m_gameFlow == TGameFlow.EGameState_End && !m_bEndShown && m_gameArea.CurTime >= m_endTime + EndAnimTime)
         {
@@ -138,9 +145,19 @@ public class GameLogic
             // A level that ended for another reason has its windows opened by whoever ended it.
             if (m_failReason == TGameFailReason.Default)
             {
-                if (m_bWin)
+                // A challenge level won moves the challenge on; won or lost, its progress shows.
+                if (GlobalVars.CurAppFlow == TAppFlow.GameMode_Challenge)
+                {
+                    ChallengeManager.CurrChallengeProgress += m_bWin ? 1 : 0;
+                    GameState.Instance.PopUpChallengeStageUI();
+                }
+                else if (m_bWin)
                 {
                     GameState.Instance.PopUpGameEndUI();
+                }
+                else if (FtueManager.Instance != null && FtueManager.Instance.IsFtueStage(GlobalVars.CurStageNum))
+                {
+                    PopUpFailedFtue();
                 }
                 else
                 {
@@ -259,6 +276,47 @@ public class GameLogic
     {
         PlayingStageData.StepLimit += 5;
         GameState.Instance.ClosePopUpWindow();
+    }
+
+    // A lost tutorial stage: try again starts it over at once (for a heart), help shows how to play.
+    private void PopUpFailedFtue()
+    {
+        UIFailedFTUE failed = UIWindowManager.Singleton.GetUIWindow<UIFailedFTUE>();
+        failed.RestartFunc = () =>
+        {
+            GameState.Instance.ClosePopUpWindow();
+            HeartManager.EnterStage();
+            Init(-1);
+            PlayStartEffect();
+        };
+        failed.NeedHelpFunc = () => GameState.Instance.PopUpSubWindow(UIWindowManager.Singleton.GetUIWindow<UIHowToPlay>());
+        GameState.Instance.PopUpWindow(failed);
+    }
+
+    // The boosters chosen in UIStageInfo: a free one costs nothing, another is taken from the bag
+    // (none owned: not applied). Extra moves add five steps, the others put their piece on the board.
+    private void ApplyStartItems()
+    {
+        PurchasedItem[] items = { PurchasedItem.ItemPreGame_PlusStep, PurchasedItem.ItemPreGame_AddEatColor, PurchasedItem.ItemPreGame_AddBomb };
+        foreach (PurchasedItem item in items)
+        {
+            bool free = item == GlobalVars.FreeStartStageItem || (SubscribeManager.Instance.IsRewardItem() && item == SubscribeManager.Instance.RewardStageItem) ||
+                (item == PurchasedItem.ItemPreGame_AddEatColor && ItemTimeLimitManager.Instance.IsItemLimitActive(item));
+            if (!free && (System.Array.IndexOf(GlobalVars.StartStageItem, item) < 0 || !GameUserItemManager.Instance.UseItem(item, 1)))
+            {
+                continue;
+            }
+            if (item == PurchasedItem.ItemPreGame_PlusStep)
+            {
+                PlayingStageData.StepLimit += 5;
+            }
+            else
+            {
+                m_gameArea.PlaceSpecial(item == PurchasedItem.ItemPreGame_AddBomb ? TSpecialBlock.Bomb : TSpecialBlock.Rainbow);
+            }
+        }
+        // The free one of the gift video is for one start.
+        GlobalVars.FreeStartStageItem = PurchasedItem.None;
     }
 
     public void PauseGame()

@@ -47,6 +47,31 @@ public class UIChallengeList : UIWindow
         RefreshPetPosition();
         AddChildComponentMouseClick("PetPosition1", OnPetPosition1);
         AddChildComponentMouseClick("PetPosition2", OnPetPosition2);
+        AddChildComponentMouseClick("StartBtn", OnStart);
+    }
+
+    /// <summary>
+    /// Today's challenge starts once a day, from its first level (the stages serve as its levels).
+    /// </summary>
+    private void OnStart()
+    {
+        if (!ChallengeManager.HasChallengeToday())
+        {
+            return;
+        }
+        LocalUser.Current.LastClickChallengeStartDay = GlobalVars.TimeNow.DayOfYear;
+        DB.SetInt("LastClickChallengeStartDay", LocalUser.Current.LastClickChallengeStartDay);
+        ChallengeManager.CurrChallengeProgress = 0;
+        GlobalVars.CurStageNum = 1;
+        GlobalVars.CurStageData = StageData.CreateStageData();
+        GlobalVars.CurStageData.LoadCurrentStage();
+        HideWindow();
+        GlobalVars.CurAppFlow = TAppFlow.GameMode_Challenge;
+        UILoading.ShowLoading(() =>
+        {
+            BaseApplication.BaseSingleton.ChangeStateNextFrame(StateEnum.Game);
+            GlobalVars.EnterGame();
+        });
     }
 
     private void OnPetPosition1()

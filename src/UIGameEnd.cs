@@ -16,12 +16,21 @@ public class UIGameEnd : UIWindow
     /// </summary>
     public void RefreshBoard()
     {
-        GetChildComponent<UILabel>("StageNum").text = GlobalVars.CurStageNum.ToString();
+        GetChildComponent<UILabel>("StageNum").text = (FestivalManager.Instance.isFestivalMode ? FestivalManager.Instance.GetCurrentStageId() : GlobalVars.CurStageNum).ToString();
     }
 
     public override void OnCreate()
     {
         AddChildComponentMouseClick("NextBtn", OnNext);
+        // The window hides itself for the five-moves video offer, whose video brings it back;
+        // closing the offer brings it back too.
+        AddChildComponentMouseClick("WatchVideoBtn", () =>
+        {
+            mUIObject.SetActive(false);
+            UIGameEndWatchVideo offer = UIWindowManager.Singleton.GetUIWindow<UIGameEndWatchVideo>();
+            offer.SetHideWindowCallback(() => mUIObject.SetActive(true));
+            offer.ShowWindow();
+        });
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ public class UIGameHead : UIWindow
 {
     public override void OnUpdate()
     {
-        GetChildComponent<UILabel>("Stage").text = GlobalVars.CurStageNum.ToString();
+        GetChildComponent<UILabel>("Stage").text = (FestivalManager.Instance.isFestivalMode ? FestivalManager.Instance.GetCurrentStageId() : GlobalVars.CurStageNum).ToString();
         GetChildComponent<UILabel>("Steps").text = GameLogic.Singleton.PlayingStageData.StepLimit.ToString();
     }
 }

@@ -19,7 +19,7 @@ public class UIRetry : UIWindow
 
     public override void OnShow()
     {
-        GetChildComponent<UILabel>("Stage").text = GlobalVars.CurStageNum.ToString();
+        GetChildComponent<UILabel>("Stage").text = (FestivalManager.Instance.isFestivalMode ? FestivalManager.Instance.GetCurrentStageId() : GlobalVars.CurStageNum).ToString();
         GetChildComponent<UnityEngine.Transform>("ReduceHeart").gameObject.SetActive(m_bShowReduceHeart);
         m_bShowReduceHeart = false;
         // A festival stage lost costs the activity a retry.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,7 @@ public class BoardTests
         public string Popped = "";
         public override void PopUpGameEndUI() { Popped += "GameEnd"; }
         public override void PopUpRetryUI(bool bShowReduceHeart = true) { Popped += "Retry"; }
+        public override void PopUpGameEndSpecialUI() { Popped += "Special"; GameLogic.Singleton.PauseGame(); }
     }
 
     static LevelState Enter(int stage, Action<StageData> change = null)
@@ -21,6 +23,9 @@ public class BoardTests
         new CollectionManager();
         new ServerFlag();
         new FestivalManager();
+        new SubscribeManager();
+        new ItemTimeLimitManager();
+        GlobalVars.StartStageItem = new PurchasedItem[3];
         LevelState state = new LevelState();
         GameState.Instance = state;
         state.GameArea = UnityEngine.Object.Instantiate(Resources.Load("StartObjects/GameArea")) as GameObject;
@@ -93,6 +98,20 @@ public class BoardTests
         Play(3);
         Assert.Equal("Retry", state.Popped);
         Assert.True(GameLogic.Singleton.IsStageFinish());
+    }
+
+    [Fact]
+    public void ABoardWithNoMoveEndsInTheSpecialWindow()
+    {
+        // Each row and column runs through the five colours, so no swap makes a run.
+        LevelState state = Enter(1, s =>
+        {
+            for (int y = 0; y < 7; ++y)
+                s.Grid[y] = string.Join(" ", new[] { 0, 1, 2, 3, 4, 5, 6 }.Select(x => (x + 2 * y) % 5 + 1));
+        });
+        Play(0.5f);
+        Assert.Equal("Special", state.Popped);
+        Assert.Equal(TGameFailReason.CanNotRestore, GameLogic.Singleton.GetFailReason());
     }
 
     [Fact]

@@ -88,6 +88,20 @@ public class FestivalTests
     }
 
     [Fact]
+    public void FestivalLevelEndShowsTheFestivalStage()
+    {
+        StartWithStage(25);
+        OpenedDaysAgo("Christmas", 2);
+        DB.SetInt("Key_FinishStageIdChristmas", 5);
+        MakeManagers();
+        FestivalManager.Instance.ShowFestivalMap();
+        Harness.Run("click UIChristmasMap/ButtonPlay");
+        UIGameEnd end = UIWindowManager.Singleton.GetUIWindow<UIGameEnd>();
+        end.RefreshBoard();
+        Assert.Equal("6", end.GetChildComponent<UILabel>("StageNum").text);
+    }
+
+    [Fact]
     public void LastRetryResetsTheRunAndTheEnergyRefillsADayLater()
     {
         StartWithStage(25);
@@ -240,6 +254,19 @@ public class FestivalTests
         MakeManagers();
         Assert.Equal(expected, ChasingManager.Instance.State);
         Assert.Equal((int)expected, DB.GetInt(ChasingManager.Key_State));
+    }
+
+    [Fact]
+    public void ChaseStartsAtTheOpenLevelAndPassingTheBoxSetsTheKey()
+    {
+        StartWithStage(10);
+        MakeManagers();
+        Assert.Equal(ChasingManager.ChasingState.StartChasing, ChasingManager.Instance.State);
+        Assert.True(ChasingManager.Instance.showBoxCreate);
+        LocalUser.Current.StageAvailableCount = 11;
+        Assert.Equal(ChasingManager.ChasingState.GetBox, ChasingManager.Instance.State);
+        Assert.Equal(16, ChasingManager.Instance.GetKeyStageId());
+        Assert.True(ChasingManager.Instance.showKeyCreate);
     }
 
     [Fact]

@@ -31,6 +31,7 @@ public class SocialTests
         CapsConfig.Instance.LoadBlockerDatas();
         new HudManager();
         new MapController();
+        new ChasingManager();
         new GameObject("Driver").AddComponent<Driver>();
         DB.SetString("DeviceId", "me");
         CloudLoginManager.SetupDeviceId();

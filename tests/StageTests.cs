@@ -163,6 +163,26 @@ public class StageTests
     }
 
     [Fact]
+    public void D2_ChosenBoostersAreUsedUpWhenTheLevelStarts()
+    {
+        Start(20, 20);
+        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 1);
+        GlobalVars.StartStageItem[0] = PurchasedItem.ItemPreGame_PlusStep;
+        GlobalVars.StartStageItem[1] = PurchasedItem.ItemPreGame_AddEatColor;
+        GlobalVars.FreeStartStageItem = PurchasedItem.ItemPreGame_AddBomb;
+        BaseApplication.BaseSingleton.ChangeState((int)StateEnum.Game);
+        GameState.Instance = new LevelState { GameArea = UnityEngine.Object.Instantiate(Resources.Load("StartObjects/GameArea")) as GameObject };
+        GlobalVars.CurStageData = StageData.CreateStageData();
+        GlobalVars.CurStageData.LoadCurrentStage();
+        new GameLogic().Init(-1);
+        // Extra moves add five; the free bomb is placed; the colour eater none owned is not.
+        Assert.StartsWith("Steps 25", GameLogic.Singleton.DumpBoard());
+        Assert.Equal(2, GameLogic.Singleton.DumpBoard().Split('*').Length);
+        Assert.Equal(0, GameUserItemManager.Instance.GetItemCount(PurchasedItem.ItemPreGame_PlusStep));
+        Assert.Equal(PurchasedItem.None, GlobalVars.FreeStartStageItem);
+    }
+
+    [Fact]
     public void D3_GiftVideoCountsDownThenGrantsAFreeBooster()
     {
         Start(45, 45);
@@ -374,6 +394,42 @@ public class StageTests
         Assert.Contains("Title = Not enough points!", Harness.Run("show"));
         Harness.Run("click UIGameEndSpecial/GiveUpBtn\nwait 1.5");
         Assert.Equal("Challenge", state.Popped);
+    }
+
+    [Fact]
+    public void D8_TheGameEndWindowHidesForTheVideoOfferAndComesBack()
+    {
+        LevelState state = EnterLevel(1);
+        UIGameEnd end = UIWindowManager.Singleton.GetUIWindow<UIGameEnd>();
+        state.PopUpWindow(end);
+        Harness.Run("click UIGameEnd/WatchVideoBtn");
+        Assert.False(end.Visible);
+        Harness.Run("click UIGameEndWatchVideo/PlayVideoBtn\nwait 0.1");
+        Assert.Contains("video fiveMoves", LandeTroADS.Instance.Shown);
+        Assert.True(end.Visible);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIGameEndWatchVideo>());
+    }
+
+    [Fact]
+    public void D9_ALostTutorialStageOffersHelpAndRestarts()
+    {
+        LevelState state = EnterLevel(3);
+        new FtueManager();
+        GameLogic.Singleton.PlayingStageData.StepLimit = 0;
+        GameLogic.Singleton.PlayEndGameAnim(false);
+        for (int i = 0; i < 40; i++)
+        {
+            Engine.Step();
+            GameLogic.Singleton.Update();
+        }
+        Assert.Equal("", state.Popped);
+        Harness.Run("click UIFailedFTUE/NeedHelpBtn");
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIHowToPlay>());
+        Harness.Run("click UIHowToPlay/CloseBtn\nclick UIFailedFTUE/TryAgainBtn");
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIFailedFTUE>());
+        Assert.Equal(4, HeartManager.HeartCount);
+        Assert.StartsWith("Steps 15", GameLogic.Singleton.DumpBoard());
+        Assert.Equal(TGameFlow.EGameState_Playing, GameLogic.Singleton.GetGameFlow());
     }
 
     [Fact]

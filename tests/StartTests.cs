@@ -159,6 +159,16 @@ public class StartTests
     }
 
     [Fact]
+    public void A7_OlderClientThanTheServersIsAskedToUpdate()
+    {
+        string data = NewData();
+        File.WriteAllText(Path.Combine(data, "kii-seed.json"), "{\"Buckets\":{\"ClientVersion\":[{\"Id\":\"v\",\"Fields\":{\"Version\":31,\"Url\":\"https://store.example/match3\"}}]}}");
+        string output = Play(data, "wait 1;click MainBtn;click ChallengeBtn;click UIMessageBox/ConfirmBtn;show");
+        Assert.Contains("OpenURL https://store.example/match3", output);
+        Assert.DoesNotContain("[UIChallengeList]", output);
+    }
+
+    [Fact]
     public void A8_StoreOpensWithTheCoins()
     {
         string output = Play(NewData(), "wait 1;click MainBtn;click StoreBtn;show");
@@ -272,6 +282,20 @@ public class StartTests
         string map = output.Substring(output.LastIndexOf("[UIHud]"));
         Assert.Contains("Stage1 = 1", map);
         Assert.True(map.Contains("[UIDailyRewards]") || map.Contains("[UIActivityDraw]"));
+    }
+
+    [Fact]
+    public void D10_ChallengeRunPassesTheRankedPlayersAndQuitCommitsTheProgress()
+    {
+        string data = NewData();
+        Save(data, () => DB.SetInt("StageAvailableCount", 20));
+        File.WriteAllText(Path.Combine(data, "kii-seed.json"), "{\"Buckets\":{\"ChallengeRank\":[{\"Id\":\"a\",\"Fields\":{\"user\":\"amy\",\"score\":3}},{\"Id\":\"b\",\"Fields\":{\"user\":\"bob\",\"score\":1}}]}}");
+        string win = "drag Cell_3_5 Cell_3_6;drag Cell_2_1 Cell_2_2;drag Cell_3_5 Cell_4_5;drag Cell_1_0 Cell_2_0;drag Cell_0_2 Cell_1_2;drag Cell_3_1 Cell_3_2;drag Cell_2_0 Cell_3_0;"
+            + "drag Cell_4_0 Cell_5_0;drag Cell_5_0 Cell_5_1;drag Cell_5_1 Cell_6_1;drag Cell_6_0 Cell_6_1;drag Cell_0_1 Cell_0_2;drag Cell_0_4 Cell_1_4;drag Cell_2_0 Cell_3_0;";
+        string output = Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click ChallengeBtn;wait 1;click UIChallengeList/StartBtn;wait 2;"
+            + win.Replace(";", ";wait 2;") + "wait 10;show;back;click UIMessageBox/ConfirmBtn;wait 2;click MainBtn;click ChallengeBtn;wait 1;show");
+        Assert.Contains("Dog/NoLabel = No.2", output);
+        Assert.Matches(@"List/Rank\d = \d\. [0-9a-f]{32} 1", output);
     }
 
     [Fact]
