@@ -250,6 +250,31 @@ public class StartTests
         Assert.DoesNotContain("[Map]", output);
     }
 
+    // The fourteen moves that win stage 1 (its board and refills are the same on every run).
+    const string WinStage1 = "drag Cell_3_5 Cell_3_6;wait 2;drag Cell_2_1 Cell_2_2;wait 2;drag Cell_3_5 Cell_4_5;wait 2;drag Cell_1_0 Cell_2_0;wait 2;"
+        + "drag Cell_0_2 Cell_1_2;wait 2;drag Cell_3_1 Cell_3_2;wait 2;drag Cell_2_0 Cell_3_0;wait 2;drag Cell_4_0 Cell_5_0;wait 2;drag Cell_5_0 Cell_5_1;wait 2;"
+        + "drag Cell_5_1 Cell_6_1;wait 2;drag Cell_6_0 Cell_6_1;wait 2;drag Cell_0_1 Cell_0_2;wait 2;drag Cell_0_4 Cell_1_4;wait 2;drag Cell_2_0 Cell_3_0;wait 2;";
+
+    [Fact]
+    public void B2_B3_TheBoardIsBuiltAndAMoveEatsOnlyWhenItMakesARun()
+    {
+        string output = Play(NewData(), EnterStage1 + "show;drag Cell_0_0 Cell_1_0;wait 2;show;drag Cell_3_5 Cell_3_6;wait 2;show");
+        string[] boards = output.Split("Steps ");
+        Assert.StartsWith("20 | Red 15 | Blue 10", boards[1]);
+        Assert.StartsWith("20 | Red 15 | Blue 10", boards[3]);
+        Assert.StartsWith("19 |", boards[5]);
+        Assert.NotEqual(boards[1].Split('[')[0], boards[5].Split('[')[0]);
+    }
+
+    [Fact]
+    public void B4_MeetingTheGoalsOpensTheGameEndAndNextOpensStage2()
+    {
+        string output = Play(NewData(), EnterStage1 + WinStage1 + "wait 3;show;click UIGameEnd/NextBtn;wait 1;show");
+        Assert.Contains("Red 0 | Blue 0", output);
+        Assert.Contains("[UIGameEnd]", output);
+        Assert.Contains("Stage2 = 2", output.Substring(output.LastIndexOf("[UIHud]")));
+    }
+
     [Fact]
     public void B5_QuitWithoutAMoveGoesToTheMapAndGivesTheHeartBack()
     {
@@ -290,10 +315,8 @@ public class StartTests
         string data = NewData();
         Save(data, () => DB.SetInt("StageAvailableCount", 20));
         File.WriteAllText(Path.Combine(data, "kii-seed.json"), "{\"Buckets\":{\"ChallengeRank\":[{\"Id\":\"a\",\"Fields\":{\"user\":\"amy\",\"score\":3}},{\"Id\":\"b\",\"Fields\":{\"user\":\"bob\",\"score\":1}}]}}");
-        string win = "drag Cell_3_5 Cell_3_6;drag Cell_2_1 Cell_2_2;drag Cell_3_5 Cell_4_5;drag Cell_1_0 Cell_2_0;drag Cell_0_2 Cell_1_2;drag Cell_3_1 Cell_3_2;drag Cell_2_0 Cell_3_0;"
-            + "drag Cell_4_0 Cell_5_0;drag Cell_5_0 Cell_5_1;drag Cell_5_1 Cell_6_1;drag Cell_6_0 Cell_6_1;drag Cell_0_1 Cell_0_2;drag Cell_0_4 Cell_1_4;drag Cell_2_0 Cell_3_0;";
         string output = Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click ChallengeBtn;wait 1;click UIChallengeList/StartBtn;wait 2;"
-            + win.Replace(";", ";wait 2;") + "wait 10;show;back;click UIMessageBox/ConfirmBtn;wait 2;click MainBtn;click ChallengeBtn;wait 1;show");
+            + WinStage1 + "wait 10;show;back;click UIMessageBox/ConfirmBtn;wait 2;click MainBtn;click ChallengeBtn;wait 1;show");
         Assert.Contains("Dog/NoLabel = No.2", output);
         Assert.Matches(@"List/Rank\d = \d\. [0-9a-f]{32} 1", output);
     }
