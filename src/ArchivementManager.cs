@@ -35,6 +35,11 @@ public class ArchivementManager
         m_eatBlocks.TryGetValue(kind, out eaten);
         m_eatBlocks[kind] = eaten + count;
         DB.SetString("EatBlocks", JsonConvert.SerializeObject(m_eatBlocks));
+        // The current mission counts the same pieces.
+        if (MissionManager.Instance != null)
+        {
+            MissionManager.Instance.AddCount(kind.ToString(), count);
+        }
     }
 
     private int GetCount(string countOf)

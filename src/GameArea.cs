@@ -62,6 +62,9 @@ public class GameArea
     public float CurTime;
     public int DropingBlockCount;
     public int EatingBlockCount;
+    // Pieces of the collection colour eaten while the Christmas event runs, not yet added to
+    // CollectionManager.CollectCount.
+    public int CollectedCount;
     public GridData[,] m_gridDatas = new GridData[GameLogic.BlockCountX, GameLogic.BlockCountY];
     public GameBlock[,] m_blocks = new GameBlock[GameLogic.BlockCountX, GameLogic.BlockCountY];
     public GridSprites[,] m_gridSprites = new GridSprites[GameLogic.BlockCountX, GameLogic.BlockCountY];
@@ -102,6 +105,7 @@ public class GameArea
         CurTime = 0;
         DropingBlockCount = 0;
         EatingBlockCount = 0;
+        CollectedCount = 0;
         m_undoBlocks = null;
         m_specialCounters = new SpecialCounter[Enum.GetValues(typeof(TSpecialBlock)).Length];
         for (int i = 0; i < m_specialCounters.Length; ++i)
@@ -312,6 +316,10 @@ public class GameArea
         List<GameBlock> runs = FindRuns();
         foreach (GameBlock block in runs)
         {
+            if (block.color == CollectionManager.Instance.CollectColor[0] && FestivalManager.Instance.christmasActivity.IsActive)
+            {
+                CollectedCount++;
+            }
             block.Eat(0);
             block.EnableAndPlayAnim(GameUitil.GetEatAnimStr(block.special));
             // The piece's eat particle and sound, where it stood (AddPartile takes y growing down).

@@ -361,6 +361,14 @@ public class GameLogic
         m_bEndShown = false;
         m_endTime = m_gameArea.CurTime;
         m_transporter.SetFramedLoop(false);
+        // The collection pieces eaten in the level are added up, and the collect board shows the
+        // count before and after.
+        if (m_gameArea.CollectedCount > 0)
+        {
+            CollectionManager.Instance.CollectCount += m_gameArea.CollectedCount;
+            m_gameArea.CollectedCount = 0;
+            InGameNoticeManager.Instance.AddCollect();
+        }
     }
 
     // Hides the board, at once or when the end animation is over.

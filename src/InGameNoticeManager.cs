@@ -45,6 +45,26 @@ public class InGameNoticeManager
         AddNotice(window => window.PopArchivement(data));
     }
 
+    /// <summary>
+    /// The collection's progress, from the count before its last change to the count now.
+    /// </summary>
+    public void AddCollect()
+    {
+        AddNotice(window => window.PopCollectBoard());
+    }
+
+    /// <summary>
+    /// The completed current mission; once its toast shows, the next mission starts.
+    /// </summary>
+    public void AddMission()
+    {
+        AddNotice(window =>
+        {
+            window.PopMission();
+            MissionManager.Instance.NextMission();
+        });
+    }
+
     private void AddNotice(Action<UIInGameNotice> pop)
     {
         m_notices.Enqueue(pop);

@@ -8,7 +8,7 @@ using Xunit;
 // FixedUpdate each frame; moves are the start's drags.
 public class BoardTests
 {
-    class LevelState : TestGameState
+    internal class LevelState : TestGameState
     {
         public string Popped = "";
         public override void PopUpGameEndUI() { Popped += "GameEnd"; }
@@ -16,7 +16,7 @@ public class BoardTests
         public override void PopUpGameEndSpecialUI() { Popped += "Special"; GameLogic.Singleton.PauseGame(); }
     }
 
-    static LevelState Enter(int stage, Action<StageData> change = null)
+    internal static LevelState Enter(int stage, Action<StageData> change = null)
     {
         Harness.Start();
         new ArchivementManager();
@@ -42,7 +42,7 @@ public class BoardTests
         return state;
     }
 
-    static void Play(float seconds)
+    internal static void Play(float seconds)
     {
         for (int i = 0; i < seconds * 30; ++i)
         {

@@ -269,10 +269,30 @@ public class SocialTests
         Assert.Contains("AchivementBoard/Content = Pass 5 stages", Harness.Run("wait 2.1\nshow"));
         Harness.Run("wait 2.1");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIInGameNotice>());
+    }
 
-        CollectionManager.Instance.CollectCount = 3;
-        UIWindowManager.Singleton.GetUIWindow<UIInGameNotice>().PopCollectBoard();
-        Assert.Contains("LabelCollectCount = 3/10", Harness.Run("show"));
+    [Fact]
+    public void F6_MissionCompletedShowsItsToastThenTheNextStarts()
+    {
+        Start();
+        ArchivementManager.Instance.AddEatBlock(TBlockColor.Red, 10);
+        string shown = Harness.Run("show");
+        Assert.Contains("MissionBoard/MissionTitle = First steps", shown);
+        Assert.Contains("MissionBoard/Content = Mission complete!", shown);
+        Harness.Run("wait 2.1");
+        Assert.Equal(1, DB.GetInt("CurMission"));
+    }
+
+    [Fact]
+    public void F6_RedPiecesEatenAtChristmasShowTheCollectionAtTheLevelEnd()
+    {
+        BoardTests.Enter(1, s => s.StepLimit = 1);
+        new InGameNoticeManager();
+        LocalUser.Current.StageAvailableCount = 20;
+        FestivalManager.Instance.christmasActivity.RefreshActive();
+        Harness.Run("drag Cell_4_3 Cell_5_3");
+        BoardTests.Play(3);
+        Assert.Contains("CollectBoard/LabelCollectCount = 3/10", Harness.Run("show"));
     }
 
     [Fact]
