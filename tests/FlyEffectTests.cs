@@ -98,4 +98,14 @@ public class FlyEffectTests
         Engine.RunSeconds(5f);
         Assert.Equal(new[] { 1, 2 }, arrived.OrderBy(i => i));
     }
+
+    [Fact]
+    public void TheSoundACallerPassesPlaysWithTheFlight()
+    {
+        FlyEffectManager fly = StartFly();
+        AudioController.SoundsPlayed.Clear();
+        fly.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, "Coin", "HalloweenRewardFly", "ScoreGetStar", Vector3.zero, new Vector3(0, 300, 0), 0, 0, null);
+        Engine.RunSeconds(1f);
+        Assert.Contains("ScoreGetStar", AudioController.SoundsPlayed);
+    }
 }
