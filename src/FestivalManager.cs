@@ -85,6 +85,19 @@ public class FestivalManager
         return rewards;
     }
 
+    /// <summary>
+    /// The activity's next stage opens in the stage info while it has energy and stages left.
+    /// </summary>
+    public void PlayNextStage(FestivalActivity activity)
+    {
+        if (activity.GetActivityEnergy() <= 0 || activity.FinishedStageId >= activity.stages.Count)
+        {
+            return;
+        }
+        activity.currentStageId = activity.FinishedStageId + 1;
+        LoginState.Instance.PopUpStageInfo();
+    }
+
     public void ShowFestivalMap()
     {
         isFestivalMode = true;

@@ -47,12 +47,7 @@ public class UIChristmasMap : UIWindow
     /// </summary>
     private void OnClickPlay()
     {
-        if (Activity.GetActivityEnergy() <= 0 || Activity.FinishedStageId >= Activity.stages.Count)
-        {
-            return;
-        }
-        Activity.currentStageId = Activity.FinishedStageId + 1;
-        LoginState.Instance.PopUpStageInfo();
+        FestivalManager.Instance.PlayNextStage(Activity);
     }
 
     private void OnClickBox()

@@ -43,12 +43,7 @@ public class UIHalloweenMap : UIWindow
 
     private void OnClickPlay()
     {
-        if (Activity.GetActivityEnergy() <= 0 || Activity.FinishedStageId >= Activity.stages.Count)
-        {
-            return;
-        }
-        Activity.currentStageId = Activity.FinishedStageId + 1;
-        LoginState.Instance.PopUpStageInfo();
+        FestivalManager.Instance.PlayNextStage(Activity);
     }
 
     private void OnClickRewardList()
