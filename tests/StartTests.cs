@@ -10,12 +10,12 @@ using Xunit;
 // so each run is a new process of Play.dll with its own data folder and the commands on stdin.
 public class StartTests
 {
-    static string NewData()
+    internal static string NewData()
     {
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "match3-start", Guid.NewGuid().ToString("N"))).FullName;
     }
 
-    static string Play(string data, string commands)
+    internal static string Play(string data, string commands)
     {
         ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\"")
         {
@@ -36,13 +36,13 @@ public class StartTests
         }
     }
 
-    static JObject Prefs(string data)
+    internal static JObject Prefs(string data)
     {
         return JObject.Parse(File.ReadAllText(Path.Combine(data, "prefs.json")));
     }
 
     // Saved values written as the game writes them (encoded fields too), before a start.
-    static void Save(string data, Action write)
+    internal static void Save(string data, Action write)
     {
         Engine.DataFolder = data;
         Engine.Reset();
