@@ -9,4 +9,7 @@ public enum SkinName
     CookieBlast,
     DessertCrush,
     FruitBlast,
+    CookieCrush,
+    CandyWorld,
+    FishCrush,
 }

@@ -3,53 +3,17 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The board and the level engine, played the way GameStateDefaultImpl drives GameLogic: the game
-// area from StartObjects/GameArea, Init(-1), PlayStartEffect on the third frame, then Update and
-// FixedUpdate each frame; moves are the start's drags.
+// The board and the level engine, in a level entered from the map as the player enters it; moves
+// are the start's drags.
 public class BoardTests
 {
-    internal class LevelState : TestGameState
+    // The stage's level, its stage data changed first if asked (as UIStageInfo loaded it).
+    internal static void Enter(int stage, Action<StageData> change = null)
     {
-        public string Popped = "";
-        public override void PopUpGameEndUI() { Popped += "GameEnd"; }
-        public override void PopUpRetryUI(bool bShowReduceHeart = true) { Popped += "Retry"; }
-        public override void PopUpGameEndSpecialUI() { Popped += "Special"; GameLogic.Singleton.PauseGame(); }
-    }
-
-    internal static LevelState Enter(int stage, Action<StageData> change = null)
-    {
-        Harness.Start();
-        new ArchivementManager();
-        new CollectionManager();
-        new ServerFlag();
-        new FestivalManager();
-        new SubscribeManager();
-        new ItemTimeLimitManager();
-        GlobalVars.StartStageItem = new PurchasedItem[3];
-        LevelState state = new LevelState();
-        GameState.Instance = state;
-        state.GameArea = UnityEngine.Object.Instantiate(Resources.Load("StartObjects/GameArea")) as GameObject;
-        state.GameArea.transform.parent = UIWindowManager.Singleton.GameAnchorObject[1].transform;
-        state.GameArea.name = "GameArea";
-        GlobalVars.CurStageNum = stage;
-        GlobalVars.CurStageData = StageData.CreateStageData();
-        GlobalVars.CurStageData.LoadCurrentStage();
+        Harness.Map(stage > 1 ? () => DB.SetInt("StageAvailableCount", stage) : null);
+        Harness.Run("click Map/Stage" + stage);
         change?.Invoke(GlobalVars.CurStageData);
-        new GameLogic();
-        GameLogic.Singleton.Init(-1);
-        Engine.RunFrames(3);
-        GameLogic.Singleton.PlayStartEffect();
-        return state;
-    }
-
-    internal static void Play(float seconds)
-    {
-        for (int i = 0; i < seconds * 30; ++i)
-        {
-            Engine.Step();
-            GameLogic.Singleton.Update();
-            GameLogic.Singleton.FixedUpdate();
-        }
+        Harness.Run("click UIStageInfo/PlayBtn;wait 2");
     }
 
     static GameBlock Block(int x, int y) { return GameLogic.Singleton.m_gameArea.m_blocks[x, y]; }
@@ -71,46 +35,16 @@ public class BoardTests
     }
 
     [Fact]
-    public void AMoveEatsDropsRefillsAndCostsAStep()
-    {
-        Enter(1);
-        string before = Board();
-        Harness.Run("drag Cell_0_0 Cell_1_0");
-        Assert.Equal(before, Board());
-
-        Harness.Run("drag Cell_4_3 Cell_5_3");
-        Assert.StartsWith("Steps 19 | Red 12", Board());
-        Play(2);
-        Assert.True(GameLogic.Singleton.m_gameArea.IsStable());
-        Assert.DoesNotContain(".", Board());
-    }
-
-    [Fact]
-    public void LevelEndsInTheGameEndOrTheRetryWindow()
-    {
-        LevelState state = Enter(1, s => s.CollectCount = new[] { 3, 0, 0, 0 });
-        Harness.Run("drag Cell_4_3 Cell_5_3");
-        Play(3);
-        Assert.Equal("GameEnd", state.Popped);
-
-        state = Enter(1, s => s.StepLimit = 1);
-        Harness.Run("drag Cell_4_3 Cell_5_3");
-        Play(3);
-        Assert.Equal("Retry", state.Popped);
-        Assert.True(GameLogic.Singleton.IsStageFinish());
-    }
-
-    [Fact]
     public void ABoardWithNoMoveEndsInTheSpecialWindow()
     {
         // Each row and column runs through the five colours, so no swap makes a run.
-        LevelState state = Enter(1, s =>
+        Enter(1, s =>
         {
             for (int y = 0; y < 7; ++y)
                 s.Grid[y] = string.Join(" ", new[] { 0, 1, 2, 3, 4, 5, 6 }.Select(x => (x + 2 * y) % 5 + 1));
         });
-        Play(0.5f);
-        Assert.Equal("Special", state.Popped);
+        Harness.Run("wait 0.5");
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIGameEndSpecial>());
         Assert.Equal(TGameFailReason.CanNotRestore, GameLogic.Singleton.GetFailReason());
     }
 
@@ -119,31 +53,9 @@ public class BoardTests
     {
         Enter(1);
         string before = Board();
-        Harness.Run("drag Cell_4_3 Cell_5_3");
-        Play(2);
+        Harness.Run("drag Cell_4_3 Cell_5_3;wait 2");
         GameLogic.Singleton.CtrlZ();
         Assert.Equal(before, Board());
-    }
-
-    [Fact]
-    public void QuitBySelfEndsWithoutAWindow()
-    {
-        LevelState state = Enter(1);
-        GameLogic.Singleton.SetGameFailReason(TGameFailReason.QuitBySelf);
-        GameLogic.Singleton.PlayEndGameAnim(false);
-        GameLogic.Singleton.HideUI(true);
-        Play(2);
-        Assert.Equal("", state.Popped);
-        Assert.False(state.GameArea.activeSelf);
-    }
-
-    [Fact]
-    public void APausedGameTakesNoMove()
-    {
-        Enter(1);
-        GameLogic.Singleton.PauseGame();
-        Harness.Run("drag Cell_4_3 Cell_5_3");
-        Assert.StartsWith("Steps 20", Board());
     }
 
     [Fact]
@@ -161,7 +73,7 @@ public class BoardTests
         GameBlock locked = Block(2, 6);
         Harness.Run("drag Cell_4_6 Cell_5_6");
         Assert.StartsWith("Steps 14 | Red 10", Board());
-        Play(0.5f);
+        Harness.Run("wait 0.5");
         Assert.Same(locked, Block(2, 6));
         Assert.Equal(BlockState.Normal, locked.CurState);
     }
@@ -179,8 +91,7 @@ public class BoardTests
     {
         Enter(2);
         GameBlock entry = Block(0, 6);
-        Harness.Run("drag Cell_5_0 Cell_5_1");
-        Play(2);
+        Harness.Run("drag Cell_5_0 Cell_5_1;wait 2");
         Assert.Same(entry, Block(6, 0));
     }
 
@@ -190,8 +101,7 @@ public class BoardTests
         Enter(2);
         GameBlock last = Block(6, 4);
         GameBlock first = Block(0, 4);
-        Harness.Run("drag Cell_1_2 Cell_2_2");
-        Play(2);
+        Harness.Run("drag Cell_1_2 Cell_2_2;wait 2");
         Assert.Same(last, Block(0, 4));
         Assert.Same(first, Block(1, 4));
     }

@@ -2,39 +2,18 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The festival activities and the chase windows (issue 8), with the data set in a fresh save.
+// The festival activities and the chase windows (issue 8), in a start on the values saved for them.
 public class FestivalTests
 {
-    static void StartWithStage(int stageAvailable)
+    // The map of a player at stage stageAvailable (past the blockers before it), on what save saved.
+    static void Map(int stageAvailable, Action save = null)
     {
-        Harness.Start();
-        GlobalVars.cameraUI = GameObject.Find("NGUIRootUI/CameraUI");
-        GlobalVars.Ads = new LandeTroAdapter();
-        LocalUser.Current.StageAvailableCount = stageAvailable;
-        LocalUser.Current.Coins = 0;
-    }
-
-    // The managers in Match3Application's order, and the fly effects run each frame.
-    static void MakeManagers()
-    {
-        new ServerFlag();
-        new FestivalManager();
-        new ItemTimeLimitManager();
-        new ChasingManager();
-        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
-        FlyEffectManager.CheckInit();
-        new GameUserItemManager();
-        new HudManager();
-        new GameObject("FlyDriver").AddComponent<FlyDriver>();
-    }
-
-    class FlyDriver : MonoBehaviour
-    {
-        void FixedUpdate()
+        Harness.Map(() =>
         {
-            FlyEffectManager.Singleton.Update();
-            FlyEffectManager.Singleton.FixedUpdate();
-        }
+            DB.SetInt("StageAvailableCount", stageAvailable);
+            DB.SetInt("UnlockedBlockers", (stageAvailable - 1) / 20);
+            save?.Invoke();
+        });
     }
 
     static void OpenedDaysAgo(string festival, int days)
@@ -62,17 +41,17 @@ public class FestivalTests
     [Fact]
     public void G1_ChristmasMapGrantsTheLevelRewardAndStarBoxAndPlaysTheNextStage()
     {
-        StartWithStage(25);
-        OpenedDaysAgo("Christmas", 2);
-        DB.SetInt("Key_FinishStageIdChristmas", 5);
-        DB.SetString("Key_Stage_StarsChristmas", "3,3,3,3,0");
-        MakeManagers();
+        Map(25, () =>
+        {
+            OpenedDaysAgo("Christmas", 2);
+            DB.SetInt("Key_FinishStageIdChristmas", 5);
+            DB.SetString("Key_Stage_StarsChristmas", "3,3,3,3,0");
+        });
         ChristmasActivity christmas = FestivalManager.Instance.christmasActivity;
         Assert.True(christmas.IsActive);
         Assert.InRange(christmas.GetActivityCountDown().TotalDays, 33.9, 34);
 
-        FestivalManager.Instance.ShowFestivalMap();
-        Engine.Step();
+        Harness.Run("click MainBtn;click FestivalBtn");
         Assert.True(FestivalManager.Instance.isFestivalMode);
         Assert.Equal(100, LocalUser.Current.Coins);
         Assert.Equal(1, DB.GetInt("Key_Had_RewardChristmas5"));
@@ -81,7 +60,7 @@ public class FestivalTests
         Assert.Equal("12", Label("UIChristmasMap/LabelStars"));
         Assert.Equal("3", Label("UIChristmasMap/LabelEnergy"));
 
-        Harness.Run("click UIChristmasMap/ButtonBox\nclick UIChristmasMap/ButtonPlay");
+        Harness.Run("click UIChristmasMap/ButtonBox;click UIChristmasMap/ButtonPlay");
         Assert.Equal(150, LocalUser.Current.Coins);
         Assert.Equal(1, DB.GetInt("Key_Had_RewardChristmas12"));
         Assert.Equal(6, FestivalManager.Instance.GetCurrentStageId());
@@ -90,12 +69,12 @@ public class FestivalTests
     [Fact]
     public void FestivalLevelEndShowsTheFestivalStage()
     {
-        StartWithStage(25);
-        OpenedDaysAgo("Christmas", 2);
-        DB.SetInt("Key_FinishStageIdChristmas", 5);
-        MakeManagers();
-        FestivalManager.Instance.ShowFestivalMap();
-        Harness.Run("click UIChristmasMap/ButtonPlay");
+        Map(25, () =>
+        {
+            OpenedDaysAgo("Christmas", 2);
+            DB.SetInt("Key_FinishStageIdChristmas", 5);
+        });
+        Harness.Run("click MainBtn;click FestivalBtn;click UIChristmasMap/ButtonPlay");
         UIGameEnd end = UIWindowManager.Singleton.GetUIWindow<UIGameEnd>();
         end.RefreshBoard();
         Assert.Equal("6", end.GetChildComponent<UILabel>("StageNum").text);
@@ -104,11 +83,12 @@ public class FestivalTests
     [Fact]
     public void LastRetryResetsTheRunAndTheEnergyRefillsADayLater()
     {
-        StartWithStage(25);
-        OpenedDaysAgo("Christmas", 2);
-        DB.SetInt("Key_FinishStageIdChristmas", 7);
-        DB.SetInt(ChristmasActivity.Key_Energy_Count, 1);
-        MakeManagers();
+        Map(25, () =>
+        {
+            OpenedDaysAgo("Christmas", 2);
+            DB.SetInt("Key_FinishStageIdChristmas", 7);
+            DB.SetInt(ChristmasActivity.Key_Energy_Count, 1);
+        });
         ChristmasActivity christmas = FestivalManager.Instance.christmasActivity;
 
         christmas.LevelFail();
@@ -126,12 +106,13 @@ public class FestivalTests
     [Fact]
     public void EnergyRefilledAtStartRestoresTheRetries()
     {
-        StartWithStage(25);
-        OpenedDaysAgo("Christmas", 2);
-        DB.SetInt(ChristmasActivity.Key_Energy_Count, 0);
-        DB.SetInt("Key_EnergyChristmas", 0);
-        DB.SetLong("Key_Energy_UsedChristmas", DateTime.Now.AddHours(-25).Ticks);
-        MakeManagers();
+        Map(25, () =>
+        {
+            OpenedDaysAgo("Christmas", 2);
+            DB.SetInt(ChristmasActivity.Key_Energy_Count, 0);
+            DB.SetInt("Key_EnergyChristmas", 0);
+            DB.SetLong("Key_Energy_UsedChristmas", DateTime.Now.AddHours(-25).Ticks);
+        });
         Assert.Equal(3, FestivalManager.Instance.GetActivityEnergy());
     }
 
@@ -141,21 +122,23 @@ public class FestivalTests
     [InlineData(1, 25, 40)]  // the player's own period is over
     public void ChristmasIsClosedByFlagLevelOrDate(int flag, int stage, int openedDaysAgo)
     {
-        StartWithStage(stage);
-        DB.SetInt(ServerFlag.Key_Prefix + "OpenChristmas", flag);
-        OpenedDaysAgo("Christmas", openedDaysAgo);
-        MakeManagers();
+        Map(stage, () =>
+        {
+            DB.SetInt(ServerFlag.Key_Prefix + "OpenChristmas", flag);
+            OpenedDaysAgo("Christmas", openedDaysAgo);
+        });
         Assert.False(FestivalManager.Instance.christmasActivity.IsActive);
     }
 
     [Fact]
     public void ClosedActivityClearsItsRunOnce()
     {
-        StartWithStage(5);
-        DB.SetInt("Key_FinishStageIdChristmas", 8);
-        DB.SetString("Key_Stage_StarsChristmas", "3,3");
-        DB.SetInt("Key_Had_RewardChristmas5", 1);
-        MakeManagers();
+        Map(5, () =>
+        {
+            DB.SetInt("Key_FinishStageIdChristmas", 8);
+            DB.SetString("Key_Stage_StarsChristmas", "3,3");
+            DB.SetInt("Key_Had_RewardChristmas5", 1);
+        });
         Assert.Equal(0, DB.GetInt("Key_FinishStageIdChristmas"));
         Assert.Equal(0, DB.GetInt("Key_Had_RewardChristmas5"));
         Assert.Equal(new int[10], DB.GetIntArray("Key_Stage_StarsChristmas", 0, 10));
@@ -165,12 +148,12 @@ public class FestivalTests
     [Fact]
     public void G2_HalloweenRewardPlaysTheClaimAndGrantsTheReward()
     {
-        StartWithStage(20);
-        OpenedDaysAgo("Halloween", 1);
-        DB.SetInt("Key_FinishStageIdHalloween", 5);
-        MakeManagers();
-        FestivalManager.Instance.ShowFestivalMap();
-        Engine.Step();
+        Map(20, () =>
+        {
+            OpenedDaysAgo("Halloween", 1);
+            DB.SetInt("Key_FinishStageIdHalloween", 5);
+        });
+        Harness.Run("click MainBtn;click FestivalBtn");
         Assert.Equal("gift_1", Sprite("UIHalloweenReward/SpriteCar"));
         Assert.Equal("200", Label("UIHalloweenReward/Item1/Label"));
         Assert.Equal("Item_InfiniteHeart_3", Sprite("UIHalloweenReward/ItemEffect2"));
@@ -189,12 +172,12 @@ public class FestivalTests
     [Fact]
     public void HalloweenRewardListPreviewsTheFirstRewardWithoutClaim()
     {
-        StartWithStage(20);
-        OpenedDaysAgo("Halloween", 1);
-        DB.SetInt("Key_FinishStageIdHalloween", 3);
-        MakeManagers();
-        FestivalManager.Instance.ShowFestivalMap();
-        Harness.Run("click UIHalloweenMap/ButtonRewardList");
+        Map(20, () =>
+        {
+            OpenedDaysAgo("Halloween", 1);
+            DB.SetInt("Key_FinishStageIdHalloween", 3);
+        });
+        Harness.Run("click MainBtn;click FestivalBtn;click UIHalloweenMap/ButtonRewardList");
         Assert.Equal("x200", Label("UIHalloweenReward/Item1/Label"));
         Assert.False(Part<Transform>("UIHalloweenReward/ButtonGetReward").gameObject.activeSelf);
         Assert.False(Part<Transform>("UIHalloweenReward/Item3").gameObject.activeSelf);
@@ -212,21 +195,18 @@ public class FestivalTests
     [Fact]
     public void G4_ChasingRewardClaimThenVideoAddsCoinsAndCloses()
     {
-        StartWithStage(31);
-        SetChase(ChasingManager.ChasingState.GetKey, 30, 2);
-        MakeManagers();
-        LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIChasingReward>());
-        Engine.Step();
+        Map(31, () => SetChase(ChasingManager.ChasingState.GetKey, 30, 2));
+        // The map pops the reward of the key got.
         Assert.Equal("x50", Label("UIChasingReward/Item1/Label"));
         Assert.Equal("+30min", Label("UIChasingReward/Item2/Label"));
         Assert.False(Part<Transform>("UIChasingReward/Item3").gameObject.activeSelf);
 
-        Harness.Run("click UIChasingReward/ButtonClaim\nwait 3");
+        Harness.Run("click UIChasingReward/ButtonClaim;wait 3");
         Assert.Equal(50, LocalUser.Current.Coins);
         Assert.Equal(ChasingManager.ChasingState.Finish, ChasingManager.Instance.State);
         Assert.True(Part<Transform>("UIChasingReward/ButtonClose").gameObject.activeSelf);
 
-        Harness.Run("click UIChasingReward/ButtonClaimDouble\nwait 1");
+        Harness.Run("click UIChasingReward/ButtonClaimDouble;wait 1");
         Assert.Equal(60, LocalUser.Current.Coins);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIChasingReward>());
     }
@@ -234,11 +214,8 @@ public class FestivalTests
     [Fact]
     public void G5_ChasingTipShowsStagesLeftAndTheKeyCountdown()
     {
-        StartWithStage(27);
-        SetChase(ChasingManager.ChasingState.GetBox, 30, 1);
-        MakeManagers();
-        UIWindowManager.Singleton.GetUIWindow<UIChasingTip>().ShowWindow();
-        Engine.Step();
+        Map(27, () => SetChase(ChasingManager.ChasingState.GetBox, 30, 1));
+        Harness.Run("click Map/Stage27");
         Assert.Equal("3", Label("UIChasingTip/LabelStageCount"));
         Assert.Equal("levels left", Label("UIChasingTip/LabelDes"));
         Assert.Matches("^2[23]:[0-5][0-9]:[0-5][0-9]$", Label("UIChasingTip/LabelCountDown"));
@@ -249,9 +226,7 @@ public class FestivalTests
     [InlineData(28, 25, ChasingManager.ChasingState.Fail)]   // key countdown ran out
     public void KeyChaseEndsByStageOrCountdown(int stage, double keyHoursAgo, ChasingManager.ChasingState expected)
     {
-        StartWithStage(stage);
-        SetChase(ChasingManager.ChasingState.GetBox, 30, keyHoursAgo);
-        MakeManagers();
+        Map(stage, () => SetChase(ChasingManager.ChasingState.GetBox, 30, keyHoursAgo));
         Assert.Equal(expected, ChasingManager.Instance.State);
         Assert.Equal((int)expected, DB.GetInt(ChasingManager.Key_State));
     }
@@ -259,8 +234,7 @@ public class FestivalTests
     [Fact]
     public void ChaseStartsAtTheOpenLevelAndPassingTheBoxSetsTheKey()
     {
-        StartWithStage(10);
-        MakeManagers();
+        Map(10);
         Assert.Equal(ChasingManager.ChasingState.StartChasing, ChasingManager.Instance.State);
         Assert.True(ChasingManager.Instance.showBoxCreate);
         LocalUser.Current.StageAvailableCount = 11;
@@ -272,16 +246,10 @@ public class FestivalTests
     [Fact]
     public void G3_ChasingInfoGoesToTheNextStageAndCloseShowsTheNewKey()
     {
-        StartWithStage(42);
-        SetChase(ChasingManager.ChasingState.GetBox, 45, 1);
-        MakeManagers();
-        HeartManager.ReadHeart();
-        new CapsConfig();
-        new MapController();
-        MapController.Instance.Show();
+        Map(42, () => SetChase(ChasingManager.ChasingState.GetBox, 45, 1));
         MapController.Instance.CurrentMapIndex = 0;
         UIChasingInfo info = UIWindowManager.Singleton.GetUIWindow<UIChasingInfo>();
-        LoginState.Instance.PopUpWindow(info);
+        Harness.Run("click MainBtn;click ChasingBtn");
         Assert.True(Part<Transform>("UIChasingInfo/IconChasing").gameObject.activeSelf);
         Assert.False(Part<Transform>("UIChasingInfo/IconNormal").gameObject.activeSelf);
         Harness.Run("click UIChasingInfo/ButtonChasing");
@@ -289,7 +257,7 @@ public class FestivalTests
         Assert.Equal(2, MapController.Instance.CurrentMapIndex);
 
         ChasingManager.Instance.showKeyCreate = true;
-        Harness.Run("click UIChasingInfo/ButtonClose\nwait 1");
+        Harness.Run("click UIStageInfo/CloseBtn;click MainBtn;click ChasingBtn;click UIChasingInfo/ButtonClose;wait 1");
         Assert.False(info.Visible);
         Assert.False(ChasingManager.Instance.showKeyCreate);
         Assert.Equal("45", Label("Map/ChasingKey"));

@@ -3,12 +3,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
+// The fly effects of the started program, called as their callers call them; Match3Application
+// makes the manager and runs it each frame.
 public class FlyEffectTests
 {
-    // A fresh world; the harness application makes the manager and runs it each frame.
     static FlyEffectManager StartFly()
     {
-        Harness.Start();
+        Harness.Map();
         return FlyEffectManager.Singleton;
     }
 

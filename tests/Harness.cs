@@ -1,107 +1,106 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The tests' host until Match3Application joins the build: the start's scene and input commands,
-// with a small application whose map and level states hold the pop-up stack.
+// The program in this process, started as play/ starts it: Match3Application and its real states
+// over the start's scene, on a data folder of its own. Match3Application allows one instance a
+// process, so each start first puts the game's and the stand-ins' statics back as they were when
+// the tests were loaded (the engine's own are reset by the scene).
 public static class Harness
 {
-    public static void Start()
+    static readonly List<KeyValuePair<FieldInfo, object>> s_statics = new List<KeyValuePair<FieldInfo, object>>();
+
+    [ModuleInitializer]
+    internal static void TakeStatics()
     {
-        Engine.DataFolder = Path.Combine(Path.GetTempPath(), "match3-tests", Guid.NewGuid().ToString("N"));
-        LocalUser.Current = new LocalUser();
-        // Delayed calls left by an earlier test's world do not run in this one.
-        ((System.Collections.IList)typeof(Timer).GetField("m_delayFuncs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
-        Host.Start(typeof(TestApplication));
+        IEnumerable<Type> types = typeof(Match3Application).Assembly.GetTypes().Concat(typeof(Engine).Assembly.GetTypes())
+            .Where(t => !t.Name.Contains('<') && !t.ContainsGenericParameters).Append(typeof(SingletonMonoBehaviour<AudioController>));
+        foreach (Type type in types)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsLiteral)
+                {
+                    s_statics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+                }
+            }
+        }
     }
 
+    public static void Start(string data = null)
+    {
+        foreach (KeyValuePair<FieldInfo, object> s in s_statics)
+        {
+            object value = s.Value;
+            if (s.Key.IsInitOnly)
+            {
+                if (value is IList list && !list.IsFixedSize && !s.Key.DeclaringType.FullName.StartsWith("UnityEngine."))
+                {
+                    list.Clear();
+                }
+                continue;
+            }
+            if (value is Array array)
+            {
+                value = array.Clone();
+            }
+            else if (value is ICollection collection && collection.Count == 0 || value is LocalUser)
+            {
+                value = Activator.CreateInstance(value.GetType());
+            }
+            s.Key.SetValue(null, value);
+        }
+        Engine.DataFolder = data ?? StartTests.NewData();
+        Host.Start(typeof(Match3Application));
+    }
+
+    // A start on the values saved by save, run to the map (a player past stage 1 passes the login
+    // screen first).
+    public static void Map(Action save = null)
+    {
+        string data = StartTests.NewData();
+        if (save != null)
+        {
+            StartTests.Save(data, save);
+        }
+        Start(data);
+        Run("wait 1");
+        if (UIWindowManager.Singleton.IsVisible<UILogin>())
+        {
+            Run("click UILogin/StartBtn");
+        }
+    }
+
+    // The commands' output with the program's log, as a run of play/ prints them.
     public static string Run(string commands)
     {
+        TextWriter stdout = Console.Out, stderr = Console.Error;
         StringWriter output = new StringWriter();
-        foreach (string line in commands.Split('\n'))
+        Console.SetOut(output);
+        Console.SetError(output);
+        try
         {
-            if (line.Trim().Length > 0)
+            foreach (string line in commands.Split(';'))
             {
-                Host.Execute(line.Trim(), output);
+                if (line.Trim().Length > 0)
+                {
+                    Host.Execute(line.Trim(), output);
+                }
             }
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+            Console.SetError(stderr);
         }
         return output.ToString();
     }
-}
-
-public class TestApplication : BaseApplication
-{
-    public TestApplication()
-    {
-        CalcWH();
-    }
-
-    protected override State DoCreateState(int state)
-    {
-        return state == (int)StateEnum.Login ? (State)new TestLoginState() : new TestGameState();
-    }
-
-    public override void Init()
-    {
-        base.Init();
-        GlobalVars.cameraGame = GameObject.Find("NGUIRootGameArea/Camera");
-        GlobalVars.cameraUI = GameObject.Find("NGUIRootUI/CameraUI");
-        new UIWindowManager();
-        GlobalVars.Ads = new LandeTroAdapter();
-        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
-        FlyEffectManager.CheckInit();
-        ChangeState((int)StateEnum.Login);
-    }
-
-    // As Match3Application runs its managers.
-    protected override void DoFixedUpdate()
-    {
-        base.DoFixedUpdate();
-        FlyEffectManager.Singleton.Update();
-        FlyEffectManager.Singleton.FixedUpdate();
-    }
-}
-
-public class TestLoginState : LoginState
-{
-    public int BackKeys;
-
-    public override void OnBackKey()
-    {
-        BackKeys++;
-    }
-
-    public override void OnCreate()
-    {
-        base.OnCreate();
-        Instance = this;
-    }
-
-    public override void PopChallengeListUI() { }
-    public override void PopUpStoreUI(UIStore.StoreTab tabIndex = UIStore.StoreTab.COIN, bool popsub = true) { }
-    public override void PopUpStageInfo() { }
-    public override void PopUpInviteFriend() { }
-}
-
-public class TestGameState : GameState
-{
-    public override void OnCreate()
-    {
-        base.OnCreate();
-        Instance = this;
-    }
-
-    public override void PopUpQuitGameUI(bool confirm = true) { }
-    protected override void QuitChallenge(bool submitData = true) { }
-    public override void QuitGame() { }
-    public override void PopUpGameEndUI() { }
-    public override void PopUpGameEndSpecialUI() { }
-    public override void PopUpRetryUI(bool bShowReduceHeart = true) { }
-    public override void PopUpChallengeStageUI(bool refresh = true) { }
-    public override void PopUpStoreUI(UIStore.StoreTab tabIndex = UIStore.StoreTab.COIN, bool popsub = true) { }
-    public override void PopUpStageInfo() { }
-    public override void BackToMap() { }
 }

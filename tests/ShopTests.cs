@@ -1,40 +1,21 @@
 using System;
 using System.Globalization;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
-// Jobs E1-E10: the hearts, shop and gift windows, opened as the program opens them.
+// Jobs E1-E10: the hearts, shop and gift windows, reached from the map as the player reaches them.
 public class ShopTests
 {
-    // A fresh world and save with the managers that Match3Application makes.
-    static void Start(int coins = 0, int hearts = 5)
+    // The map of a player with these coins and hearts (and what save adds).
+    static void Map(int coins = 0, int hearts = 5, Action save = null)
     {
-        Harness.Start();
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        LocalUser.Current = new LocalUser();
-        LocalUser.Current.Coins = coins;
-        new CapsConfig();
-        CapsConfig.Instance.LoadItems();
-        new GameUserItemManager();
-        new PetManager();
-        new PiggyManager();
-        new GiftBagManager();
-        new CloudLoginManager();
-        new CookyHudManager();
-        FestivalManager.Instance = null;
-        DB.SetInt("HeartCount", hearts);
-        HeartManager.ReadHeart();
-        billing.Billing.TestPaid = false;
-        billing.Billing.Requests.Clear();
-    }
-
-    static T Pop<T>() where T : UIWindow, new()
-    {
-        T window = UIWindowManager.Singleton.GetUIWindow<T>();
-        LoginState.Instance.PopUpWindow(window);
-        return window;
+        Harness.Map(() =>
+        {
+            DB.SetInt("Coins", coins);
+            DB.SetInt("HeartCount", hearts);
+            save?.Invoke();
+        });
     }
 
     static string Label(string path)
@@ -50,12 +31,12 @@ public class ShopTests
     [Fact]
     public void E1_NoMoreHeartsCountsDownAndUsesHeartItems()
     {
-        Start(1200, 0);
-        DB.SetLong("HeartTime", GlobalVars.TimeUtcNow.AddSeconds(-450).Ticks);
-        HeartManager.ReadHeart();
-        GameUserItemManager.Instance.AddItem(PurchasedItem.Item_AddOneHeart, 2);
-        LoginState.Instance.PopUpSubWindow(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>());
-        Harness.Run("wait 0.1");
+        Map(1200, 0, () =>
+        {
+            DB.SetLong("HeartTime", GlobalVars.TimeUtcNow.AddSeconds(-450).Ticks);
+            DB.SetInt("Item_Item_AddOneHeart", 2);
+        });
+        Harness.Run("click Hearts;wait 0.1");
         Assert.Matches("00:22:(30|29)", Label("UINoMoreHearts/CountLabel"));
         Assert.Equal("2", Label("UINoMoreHearts/FreeItem1"));
         Assert.Equal("Use", Label("Heart1Btn/Label"));
@@ -73,34 +54,33 @@ public class ShopTests
     [Fact]
     public void E1_AStageClickedWithNoHeartOpensTheHeartWindow()
     {
-        Start(0, 0);
-        new MapController().ClickStage(1);
+        Map(0, 0);
+        Harness.Run("click Map/Stage1");
         Assert.IsType<UINoMoreHearts>(LoginState.Instance.GetPopUpWindow());
     }
 
     [Fact]
     public void E1_NoMoreHeartsVideoGivesUnlimitedHeartsOnceADayThenAHeart()
     {
-        Start(0, 0);
-        LoginState.Instance.PopUpSubWindow(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>());
-        Harness.Run("click UINoMoreHearts/WatchVideoBtn\nwait 0.1");
+        Map(0, 0);
+        Harness.Run("click Hearts;click UINoMoreHearts/WatchVideoBtn;wait 0.1");
         Assert.Equal(1, Count(PurchasedItem.Item_InfiniteHeart));
         Assert.Equal("You got unlimited hearts for 1 hour!", Label("UIMessageBox/Message"));
-        Harness.Run("click UIMessageBox/OkBtn\nclick UINoMoreHearts/WatchVideoBtn\nwait 0.1");
+        Harness.Run("click UIMessageBox/OkBtn;click UINoMoreHearts/WatchVideoBtn;wait 0.1");
         Assert.Equal(1, HeartManager.HeartCount);
     }
 
     [Fact]
     public void E2_PaidGiftBagShowsItsPricesAndABuyEndsUnpaid()
     {
-        Start(100);
+        Map(100);
         MapPopManager.PopGiftBag(GiftBagManager.PopPos.Login);
         Harness.Run("wait 3");
         Assert.Equal("Starter", Label("Normal/TitleTxt"));
         Assert.Equal("$4.99", Label("Normal/OKText"));
         Assert.Equal("Was:$9.99", Label("Normal/PriceOld"));
         Assert.Equal("2h", Label("RewardBoard3/RewardItem3/BuffTime"));
-        Harness.Run("click Normal/ConfirmBtn\nwait 0.5");
+        Harness.Run("click Normal/ConfirmBtn;wait 0.5");
         Assert.Equal(new[] { "pay2" }, billing.Billing.Requests);
         Assert.Equal(100, LocalUser.Current.Coins);
         Assert.Equal(0, Count(PurchasedItem.ItemPreGame_PlusStep));
@@ -111,13 +91,15 @@ public class ShopTests
     [Fact]
     public void E2_AdGiftBagCountsTheViewAndGivesItsRewardAtTheGoal()
     {
-        Start(100);
-        DB.SetInt("GiftBagBought2", 1);
-        DB.SetInt("GiftAdsWatchCount", 3);
+        Map(100, 5, () =>
+        {
+            DB.SetInt("GiftBagBought2", 1);
+            DB.SetInt("GiftAdsWatchCount", 3);
+        });
         MapPopManager.PopGiftBag(GiftBagManager.PopPos.Login);
         Assert.Equal("3/4", Label("Ads/ProgressTxt"));
         Assert.Equal("x20", Label("Ads/Item2/Num"));
-        Harness.Run("click Ads/WatchVideoBtn\nwait 3");
+        Harness.Run("click Ads/WatchVideoBtn;wait 3");
         Assert.Equal(200, LocalUser.Current.Coins);
         Assert.Equal(20, LocalUser.Current.PetPoint);
         Assert.Equal(0, GiftBagManager.Instance.WatchCount);
@@ -129,40 +111,37 @@ public class ShopTests
     [Fact]
     public void E3_TimedGiftBagCountsDownAndABuyEndsUnpaid()
     {
-        Start();
-        UIGiftTime.timeBag = CapsConfig.GiftBags.Find(p => p.Id == 7);
-        DateTime expiry = GlobalVars.TimeNow.AddMinutes(10);
-        DB.SetLong("TimeBagExpireDate", expiry.Ticks);
-        Pop<UIGiftTime>();
-        Harness.Run("wait 0.1");
+        DateTime expiry = DateTime.Now.AddMinutes(10);
+        Map(0, 5, () => DB.SetLong("TimeBagExpireDate", expiry.Ticks));
+        Harness.Run("click MainBtn;click GiftTimeBtn;wait 0.1");
         Assert.Equal("x1500", Label("Body1/TotalGold"));
         Assert.Matches("09:5[89]", Label("Body1/TimeCountDown"));
-        Harness.Run("click Body1/PayBtn\nwait 0.5");
+        Harness.Run("click Body1/PayBtn;wait 0.5");
         Assert.Equal(new[] { "pay3" }, billing.Billing.Requests);
         Assert.Equal(0, LocalUser.Current.Coins);
         Harness.Run("click Body1/CancelBtn");
         Assert.Equal(expiry, ((CookyHudManager)HudManager.Instance).m_giftCountDownTime);
-        Pop<UIHeartFull>();
-        Harness.Run("click UIHeartFull/BackBtn");
+        Harness.Run("click MainBtn;click HeartFullBtn;click UIHeartFull/BackBtn");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIHeartFull>());
     }
 
     [Fact]
     public void E4_FixedGiftBagIsGivenOnlyWhenTheTestPaysForIt()
     {
-        Start();
-        UIGiftBag window = Pop<UIGiftBag>();
+        Map();
+        Harness.Run("click MainBtn;click GiftBagBtn");
+        UIGiftBag window = UIWindowManager.Singleton.GetUIWindow<UIGiftBag>();
         Assert.Equal("$10", Label("UIGiftBag/PriceOld"));
         Assert.Equal("$5", Label("UIGiftBag/PriceTxt"));
         Assert.Equal("Item_InfiniteHeart", Engine.FindByPathTail("Item2/ItemImg").GetComponent<UISprite>().spriteName);
         Assert.False(window.GetChildComponent<Transform>("Item3").gameObject.activeSelf);
-        Harness.Run("click UIGiftBag/OKBtn\nwait 0.5");
+        Harness.Run("click UIGiftBag/OKBtn;wait 0.5");
         Assert.Equal(0, Count(PurchasedItem.ItemPreGame_AddBomb));
         Assert.True(window.Visible);
         billing.Billing.TestPaid = true;
         try
         {
-            Harness.Run("click UIGiftBag/OKBtn\nwait 0.5");
+            Harness.Run("click UIGiftBag/OKBtn;wait 0.5");
         }
         finally
         {
@@ -176,19 +155,18 @@ public class ShopTests
     [Fact]
     public void E5_FreePiggyBreaksAfterAVideoAndAPaidOneStaysUnpaid()
     {
-        Start(50);
-        PiggyManager.Instance.CurrCoin = 300;
-        Pop<UIPiggyBreak>();
+        Map(50, 5, () => DB.SetInt("PiggyCoin", 300));
+        Harness.Run("click MainBtn;click PiggyBtn");
         Assert.Equal("", Label("UIPiggyBreak/Price"));
-        Harness.Run("click UIPiggyBreak/OpenBtn\nwait 2.5");
+        Harness.Run("click UIPiggyBreak/OpenBtn;wait 2.5");
         Assert.Equal(350, LocalUser.Current.Coins);
         Assert.Equal(1, Count(PurchasedItem.Item_AddOneHeart));
         Assert.Equal(0, PiggyManager.Instance.CurrCoin);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIPiggyBreak>());
         PiggyManager.Instance.CurrCoin = 700;
-        Pop<UIPiggyBreak>();
+        Harness.Run("click MainBtn;click PiggyBtn");
         Assert.Equal("$1.99", Label("UIPiggyBreak/Price"));
-        Harness.Run("click UIPiggyBreak/OpenBtn\nwait 0.5");
+        Harness.Run("click UIPiggyBreak/OpenBtn;wait 0.5");
         Assert.Equal(new[] { "pay4" }, billing.Billing.Requests);
         Assert.Equal(700, PiggyManager.Instance.CurrCoin);
         Assert.Equal(350, LocalUser.Current.Coins);
@@ -197,27 +175,24 @@ public class ShopTests
     [Fact]
     public void E7_PetSlotIsBoughtWithCoinsOrTheStoreOpens()
     {
-        Start(250);
-        UIBuyPetPosition window = UIWindowManager.Singleton.GetUIWindow<UIBuyPetPosition>();
-        window.BuyPosition(1);
-        Harness.Run("click UIBuyPetPosition/BuyPositionGoldBtn");
+        Map(250);
+        Harness.Run("click MainBtn;click ChallengeBtn;wait 1;click UIChallengeList/PetPosition1;click UIBuyPetPosition/BuyPositionGoldBtn");
         Assert.Equal(50, LocalUser.Current.Coins);
         Assert.Equal(1, DB.GetInt("PetPositionCount"));
-        Assert.False(window.Visible);
-        window.BuyPosition(1);
-        Harness.Run("click UIBuyPetPosition/BuyPositionGoldBtn");
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIBuyPetPosition>());
+        Harness.Run("click UIChallengeList/PetPosition2;click UIBuyPetPosition/BuyPositionGoldBtn");
         Assert.Equal(50, LocalUser.Current.Coins);
         Assert.Equal(1, DB.GetInt("PetPositionCount"));
-        Assert.True(window.Visible);
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIStore>());
+        Assert.Equal("UIChallenge", PaymentManager.GetInstance().CartType);
     }
 
     [Fact]
     public void E8_BagListsItemsAndUsingAHeartItemAddsAHeart()
     {
-        Start(0, 2);
-        GameUserItemManager.Instance.AddItem(PurchasedItem.Item_AddOneHeart, 3);
+        Map(0, 2, () => DB.SetInt("Item_Item_AddOneHeart", 3));
         GameUserItemManager.Instance.AddItem(PurchasedItem.Item_InfiniteHeart, 1, 2);
-        Pop<UIBaggage>();
+        Harness.Run("click MainBtn;click BagBtn");
         Assert.Equal("Unlimited Hearts", Label("Item0/ItemName"));
         Assert.Equal("x3", Label("Item1/ItemNum"));
         Harness.Run("click Item1/ItemBtn");
@@ -225,73 +200,56 @@ public class ShopTests
         Harness.Run("click IntroBoard/UseBtn");
         Assert.Equal(3, HeartManager.HeartCount);
         Assert.Equal("x2", Label("Item1/ItemNum"));
-        Harness.Run("click Item0/ItemBtn\nwait 1.2");
+        Harness.Run("click Item0/ItemBtn;wait 1.2");
         Assert.StartsWith("Ends in 01:59:", Label("UIBaggage/TimeCount"));
     }
 
     [Fact]
     public void E10_PayTypeOpensAndCloses()
     {
-        Start();
-        UIPayType window = Pop<UIPayType>();
-        Assert.True(window.Visible);
+        Map();
+        Harness.Run("click MainBtn;click PayTypeBtn");
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIPayType>());
         Assert.True(LoginState.Instance.ClosePopUpWindow());
-        Assert.False(window.Visible);
-    }
-
-    // UINewItem keeps its window in a static, and reaches the state through
-    // Match3Application.Singleton, which the test application stands in for.
-    static void ResetNewItem()
-    {
-        typeof(UINewItem).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        Match3Application app = (Match3Application)RuntimeHelpers.GetUninitializedObject(typeof(Match3Application));
-        app.mCurGameState = BaseApplication.BaseSingleton.mCurGameState;
-        typeof(Match3Application).GetProperty("Singleton").SetValue(null, app);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIPayType>());
     }
 
     [Fact]
     public void E3_GiftGuideBoxGivesHalfOnClaimAndTheOtherHalfForAVideo()
     {
-        Start();
-        DB.SetInt("GiftGuidStage", 8);
-        DB.SetInt("GetGiftGuidReward", 1);
+        Map(0, 5, () =>
+        {
+            DB.SetInt("GiftGuidStage", 8);
+            DB.SetInt("GetGiftGuidReward", 1);
+        });
         LocalUser.Current.FinishedStageCount = 8;
         LocalUser.Current.StageStars = new[] { 3, 3, 3, 3, 3, 2, 1, 3 };
-        GlobalVars.CurAppFlow = TAppFlow.Map;
         GameEnviroment.Instance.CurSkin = SkinName.JewelMania;
-        try
-        {
-            UIWindowManager.Singleton.GetUIWindow<UIGiftGuide>().ShowWindow();
-            Harness.Run("wait 2");
-            Assert.Equal("8", Label("Level4/Num"));
-            Assert.Equal("MapPointStar2", Engine.FindByPathTail("Level2/Bg").GetComponent<UISprite>().spriteName);
-            Harness.Run("click UIGiftGuide/BackroundBox");
-            Assert.Equal("25", Label("ItemPosBoard/Num1"));
-            Harness.Run("click UIGiftGuide/BtOK\nwait 2");
-            Assert.Equal(25, LocalUser.Current.Coins);
-            Assert.Equal(12, DB.GetInt("GiftGuidStage"));
-            Harness.Run("click UIGiftGuide/BtVideo\nwait 2");
-            Assert.Equal(50, LocalUser.Current.Coins);
-            Assert.Equal(2, Count(PurchasedItem.ItemPreGame_PlusStep));
-            Assert.Equal(10, LocalUser.Current.PetPoint);
-            Assert.False(UIWindowManager.Singleton.IsVisible<UIGiftGuide>());
-        }
-        finally
-        {
-            GameEnviroment.Instance.CurSkin = SkinName.JellyJam;
-        }
+        UIWindowManager.Singleton.GetUIWindow<UIGiftGuide>().ShowWindow();
+        Harness.Run("wait 2");
+        Assert.Equal("8", Label("Level4/Num"));
+        Assert.Equal("MapPointStar2", Engine.FindByPathTail("Level2/Bg").GetComponent<UISprite>().spriteName);
+        Harness.Run("click UIGiftGuide/BackroundBox");
+        Assert.Equal("25", Label("ItemPosBoard/Num1"));
+        Harness.Run("click UIGiftGuide/BtOK;wait 2");
+        Assert.Equal(25, LocalUser.Current.Coins);
+        Assert.Equal(12, DB.GetInt("GiftGuidStage"));
+        Harness.Run("click UIGiftGuide/BtVideo;wait 2");
+        Assert.Equal(50, LocalUser.Current.Coins);
+        Assert.Equal(2, Count(PurchasedItem.ItemPreGame_PlusStep));
+        Assert.Equal(10, LocalUser.Current.PetPoint);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIGiftGuide>());
     }
 
     [Fact]
     public void E6_AdsGetCoinsGivesTheVideosCoinsThroughTheSummary()
     {
-        Start(100);
-        ResetNewItem();
-        Pop<UIAdsGetCoins>();
+        Map(100);
+        Harness.Run("click MainBtn;click AdsCoinsBtn");
         Assert.Equal("Watch a video to get 10 coins!", Label("UIAdsGetCoins/MessageLabel"));
-        Harness.Run("click UIAdsGetCoins/VideoBtn\nwait 0.1");
+        Harness.Run("click UIAdsGetCoins/VideoBtn;wait 0.1");
         Assert.Equal("x10", Label("UINewItem/Item1/ItemNum"));
-        Harness.Run("click UINewItem/OKBtn\nwait 1.5");
+        Harness.Run("click UINewItem/OKBtn;wait 1.5");
         Assert.Equal(110, LocalUser.Current.Coins);
         Assert.False(UIWindowManager.Singleton.IsVisible<UINewItem>());
     }
@@ -299,8 +257,7 @@ public class ShopTests
     [Fact]
     public void E9_NewItemTakesEachAmountOnceAndGivesTheTotalBackOnOk()
     {
-        Start(500);
-        ResetNewItem();
+        Map(500);
         UINewItem.AppendItem(PurchasedItem.Item_InfiniteHeart, 1, 3);
         UINewItem.AppendGold(10);
         UINewItem.AppendGold(5);
@@ -308,7 +265,7 @@ public class ShopTests
         Assert.Equal(485, LocalUser.Current.Coins);
         Assert.Equal("3h", Label("Item1/BuffTime"));
         Assert.Equal("x15", Label("Item2/ItemNum"));
-        Harness.Run("click UINewItem/OKBtn\nwait 2");
+        Harness.Run("click UINewItem/OKBtn;wait 2");
         Assert.Equal(500, LocalUser.Current.Coins);
         Assert.False(UIWindowManager.Singleton.IsVisible<UINewItem>());
     }

@@ -5,59 +5,17 @@ using UnityEngine;
 using Xunit;
 
 // Jobs F1 and F3-F9 (issue 7): the settings, social login, notice, achievement and blocker
-// windows, opened and clicked as the program does, over a kii store seeded as the server.
+// windows, reached from the map as the player reaches them, over a kii store seeded as the server.
 public class SocialTests
 {
-    // A fresh world with the managers in Match3Application's order; the device's account is "me".
-    static void Start(bool login = true)
+    // The map of the device's account "me", its save and the server seeded first by save.
+    static void Map(Action save = null)
     {
-        Harness.Start();
-        LocalUser.Current = new LocalUser { StageAvailableCount = 1, StageStars = new int[80], StageScores = new int[80], DisplayName = "Me" };
-        GlobalVars.cameraUI = GameObject.Find("NGUIRootUI/CameraUI");
-        GlobalVars.Ads = new LandeTroAdapter();
-        new CapsConfig();
-        CapsConfig.Instance.LoadItems();
-        new CloudStore();
-        new CloudLoginManager();
-        SocialLoginManager.Init();
-        new ArchivementManager();
-        new CollectionManager();
-        new InGameNoticeManager();
-        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
-        FlyEffectManager.CheckInit();
-        new GameUserItemManager();
-        new PetManager();
-        new MissionManager();
-        CapsConfig.Instance.LoadBlockerDatas();
-        new HudManager();
-        new MapController();
-        new ChasingManager();
-        new GameObject("Driver").AddComponent<Driver>();
-        DB.SetString("DeviceId", "me");
-        CloudLoginManager.SetupDeviceId();
-        if (login)
+        Harness.Map(() =>
         {
-            CloudLoginManager.Instance.AutoLogin();
-        }
-    }
-
-    // The managers that Match3Application runs each frame.
-    class Driver : MonoBehaviour
-    {
-        void FixedUpdate()
-        {
-            FlyEffectManager.Singleton.Update();
-            FlyEffectManager.Singleton.FixedUpdate();
-            InGameNoticeManager.Instance.Update();
-        }
-    }
-
-    static T Pop<T>() where T : UIWindow, new()
-    {
-        T window = UIWindowManager.Singleton.GetUIWindow<T>();
-        LoginState.Instance.PopUpWindow(window);
-        Engine.Step();
-        return window;
+            DB.SetString("DeviceId", "me");
+            save?.Invoke();
+        });
     }
 
     static KiiUser SeedUser(string name, int numberId, int stage)
@@ -85,27 +43,22 @@ public class SocialTests
 
     static string EnterCode(string code)
     {
-        Pop<UISetting>();
-        return Harness.Run("type Android/RewordCodeTxt " + code + "\nclick Android/RewordCodeBtn\nshow");
+        return Harness.Run("click MainBtn;click SettingBtn;type Android/RewordCodeTxt " + code + ";click Android/RewordCodeBtn;show");
     }
 
     [Fact]
     public void F1_SwitchesAreSavedAndACodeGivesCoinsOnce()
     {
-        Start();
-        SeedCode("GOLD500", RewardCodeGives.FreeCoins, "500", -1, 1);
-        GlobalVars.UsePush = 1;
-        GlobalVars.UseMusic = true;
+        Map(() => SeedCode("GOLD500", RewardCodeGives.FreeCoins, "500", -1, 1));
         GlobalVars.UseGDPR = true;
         GDPRManager.isEuropn = true;
-        Pop<UISetting>();
-        Assert.Contains("UserID = 10001", Harness.Run("show"));
-        Harness.Run("click Android/OpenPushBtn\nclick Android/MusicBtn\nclick Android/GDPRBtn\nclick Android/HelpBtn");
+        Assert.Contains("UserID = 10001", Harness.Run("click MainBtn;click SettingBtn;show"));
+        Harness.Run("click Android/OpenPushBtn;click Android/MusicBtn;click Android/GDPRBtn;click Android/HelpBtn");
         Assert.Equal(0, DB.GetInt("UsePush"));
         Assert.Equal(0, DB.GetInt("Music"));
         Assert.Equal(0, DB.GetInt("UseGDPR"));
         Assert.True(UIWindowManager.Singleton.IsVisible<UIHowToPlay>());
-        Harness.Run("click UIHowToPlay/CloseBtn\nclick Android/CloseBtn");
+        Harness.Run("click UIHowToPlay/CloseBtn;click Android/CloseBtn");
 
         int coins = LocalUser.Current.Coins;
         Assert.Contains("You got 500 coins!", EnterCode("gold500"));
@@ -118,8 +71,7 @@ public class SocialTests
     [Fact]
     public void F1_ExpiredCodeIsRefused()
     {
-        Start();
-        SeedCode("OLD", RewardCodeGives.FreeCoins, "500", -10, -1);
+        Map(() => SeedCode("OLD", RewardCodeGives.FreeCoins, "500", -10, -1));
         int coins = LocalUser.Current.Coins;
         Assert.Contains("This code does not exist.", EnterCode("old"));
         Assert.Equal(coins, LocalUser.Current.Coins);
@@ -128,8 +80,7 @@ public class SocialTests
     [Fact]
     public void F1_JumpStageSavesStarsAndScores()
     {
-        Start();
-        SeedCode("JUMP", RewardCodeGives.JumpStage, "10", -1, 1);
+        Map(() => SeedCode("JUMP", RewardCodeGives.JumpStage, "10", -1, 1));
         Assert.Contains("Stage 11 is open now!", EnterCode("jump"));
         Assert.Equal(99999, DB.GetIntArray("StageScores", 0, 80)[9]);
         Assert.Equal(3, DB.GetIntArray("StageStars", 0, 80)[9]);
@@ -141,23 +92,22 @@ public class SocialTests
     [Fact]
     public void F2_RecommendedFriendsAreAskedAndAnIdIsAdded()
     {
-        Start(false);
-        SeedUser("ann", 10050, 3);
-        SeedUser("bob", 10060, 40);
-        CloudLoginManager.Instance.AutoLogin();
-        UIWindowManager.Singleton.GetUIWindow<UIAddFriend>().ShowAddFriendUI();
-        Engine.Step();
-        string shown = Harness.Run("show");
+        Map(() =>
+        {
+            SeedUser("ann", 10050, 3);
+            SeedUser("bob", 10060, 40);
+        });
+        string shown = Harness.Run("click MainBtn;click FriendsBtn;show");
         Assert.Contains("MessageItem/UserName = ann", shown);
         Assert.Contains("MessageItem(Clone)/StageNum = 40", shown);
         Harness.Run("click MessageItem/HeartBtn");
         Assert.False(GameObject.Find("MessageItem").transform.Find("HeartBtn").gameObject.activeSelf);
 
-        Harness.Run("click UIAddFriend/TabBtn2\ntype NumberIdTxt 9999\nclick UIAddFriend/AddBtn");
+        Harness.Run("click UIAddFriend/TabBtn2;type NumberIdTxt 9999;click UIAddFriend/AddBtn");
         Assert.Contains("= Please enter a valid player id.", Harness.Run("show"));
-        Harness.Run("wait 2.1\ntype NumberIdTxt 10060\nclick UIAddFriend/AddBtn");
+        Harness.Run("wait 2.1;type NumberIdTxt 10060;click UIAddFriend/AddBtn");
         Assert.Contains("= Sending the friend request...", Harness.Run("show"));
-        Assert.Contains("= Friend request sent!", Harness.Run("wait 2.1\nshow"));
+        Assert.Contains("= Friend request sent!", Harness.Run("wait 2.1;show"));
         string me = DB.GetString("CloudUserId");
         Assert.Equal(new[] { "ann", "bob" }, KiiStore.Open().Bucket("GameMessage").Query(m => m.Get<string>("SenderId") == me)
             .Select(m => KiiStore.Open().QueryUsers(u => u.Id == m.Get<string>("ReceiverId")).Single().UserName));
@@ -166,61 +116,55 @@ public class SocialTests
     [Fact]
     public void F2_OneKeyAsksEveryRecommendedPlayer()
     {
-        Start(false);
-        SeedUser("ann", 10050, 3);
-        SeedUser("bob", 10060, 40);
-        CloudLoginManager.Instance.AutoLogin();
-        // The class is internal to the game: it is opened by its name.
-        UIWindow recommend = (UIWindow)typeof(UIWindowManager).GetMethod("GetUIWindow")
-            .MakeGenericMethod(typeof(UIAddFriend).Assembly.GetType("UIAddFriendRecommend")).Invoke(UIWindowManager.Singleton, null);
-        LoginState.Instance.PopUpWindow(recommend);
-        Harness.Run("click UIAddFriendRecommend/OneKeyBtn");
+        Map(() =>
+        {
+            SeedUser("ann", 10050, 3);
+            SeedUser("bob", 10060, 40);
+        });
+        Harness.Run("click MainBtn;click RecommendBtn;click UIAddFriendRecommend/OneKeyBtn");
         Assert.Equal(2, KiiStore.Open().Bucket("GameMessage").Query().Count);
-        Assert.False(recommend.Visible);
+        Assert.DoesNotContain("[UIAddFriendRecommend]", Harness.Run("show"));
     }
 
     [Fact]
     public void F3_LoginUnderAnotherAccountIsConfirmedThenPaid()
     {
-        Start();
-        DB.SetString("SocialUserId", "old-account");
+        Map(() => DB.SetString("SocialUserId", "old-account"));
         int coins = LocalUser.Current.Coins;
-        Pop<UIFacebookPop>();
-        Harness.Run("click UIFacebookPop/SocialLoginBtn\nwait 0.2");
+        Harness.Run("click MainBtn;click FacebookBtn;click UIFacebookPop/SocialLoginBtn;wait 0.2");
         Assert.True(UIWindowManager.Singleton.IsVisible<UIFacebookSwitchNotice>());
         Assert.Equal(coins, LocalUser.Current.Coins);
         Harness.Run("click UIFacebookSwitchNotice/OKBtn");
         Assert.Equal(coins + 100, LocalUser.Current.Coins);
         Assert.NotEqual("old-account", DB.GetString("SocialUserId"));
-        Harness.Run("click UIFacebookPop/SocialLoginBtn\nwait 0.2");
+        Harness.Run("click UIFacebookPop/SocialLoginBtn;wait 0.2");
         Assert.Equal(coins + 100, LocalUser.Current.Coins);
 
-        Pop<UISetting>();
-        Harness.Run("click Android/SocialLoginBtn\nclick UISocialLogout/OKBtn");
+        Harness.Run("click UIFacebookPop/CloseBtn;click MainBtn;click SettingBtn;click Android/SocialLoginBtn;click UISocialLogout/OKBtn");
         Assert.False(SocialLoginManager.Instance.HasLogined());
     }
 
     [Fact]
     public void F4_ServerNoticesShowInTurnAndStayRead()
     {
-        Start(false);
-        KiiBucket notices = KiiStore.Open().Bucket("Notice");
-        KiiObject sale = new KiiObject();
-        sale["DialogContent"] = "Sale";
-        sale["OKType"] = "ui";
-        sale["OKContent"] = "UIStore";
-        notices.Save(sale);
-        KiiObject news = new KiiObject();
-        news["DialogContent"] = "News";
-        news["OKType"] = "url";
-        news["OKContent"] = "http://example.com/news";
-        notices.Save(news);
-        CloudLoginManager.Instance.AutoLogin();
-
-        // The map pops the window that ShowNotice queued for it.
-        LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIServerNotice>());
+        Map(() =>
+        {
+            KiiBucket notices = KiiStore.Open().Bucket("Notice");
+            KiiObject sale = new KiiObject();
+            sale["DialogContent"] = "Sale";
+            sale["OKType"] = "ui";
+            sale["OKContent"] = "UIStore";
+            notices.Save(sale);
+            KiiObject news = new KiiObject();
+            news["DialogContent"] = "News";
+            news["OKType"] = "url";
+            news["OKContent"] = "http://example.com/news";
+            notices.Save(news);
+        });
+        // As a level's end pops what waits for the map.
+        MapPopManager.PopActivite();
         Assert.Contains("= Sale", Harness.Run("show"));
-        Assert.Contains("= News", Harness.Run("click UIServerNotice/OKBtn\nshow"));
+        Assert.Contains("= News", Harness.Run("click UIServerNotice/OKBtn;show"));
         Assert.Equal("UIServerNotice", PaymentManager.GetInstance().CartType);
         Harness.Run("click UIServerNotice/OKBtn");
         Assert.Contains("http://example.com/news", Application.OpenedUrls);
@@ -232,7 +176,6 @@ public class SocialTests
     [Fact]
     public void F5_PushRewardIsShownAndClaimed()
     {
-        Start(false);
         GameRewards rewards = new GameRewards();
         rewards.Items.Add(new GameRewards.RewardValue { Type = GameRewardType.Gold, Value = 100 });
         rewards.Items.Add(new GameRewards.RewardValue { Type = GameRewardType.PetPoint, Value = 5 });
@@ -240,19 +183,21 @@ public class SocialTests
         push["AlertDay"] = 3;
         push["Content"] = "Come back!";
         push["Rewards"] = rewards;
-        KiiStore.Open().Bucket("PushNotice").Save(push);
         // Opened from the push-back notice after 4 days away.
-        DB.SetInt("PushBackFlag", (int)NotificationManager.NotificationType.PushBack);
-        LocalUser.Current.LastLoginDay = GlobalVars.ServerTime.DayOfYear - 4;
-        NotificationManager.Singleton.RemovePushBackFlag();
-        CloudLoginManager.Instance.AutoLogin();
-        UINoticeAlert alert = Pop<UINoticeAlert>();
+        Map(() =>
+        {
+            KiiStore.Open().Bucket("PushNotice").Save(push);
+            DB.SetInt("PushBackFlag", (int)NotificationManager.NotificationType.PushBack);
+            DB.SetInt("LastLoginDay", DateTime.Now.DayOfYear - 4);
+        });
+        UINoticeAlert alert = UIWindowManager.Singleton.GetUIWindow<UINoticeAlert>();
+        MapPopManager.PopActivite();
         string shown = Harness.Run("show");
         Assert.Contains("= Come back!", shown);
         Assert.Contains("Item1/Num = 100", shown);
         Assert.Contains("Item1(Clone)/Num = 5", shown);
         int coins = LocalUser.Current.Coins;
-        Harness.Run("click UINoticeAlert/MidBtn\nwait 2.1");
+        Harness.Run("click UINoticeAlert/MidBtn;wait 2.1");
         Assert.Equal(coins + 100, LocalUser.Current.Coins);
         Assert.Equal(5, LocalUser.Current.PetPoint);
         Assert.False(alert.Visible);
@@ -261,12 +206,12 @@ public class SocialTests
     [Fact]
     public void F6_ToastsShowOneAfterAnother()
     {
-        Start();
+        Map();
         InGameNoticeManager.Instance.AddNotice("Hello");
         LocalUser.Current.FinishedStageCount = 5;
         ArchivementManager.Instance.RefreshArchivement();
         Assert.Contains("NoticeMap/Content = Hello", Harness.Run("show"));
-        Assert.Contains("AchivementBoard/Content = Pass 5 stages", Harness.Run("wait 2.1\nshow"));
+        Assert.Contains("AchivementBoard/Content = Pass 5 stages", Harness.Run("wait 2.1;show"));
         Harness.Run("wait 2.1");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIInGameNotice>());
     }
@@ -274,7 +219,7 @@ public class SocialTests
     [Fact]
     public void F6_MissionCompletedShowsItsToastThenTheNextStarts()
     {
-        Start();
+        Map();
         ArchivementManager.Instance.AddEatBlock(TBlockColor.Red, 10);
         string shown = Harness.Run("show");
         Assert.Contains("MissionBoard/MissionTitle = First steps", shown);
@@ -286,29 +231,30 @@ public class SocialTests
     [Fact]
     public void F6_RedPiecesEatenAtChristmasShowTheCollectionAtTheLevelEnd()
     {
-        BoardTests.Enter(1, s => s.StepLimit = 1);
-        new InGameNoticeManager();
-        LocalUser.Current.StageAvailableCount = 20;
-        FestivalManager.Instance.christmasActivity.RefreshActive();
-        Harness.Run("drag Cell_4_3 Cell_5_3");
-        BoardTests.Play(3);
-        Assert.Contains("CollectBoard/LabelCollectCount = 3/10", Harness.Run("show"));
+        Map(() =>
+        {
+            DB.SetInt("StageAvailableCount", 20);
+            DB.SetString(FestivalActivity.Key_User_Open_Date + "Christmas", Convert.ToString(DateTime.Now.AddDays(-2)));
+        });
+        Harness.Run("click Map/Stage1");
+        GlobalVars.CurStageData.StepLimit = 1;
+        Harness.Run("click UIStageInfo/PlayBtn;wait 2;drag Cell_4_3 Cell_5_3;wait 3;click UIGameEndConfirm/ButtonClose");
+        Assert.Contains("CollectBoard/LabelCollectCount = 3/10", Harness.Run("wait 0.5;show"));
     }
 
     [Fact]
     public void F7_AchievementTierIsClaimedOnce()
     {
-        Start();
+        Map();
         LocalUser.Current.FinishedStageCount = 7;
         LocalUser.Current.TotalStar = 20;
         ArchivementManager.Instance.RefreshArchivement();
-        Pop<UIArchivement>();
-        string shown = Harness.Run("show");
+        string shown = Harness.Run("click MainBtn;click ArchivementBtn;show");
         Assert.Contains("TabBtn1/Badge/Count = 2", shown);
         Assert.Contains("Item/CollectInfo = Pass 5 stages", shown);
         Assert.Contains("Item/TargetCount = [000000][34ab1e]7[-]/5[-]", shown);
         int coins = LocalUser.Current.Coins;
-        shown = Harness.Run("click Item/GetRewardBtn\nshow");
+        shown = Harness.Run("click Item/GetRewardBtn;show");
         Assert.Equal(coins + 100, LocalUser.Current.Coins);
         Assert.Equal(1, DB.GetInt("Archivement1"));
         Assert.Contains("TabBtn1/Badge/Count = 1", shown);
@@ -318,18 +264,18 @@ public class SocialTests
     [Fact]
     public void F8_BlockerOpensAfterTheVideosLeft()
     {
-        Start();
-        GlobalVars.CurBlockerIndex = 0;
-        LocalUser.Current.TotalStar = 30;
-        LocalUser.Current.StageAvailableCount = 21;
-        DB.SetInt("BlockerStage_21", 1);
-        Pop<UIBlocker>();
-        string shown = Harness.Run("show");
+        Map(() =>
+        {
+            DB.SetInt("StageAvailableCount", 21);
+            DB.SetIntArray("StageStars", new[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 });
+            DB.SetInt("BlockerStage_21", 1);
+        });
+        string shown = Harness.Run("click Map/Blocker;show");
         Assert.Contains("StarCountLabel = 30/50", shown);
         Assert.Contains("WatchTip = Watch 2 times to unlock", shown);
         Assert.Contains("CostGoldLabel = Unlock now for 300 coins", shown);
-        Assert.Contains("WatchTip = Watch 1 times to unlock", Harness.Run("click StageBoard/AskBtn\nwait 0.1\nshow"));
-        Harness.Run("click StageBoard/AskBtn\nwait 0.1");
+        Assert.Contains("WatchTip = Watch 1 times to unlock", Harness.Run("click StageBoard/AskBtn;wait 0.1;show"));
+        Harness.Run("click StageBoard/AskBtn;wait 0.1");
         Assert.Equal(1, DB.GetInt("UnlockedBlockers"));
         Assert.Equal(1, GlobalVars.CurBlockerIndex);
         Assert.Equal(1, DB.GetInt("NeedPlayArearTip"));
@@ -339,11 +285,13 @@ public class SocialTests
     [Fact]
     public void F8_BlockerBoughtWithCoins()
     {
-        Start();
-        GlobalVars.CurBlockerIndex = 1;
-        LocalUser.Current.Coins = 350;
-        Pop<UIBlocker>();
-        Harness.Run("click StageBoard/BuyBtn");
+        Map(() =>
+        {
+            DB.SetInt("StageAvailableCount", 41);
+            DB.SetInt("UnlockedBlockers", 1);
+            DB.SetInt("Coins", 350);
+        });
+        Harness.Run("click Map/Blocker;click StageBoard/BuyBtn");
         Assert.Equal(50, LocalUser.Current.Coins);
         Assert.Equal(2, DB.GetInt("UnlockedBlockers"));
     }
@@ -351,27 +299,26 @@ public class SocialTests
     [Fact]
     public void F9_AreasShowBlockersAndHeadsAndChangeTheMap()
     {
-        Start(false);
-        KiiUser friend = SeedUser("ann", 10050, 45);
-        KiiObject link = new KiiObject();
-        link["Owner"] = KiiStore.Open().Login("me").Id;
-        link["FriendUserId"] = friend.Id;
-        KiiStore.Open().Bucket("Friend").Save(link);
-        CloudLoginManager.Instance.AutoLogin();
-        LocalUser.Current.StageAvailableCount = 25;
-        LocalUser.Current.StageStars[20] = 3;
-        LocalUser.Current.StageStars[21] = 2;
-        Pop<UIBlockerSelector>();
-        string shown = Harness.Run("show");
+        Map(() =>
+        {
+            KiiUser friend = SeedUser("ann", 10050, 45);
+            KiiObject link = new KiiObject();
+            link["Owner"] = KiiStore.Open().Login("me").Id;
+            link["FriendUserId"] = friend.Id;
+            KiiStore.Open().Bucket("Friend").Save(link);
+            DB.SetInt("StageAvailableCount", 25);
+            DB.SetInt("UnlockedBlockers", 1);
+            DB.SetIntArray("StageStars", new int[20].Concat(new[] { 3, 2 }).ToArray());
+        });
+        string shown = Harness.Run("click MainBtn;click AreaBtn;show");
         Assert.Contains("Map2/BlockerItem1/SelectBtn/Level = 5/60", shown);
         Assert.False(GameObject.Find("Map3").transform.Find("BlockerItem1/SelectBtn").GetComponent<UIButton>().isEnabled);
         Assert.Equal("http://heads/ann", GameObject.Find("Map3").GetComponentInChildren<SocialHeadTexture>().HeadUrl);
 
-        Harness.Run("click Map3/Map\nwait 0.5");
-        Assert.Equal(0, MapController.Instance.CurrentMapIndex);
-        Pop<UIBlockerSelector>();
-        Harness.Run("click Map2/Map\nwait 0.5");
+        Harness.Run("click Map3/Map;wait 0.5");
         Assert.Equal(1, MapController.Instance.CurrentMapIndex);
+        Harness.Run("click MainBtn;click AreaBtn;click Map1/Map;wait 0.5");
+        Assert.Equal(0, MapController.Instance.CurrentMapIndex);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockerSelector>());
     }
 }

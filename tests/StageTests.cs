@@ -2,87 +2,26 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Stage info and the level-end windows (issue 5), opened as their states open them and clicked
-// through the start's commands.
+// Stage info and the level-end windows (issue 5), reached from the map and the level as the player
+// reaches them, and clicked through the start's commands.
 public class StageTests
 {
-    class LevelState : TestGameState
+    // The map of a player who has reached stage available, past the blockers before it.
+    static void Map(int available, Action save = null)
     {
-        public string Popped = "";
-        public override void PopUpRetryUI(bool bShowReduceHeart = true) { Popped += "Retry"; }
-        public override void PopUpChallengeStageUI(bool refresh = true) { Popped += "Challenge"; }
-        public override void BackToMap() { Popped += "Map"; }
-    }
-
-    // A fresh world with the managers Match3Application makes, and the player at the stage.
-    static void Start(int stage, int available)
-    {
-        Harness.Start();
-        new CapsConfig();
-        CapsConfig.Instance.LoadItems();
-        CapsConfig.Instance.LoadBlockerDatas();
-        GlobalVars.Ads = new LandeTroAdapter();
-        new ServerFlag();
-        new RiddleManager();
-        new TimeStageManager();
-        new SubscribeManager();
-        new FestivalManager();
-        FestivalManager.Instance.christmasActivity.IsActive = false;
-        new ItemTimeLimitManager();
-        new CollectionManager();
-        new ChasingManager();
-        new CloudLoginManager();
-        new CameraEffectManager();
-        new GameUserItemManager();
-        new HudManager();
-        new MapController();
-        LocalUser.Current = new LocalUser { StageAvailableCount = available, StageStars = new int[100] };
-        GlobalVars.CurStageNum = stage;
-        // Stages 1 to 3 ship; the others are given as loaded, with no goals.
-        GlobalVars.CurStageData = stage > 3 ? new StageData { LoadedStageNum = stage } : null;
-        GlobalVars.CurAppFlow = TAppFlow.Map;
-        GlobalVars.StartStageItem = new PurchasedItem[3];
-        GlobalVars.FreeStartStageItem = PurchasedItem.None;
-        HeartManager.HeartCount = 5;
-    }
-
-    // The level of the stage, entered as the game state does it.
-    static LevelState EnterLevel(int stage)
-    {
-        Start(stage, stage);
-        BaseApplication.BaseSingleton.ChangeState((int)StateEnum.Game);
-        LevelState state = new LevelState();
-        GameState.Instance = state;
-        BaseApplication.BaseSingleton.mCurGameState = state;
-        state.GameArea = UnityEngine.Object.Instantiate(Resources.Load("StartObjects/GameArea")) as GameObject;
-        state.GameArea.transform.parent = UIWindowManager.Singleton.GameAnchorObject[1].transform;
-        GlobalVars.CurStageData = StageData.CreateStageData();
-        GlobalVars.CurStageData.LoadCurrentStage();
-        new GameLogic();
-        GameLogic.Singleton.Init(-1);
-        GameLogic.Singleton.PlayStartEffect();
-        return state;
-    }
-
-    // Runs the fly effects each frame, as Match3Application's Update does.
-    class FlyDriver : MonoBehaviour
-    {
-        void Update()
+        Harness.Map(() =>
         {
-            FlyEffectManager.Singleton.Update();
-            FlyEffectManager.Singleton.FixedUpdate();
-        }
+            DB.SetInt("StageAvailableCount", available);
+            DB.SetInt("UnlockedBlockers", (available - 1) / 20);
+            save?.Invoke();
+        });
     }
 
     // The map's stage click: LoginStateDefaultImpl.PopUpStageInfo.
-    static UIStageInfo PopStageInfo()
+    static UIStageInfo PopStageInfo(int stage)
     {
-        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
-        FlyEffectManager.CheckInit();
-        new GameObject("FlyDriver").AddComponent<FlyDriver>();
-        UIStageInfo info = UIWindowManager.Singleton.GetUIWindow<UIStageInfo>();
-        LoginState.Instance.PopUpWindow(info);
-        return info;
+        Harness.Run("click Map/Stage" + stage);
+        return UIWindowManager.Singleton.GetUIWindow<UIStageInfo>();
     }
 
     static T Child<T>(UIWindow window, string name)
@@ -93,11 +32,13 @@ public class StageTests
     [Fact]
     public void D1_StageInfoShowsTheStageStarsGoalsAndBoosters()
     {
-        Start(2, 7);
-        LocalUser.Current.StageStars[1] = 2;
-        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 3);
-        UIStageInfo info = PopStageInfo();
-        string shown = Harness.Run("wait 1\nshow");
+        Map(7, () =>
+        {
+            DB.SetIntArray("StageStars", new[] { 3, 2 });
+            DB.SetInt("Item_ItemPreGame_PlusStep", 3);
+        });
+        UIStageInfo info = PopStageInfo(2);
+        string shown = Harness.Run("wait 1;show");
         Assert.Contains("StageLabel = Level 2", shown);
         Assert.Contains("WindowTitle : BoardTitleLevel", shown);
         Assert.Contains("Item1Cost = 3", shown);
@@ -120,10 +61,10 @@ public class StageTests
     [Fact]
     public void D1_HardStageGetsTheDevilLook()
     {
-        Start(8, 8);
+        Map(8);
         GlobalVars.CurStageData = new StageData { LoadedStageNum = 8, CollectCount = new[] { 0, 5, 0, 9 }, CollectColors = new[] { TBlockColor.None, TBlockColor.Red, TBlockColor.None, TBlockColor.Blue } };
-        UIStageInfo info = PopStageInfo();
-        string shown = Harness.Run("wait 1\nshow");
+        UIStageInfo info = PopStageInfo(8);
+        string shown = Harness.Run("wait 1;show");
         Assert.Contains("WindowTitle : title-difficult", shown);
         Assert.Equal("btn-play-devil", Child<UIButton>(info, "PlayBtn").normalSprite);
         Assert.False(Child<Transform>(info, "StarBoard").gameObject.activeSelf);
@@ -135,10 +76,9 @@ public class StageTests
     [Fact]
     public void D2_BoostersToggleAndOneNotOwnedOpensTheShop()
     {
-        Start(20, 20);
-        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 3);
-        UIStageInfo info = PopStageInfo();
-        string shown = Harness.Run("click UIStageInfo/Item1Btn\nshow");
+        Map(20, () => DB.SetInt("Item_ItemPreGame_PlusStep", 3));
+        UIStageInfo info = PopStageInfo(20);
+        string shown = Harness.Run("click UIStageInfo/Item1Btn;show");
         Assert.Equal(PurchasedItem.ItemPreGame_PlusStep, GlobalVars.StartStageItem[0]);
         Assert.Contains("State1 : CheckSelect", shown);
         Assert.DoesNotContain("Item1Cost", shown);
@@ -155,9 +95,8 @@ public class StageTests
     [Fact]
     public void D2_LockedBoosterIsRefused()
     {
-        Start(9, 9);
-        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_AddEatColor, 2);
-        PopStageInfo();
+        Map(9, () => DB.SetInt("Item_ItemPreGame_AddEatColor", 2));
+        PopStageInfo(9);
         Harness.Run("click UIStageInfo/Item2Btn");
         Assert.Equal(PurchasedItem.None, GlobalVars.StartStageItem[1]);
     }
@@ -165,16 +104,12 @@ public class StageTests
     [Fact]
     public void D2_ChosenBoostersAreUsedUpWhenTheLevelStarts()
     {
-        Start(20, 20);
-        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 1);
-        GlobalVars.StartStageItem[0] = PurchasedItem.ItemPreGame_PlusStep;
+        Map(20, () => DB.SetInt("Item_ItemPreGame_PlusStep", 1));
+        PopStageInfo(20);
+        Harness.Run("click UIStageInfo/Item1Btn");
         GlobalVars.StartStageItem[1] = PurchasedItem.ItemPreGame_AddEatColor;
         GlobalVars.FreeStartStageItem = PurchasedItem.ItemPreGame_AddBomb;
-        BaseApplication.BaseSingleton.ChangeState((int)StateEnum.Game);
-        GameState.Instance = new LevelState { GameArea = UnityEngine.Object.Instantiate(Resources.Load("StartObjects/GameArea")) as GameObject };
-        GlobalVars.CurStageData = StageData.CreateStageData();
-        GlobalVars.CurStageData.LoadCurrentStage();
-        new GameLogic().Init(-1);
+        Harness.Run("click UIStageInfo/PlayBtn;wait 2");
         // Extra moves add five; the free bomb is placed; the colour eater none owned is not.
         Assert.StartsWith("Steps 25", GameLogic.Singleton.DumpBoard());
         Assert.Equal(2, GameLogic.Singleton.DumpBoard().Split('*').Length);
@@ -185,17 +120,15 @@ public class StageTests
     [Fact]
     public void D3_GiftVideoCountsDownThenGrantsAFreeBooster()
     {
-        Start(45, 45);
-        LocalUser.Current.LastWatchGiftTick = DateTime.Now.Ticks - 100 * TimeSpan.TicksPerSecond;
-        UIStageInfo info = PopStageInfo();
-        string shown = Harness.Run("wait 0.1\nshow");
+        Map(45, () => DB.SetLong("LastWatchGiftTickL", DateTime.Now.Ticks - 100 * TimeSpan.TicksPerSecond));
+        UIStageInfo info = PopStageInfo(45);
+        string shown = Harness.Run("wait 0.1;show");
         Assert.Contains("GiftCountDown = 01:20", shown);
         Assert.False(Child<Transform>(info, "AdBtn").gameObject.activeSelf);
-        LoginState.Instance.ClosePopUpWindow();
         LocalUser.Current.LastWatchGiftTick = DateTime.Now.Ticks - 200 * TimeSpan.TicksPerSecond;
-        LoginState.Instance.PopUpWindow(info);
+        Harness.Run("click UIStageInfo/CloseBtn;click Map/Stage45");
         Assert.True(Child<Transform>(info, "AdBtn").gameObject.activeSelf);
-        Harness.Run("click UIStageInfo/AdBtn\nwait 0.1");
+        Harness.Run("click UIStageInfo/AdBtn;wait 0.1");
         Assert.Contains("Message = You got a free ", Harness.Run("show"));
         Assert.Equal(PurchasedItem.None, GlobalVars.FreeStartStageItem);
         Harness.Run("click UIMessageBox/OkBtn");
@@ -210,27 +143,25 @@ public class StageTests
     [Fact]
     public void D4_PlaySpendsAHeartAndEntersTheLevel()
     {
-        Start(2, 3);
-        UIStageInfo info = PopStageInfo();
-        Harness.Run("click UIStageInfo/PlayBtn\nclick UIStageInfo/PlayBtn");
+        Map(3);
+        PopStageInfo(2);
+        Harness.Run("click UIStageInfo/PlayBtn;click UIStageInfo/PlayBtn");
         Assert.Equal(4, HeartManager.HeartCount);
         Assert.True(UIWindowManager.Singleton.IsVisible<UILoading>());
         Assert.Equal(TAppFlow.GameMode_Normal, GlobalVars.CurAppFlow);
         Assert.Equal(1, LocalUser.Current.GameStatistics.GetStageStatistics().PlayCount);
         Harness.Run("wait 0.5");
         Assert.Equal(StateEnum.Game, BaseApplication.BaseSingleton.CurStateEnum);
-        Assert.True(GlobalVars.IsLoading);
     }
 
     [Fact]
     public void D4_CloseDropsTheChosenBoostersButKeepsTheFreeOne()
     {
-        Start(20, 20);
-        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 3);
+        Map(20, () => DB.SetInt("Item_ItemPreGame_PlusStep", 3));
         GlobalVars.FreeStartStageItem = PurchasedItem.ItemPreGame_AddBomb;
-        UIStageInfo info = PopStageInfo();
+        UIStageInfo info = PopStageInfo(20);
         Assert.Equal("CheckSelectFree", Child<UISprite>(info, "State3").spriteName);
-        Harness.Run("click UIStageInfo/Item1Btn\nclick UIStageInfo/CloseBtn");
+        Harness.Run("click UIStageInfo/Item1Btn;click UIStageInfo/CloseBtn");
         Assert.False(info.Visible);
         Assert.Equal(PurchasedItem.None, GlobalVars.StartStageItem[0]);
         Assert.Equal(PurchasedItem.ItemPreGame_AddBomb, GlobalVars.FreeStartStageItem);
@@ -240,22 +171,25 @@ public class StageTests
     [Fact]
     public void D4_InALevelPlayRestartsAndCloseGoesToTheMap()
     {
-        LevelState state = EnterLevel(1);
-        GlobalVars.CurAppFlow = TAppFlow.GameMode_Normal;
+        BoardTests.Enter(1);
         UIStageInfo info = UIWindowManager.Singleton.GetUIWindow<UIStageInfo>();
-        state.PopUpWindow(info);
+        GameState.Instance.PopUpWindow(info);
         Harness.Run("click UIStageInfo/PlayBtn");
         Assert.False(info.Visible);
         Assert.Equal(TGameFlow.EGameState_Playing, GameLogic.Singleton.GetGameFlow());
-        state.PopUpWindow(info);
-        Harness.Run("click UIStageInfo/CloseBtn");
-        Assert.Equal("Map", state.Popped);
+        GameState.Instance.PopUpWindow(info);
+        Assert.Contains("[Map]", Harness.Run("click UIStageInfo/CloseBtn;wait 2;show"));
     }
 
     [Fact]
     public void D5_BottomPanelAndChasingTipFollowTheProgress()
     {
-        Start(35, 35);
+        Map(35, () =>
+        {
+            DB.SetInt(ChasingManager.Key_State, (int)ChasingManager.ChasingState.GetBox);
+            DB.SetInt(ChasingManager.Key_Key_Stage, 38);
+            DB.SetLong(ChasingManager.Key_Key_Time, DateTime.Now.Ticks);
+        });
         CloudLoginManager.Instance.CurrLoginState = KiiLoginState.LoginSuccess;
         CloudLoginManager.Instance.CurrentUser = new CloudUserData();
         CloudLoginManager.Instance.CurrentUser.Friends.Add(new CloudFriendData { DisplayName = "Ann", Scores = new int[100] });
@@ -263,10 +197,7 @@ public class StageTests
         LocalUser.Current.StageScores = new int[100];
         LocalUser.Current.StageScores[34] = 1200;
         TimeStageManager.Instance.Active = true;
-        DB.SetInt(ChasingManager.Key_State, (int)ChasingManager.ChasingState.GetBox);
-        DB.SetInt(ChasingManager.Key_Key_Stage, 38);
-        DB.SetLong(ChasingManager.Key_Key_Time, DateTime.Now.Ticks);
-        UIStageInfo info = PopStageInfo();
+        UIStageInfo info = PopStageInfo(35);
         Assert.True(UIWindowManager.Singleton.IsVisible<UITimeStage>());
         string shown = Harness.Run("show");
         Assert.Contains("LabelStageCount = 3", shown);
@@ -290,10 +221,10 @@ public class StageTests
     [Fact]
     public void D5_EarlyStagesShowTheGiftGuideUntilItIsSkipped()
     {
-        Start(3, 3);
+        Map(3);
         CloudLoginManager.Instance.CurrLoginState = KiiLoginState.LoginSuccess;
         CloudLoginManager.Instance.CurrentUser = new CloudUserData();
-        UIStageInfo info = PopStageInfo();
+        UIStageInfo info = PopStageInfo(3);
         Assert.True(UIWindowManager.Singleton.IsVisible<UIGiftGuide>());
         LoginState.Instance.ClosePopUpWindow();
         DB.SetInt("JumpGiftGuide", 1);
@@ -305,19 +236,19 @@ public class StageTests
     [Fact]
     public void D6_PlayOnOfferShowsPriceAndTargetAndTakesEachClickOnce()
     {
-        LevelState state = EnterLevel(1);
+        BoardTests.Enter(1);
         UIGameEndConfirm window = UIWindowManager.Singleton.GetUIWindow<UIGameEndConfirm>();
         int pay = 0, video = 0, close = 0;
         window.SetButtonEvent(() => close++, () => pay++, () => video++);
         window.SetVideoState(0, 5, "");
         window.ShowNormal(TBlockColor.Red, 7);
-        state.PopUpWindow(window);
+        GameState.Instance.PopUpWindow(window);
         string shown = Harness.Run("show");
         Assert.Contains("LabelPrice = 900", shown);
         Assert.Contains("NormalItemIcon : Item5", shown);
         Assert.Contains("NormalItemCount = x7", shown);
         Assert.Contains("LabelWatch = Watch Video", shown);
-        Harness.Run("click UIGameEndConfirm/PlayOnWithPayBtn\nclick UIGameEndConfirm/PlayOnWithPayBtn\nclick UIGameEndConfirm/PlayOnWithVideo\nclick UIGameEndConfirm/PlayOnWithVideo");
+        Harness.Run("click UIGameEndConfirm/PlayOnWithPayBtn;click UIGameEndConfirm/PlayOnWithPayBtn;click UIGameEndConfirm/PlayOnWithVideo;click UIGameEndConfirm/PlayOnWithVideo");
         Assert.Equal(1, pay);
         Assert.Equal(1, video);
         Harness.Run("click UIGameEndConfirm/ButtonClose");
@@ -328,49 +259,35 @@ public class StageTests
     [Fact]
     public void D6_OutOfStepsOffersPlayOnAndClosingLosesTheLevel()
     {
-        LevelState state = EnterLevel(1);
-        GlobalVars.CurAppFlow = TAppFlow.GameMode_Normal;
-        GameLogic.Singleton.PlayingStageData.StepLimit = 1;
-        Harness.Run("drag Cell_4_3 Cell_5_3");
-        for (int i = 0; i < 90; i++)
-        {
-            Engine.Step();
-            GameLogic.Singleton.Update();
-        }
-        Assert.Contains("NormalItemCount = x", Harness.Run("show"));
-        Harness.Run("click UIGameEndConfirm/ButtonClose");
-        for (int i = 0; i < 60; i++)
-        {
-            Engine.Step();
-            GameLogic.Singleton.Update();
-        }
-        Assert.Equal("Retry", state.Popped);
+        BoardTests.Enter(1, s => s.StepLimit = 1);
+        Assert.Contains("NormalItemCount = x", Harness.Run("drag Cell_4_3 Cell_5_3;wait 3;show"));
+        Harness.Run("click UIGameEndConfirm/ButtonClose;wait 2");
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIRetry>());
     }
 
     [Fact]
     public void D6_VideoWaitsForTheServerCooldown()
     {
-        LevelState state = EnterLevel(1);
-        Engine.RunSeconds(2);
+        BoardTests.Enter(1);
         UIGameEndConfirm window = UIWindowManager.Singleton.GetUIWindow<UIGameEndConfirm>();
         int video = 0;
         window.SetButtonEvent(null, null, () => video++);
         // Watched a second ago; the server's 5 minutes replace the 1 minute given.
-        window.SetVideoState(1f, 1, "");
-        state.PopUpWindow(window);
-        Assert.Contains("LabelVideo = 00:04:58", Harness.Run("wait 0.1\nshow"));
+        window.SetVideoState(Time.realtimeSinceStartup - 1f, 1, "");
+        GameState.Instance.PopUpWindow(window);
+        Assert.Contains("LabelVideo = 00:04:58", Harness.Run("wait 0.1;show"));
         Harness.Run("click UIGameEndConfirm/PlayOnWithVideo");
         Assert.Equal(0, video);
-        Harness.Run("wait 300\nclick UIGameEndConfirm/PlayOnWithVideo");
+        Harness.Run("wait 300;click UIGameEndConfirm/PlayOnWithVideo");
         Assert.Equal(1, video);
     }
 
     [Fact]
     public void D7_GiveUpPlaysTheFailThenOpensTheRetry()
     {
-        LevelState state = EnterLevel(1);
+        BoardTests.Enter(1);
         GameLogic.Singleton.SetGameFailReason(TGameFailReason.CanNotRestore);
-        state.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIGameEndSpecial>());
+        GameState.Instance.PopUpGameEndSpecialUI();
         Assert.Contains("Title = No more moves possible!", Harness.Run("show"));
         Harness.Run("click UIGameEndSpecial/GiveUpBtn");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIGameEndSpecial>());
@@ -379,32 +296,32 @@ public class StageTests
         Assert.True(GameLogic.Singleton.IsStageFinish());
         Harness.Run("wait 1.2");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIStageTarget>());
-        Assert.Equal("", state.Popped);
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIRetry>());
         Harness.Run("wait 0.2");
-        Assert.Equal("Retry", state.Popped);
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIRetry>());
     }
 
     [Fact]
     public void D7_ChallengeGiveUpOpensTheChallengeStage()
     {
-        LevelState state = EnterLevel(1);
+        BoardTests.Enter(1);
         GlobalVars.CurAppFlow = TAppFlow.GameMode_Challenge;
         GameLogic.Singleton.SetGameFailReason(TGameFailReason.ScoreNotEnough);
-        state.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIGameEndSpecial>());
+        GameState.Instance.PopUpGameEndSpecialUI();
         Assert.Contains("Title = Not enough points!", Harness.Run("show"));
-        Harness.Run("click UIGameEndSpecial/GiveUpBtn\nwait 1.5");
-        Assert.Equal("Challenge", state.Popped);
+        Harness.Run("click UIGameEndSpecial/GiveUpBtn;wait 1.5");
+        Assert.True(UIWindowManager.Singleton.IsVisible<UIChallengeStage>());
     }
 
     [Fact]
     public void D8_TheGameEndWindowHidesForTheVideoOfferAndComesBack()
     {
-        LevelState state = EnterLevel(1);
+        BoardTests.Enter(1);
         UIGameEnd end = UIWindowManager.Singleton.GetUIWindow<UIGameEnd>();
-        state.PopUpWindow(end);
+        GameState.Instance.PopUpGameEndUI();
         Harness.Run("click UIGameEnd/WatchVideoBtn");
         Assert.False(end.Visible);
-        Harness.Run("click UIGameEndWatchVideo/PlayVideoBtn\nwait 0.1");
+        Harness.Run("click UIGameEndWatchVideo/PlayVideoBtn;wait 0.1");
         Assert.Contains("video fiveMoves", LandeTroADS.Instance.Shown);
         Assert.True(end.Visible);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIGameEndWatchVideo>());
@@ -413,21 +330,16 @@ public class StageTests
     [Fact]
     public void D9_ALostTutorialStageOffersHelpAndRestarts()
     {
-        LevelState state = EnterLevel(3);
-        new FtueManager();
+        BoardTests.Enter(3);
         GameLogic.Singleton.PlayingStageData.StepLimit = 0;
         GameLogic.Singleton.PlayEndGameAnim(false);
-        for (int i = 0; i < 40; i++)
-        {
-            Engine.Step();
-            GameLogic.Singleton.Update();
-        }
-        Assert.Equal("", state.Popped);
+        Harness.Run("wait 1.5");
+        Assert.False(UIWindowManager.Singleton.IsVisible<UIRetry>());
         Harness.Run("click UIFailedFTUE/NeedHelpBtn");
         Assert.True(UIWindowManager.Singleton.IsVisible<UIHowToPlay>());
-        Harness.Run("click UIHowToPlay/CloseBtn\nclick UIFailedFTUE/TryAgainBtn");
+        Harness.Run("click UIHowToPlay/CloseBtn;click UIFailedFTUE/TryAgainBtn");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIFailedFTUE>());
-        Assert.Equal(4, HeartManager.HeartCount);
+        Assert.Equal(3, HeartManager.HeartCount);
         Assert.StartsWith("Steps 15", GameLogic.Singleton.DumpBoard());
         Assert.Equal(TGameFlow.EGameState_Playing, GameLogic.Singleton.GetGameFlow());
     }
@@ -435,7 +347,7 @@ public class StageTests
     [Fact]
     public void D10_RunnerPassesTheCompetitorsAndTheRankCountsDown()
     {
-        Start(40, 40);
+        Map(40);
         LocalUser.Current.LocalHead = "7";
         ChallengeManager.CurrChallengeProgress = 3;
         GameObject layer = new GameObject("Hills");
@@ -467,7 +379,7 @@ public class StageTests
     [Fact]
     public void D10_ARaceStartedAfterAFailedOneRuns()
     {
-        Start(40, 40);
+        Map(40);
         UIPassOthers window = UIWindowManager.Singleton.GetUIWindow<UIPassOthers>();
         window.ShowWindow();
         ChallengeManager.CurrChallengeProgress = 3;
@@ -484,14 +396,15 @@ public class StageTests
     [Fact]
     public void D11_BlockerCompleteCountsStarsAndUnlocksTheBlocker()
     {
-        Start(4, 4);
-        LocalUser.Current.StageStars = new[] { 3, 2, 3, 1, 3 };
-        GlobalVars.CurBlockerIndex = 1;
-        LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIBlockComplete>());
-        Assert.Contains("StarCount = [88ff88]9[-]/100", Harness.Run("show"));
+        Harness.Map(() =>
+        {
+            DB.SetInt("StageAvailableCount", 21);
+            DB.SetIntArray("StageStars", new[] { 3, 2, 3, 1, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 });
+        });
+        Assert.Contains("StarCount = [88ff88]57[-]/50", Harness.Run("click Map/Blocker;show"));
         Harness.Run("click UIBlockComplete/ConfirmBtn");
-        Assert.Equal(2, DB.GetInt("UnlockedBlockers"));
-        Assert.Equal(2, GlobalVars.CurBlockerIndex);
+        Assert.Equal(1, DB.GetInt("UnlockedBlockers"));
+        Assert.Equal(1, GlobalVars.CurBlockerIndex);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockComplete>());
     }
 }

@@ -1,13 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// The whole program, started as play/ starts it: Match3Application allows one instance a process,
-// so each run is a new process of Play.dll with its own data folder and the commands on stdin.
+// The whole program, started as play/ starts it, on a data folder of its own and driven by the
+// start's commands (Harness starts it in this process).
 public class StartTests
 {
     internal static string NewData()
@@ -15,25 +13,24 @@ public class StartTests
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "match3-start", Guid.NewGuid().ToString("N"))).FullName;
     }
 
+    // A run of play/ on the data folder: the commands, then the device's quit; what it printed.
     internal static string Play(string data, string commands)
     {
-        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\"")
+        TextWriter stdout = Console.Out, stderr = Console.Error;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        Console.SetError(output);
+        try
         {
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            UseShellExecute = false,
-        };
-        info.Environment["MATCH3_DATA"] = data;
-        using (Process process = Process.Start(info))
-        {
-            Task<string> error = process.StandardError.ReadToEndAsync();
-            process.StandardInput.Write(commands.Replace(";", "\n"));
-            process.StandardInput.Close();
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            return output + error.Result;
+            Harness.Start(data);
+            Host.Run(new StringReader(commands.Replace(";", "\n")), output);
         }
+        finally
+        {
+            Console.SetOut(stdout);
+            Console.SetError(stderr);
+        }
+        return output.ToString();
     }
 
     internal static JObject Prefs(string data)
@@ -209,33 +206,31 @@ public class StartTests
     [Fact]
     public void H1_ThaiLabelsAreRestyled()
     {
-        Engine.Reset();
+        Harness.Map();
         GameEnviroment.Instance.CurLanguage = LanguageName.Thailand;
-        GameObject obj = new GameObject("Title");
+        GameObject obj = Host.NewChild(GameObject.Find("UIHud"), "Title");
         UILabel label = obj.AddComponent<UILabel>();
         obj.AddComponent<LabelFont3Localize>();
         obj.AddComponent<LabelFont5Localize>();
         Engine.Step();
-        GameEnviroment.Instance.CurLanguage = LanguageName.English;
         Assert.Equal(42, label.fontSize);
         Assert.Equal(12, label.spacingY);
         Assert.Equal(-8f, obj.transform.localPosition.y);
     }
 
     [Fact]
-    public void H2_SkinSlotTwoIsFishCrushNotCookieBlast()
+    public void H2_AnObjectTakesItsSkinsPlace()
     {
-        Engine.Reset();
-        GameEnviroment.Instance.CurSkin = SkinName.CookieBlast;
-        GameObject obj = new GameObject("Logo");
+        Harness.Map();
+        GameEnviroment.Instance.CurSkin = SkinName.FishCrush;
+        GameObject obj = Host.NewChild(GameObject.Find("UIHud"), "Logo");
         SkinOffset offset = obj.AddComponent<SkinOffset>();
         Engine.Step();
         offset.xOffSet[2] = 50;
+        offset.yOffSet[2] = -20;
         obj.SetActive(false);
         obj.SetActive(true);
-        GameEnviroment.Instance.CurSkin = SkinName.JellyJam;
-        Assert.Equal("FishCrush", offset.SkinsName[2]);
-        Assert.Equal(0f, obj.transform.localPosition.x);
+        Assert.Equal(new Vector3(50, -20, 0), obj.transform.localPosition);
     }
 
     const string EnterStage1 = "wait 1;click Map/Stage1;click UIStageInfo/PlayBtn;wait 2;";
