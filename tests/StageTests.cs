@@ -316,10 +316,9 @@ public class StageTests
     [Fact]
     public void D8_TheGameEndWindowHidesForTheVideoOfferAndComesBack()
     {
-        BoardTests.Enter(1);
+        BoardTests.Enter(1, s => s.CollectCount = new[] { 3, 0, 0, 0 });
         UIGameEnd end = UIWindowManager.Singleton.GetUIWindow<UIGameEnd>();
-        GameState.Instance.PopUpGameEndUI();
-        Harness.Run("click UIGameEnd/WatchVideoBtn");
+        Harness.Run("drag Cell_4_3 Cell_5_3;wait 3;click UIGameEnd/WatchVideoBtn");
         Assert.False(end.Visible);
         Harness.Run("click UIGameEndWatchVideo/PlayVideoBtn;wait 0.1");
         Assert.Contains("video fiveMoves", LandeTroADS.Instance.Shown);
@@ -330,17 +329,15 @@ public class StageTests
     [Fact]
     public void D9_ALostTutorialStageOffersHelpAndRestarts()
     {
-        BoardTests.Enter(3);
-        GameLogic.Singleton.PlayingStageData.StepLimit = 0;
-        GameLogic.Singleton.PlayEndGameAnim(false);
-        Harness.Run("wait 1.5");
+        BoardTests.Enter(3, s => s.StepLimit = 1);
+        Harness.Run("drag Cell_4_6 Cell_5_6;wait 3;click UIGameEndConfirm/ButtonClose;wait 1.5");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIRetry>());
         Harness.Run("click UIFailedFTUE/NeedHelpBtn");
         Assert.True(UIWindowManager.Singleton.IsVisible<UIHowToPlay>());
         Harness.Run("click UIHowToPlay/CloseBtn;click UIFailedFTUE/TryAgainBtn");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIFailedFTUE>());
         Assert.Equal(3, HeartManager.HeartCount);
-        Assert.StartsWith("Steps 15", GameLogic.Singleton.DumpBoard());
+        Assert.StartsWith("Steps 1 |", GameLogic.Singleton.DumpBoard());
         Assert.Equal(TGameFlow.EGameState_Playing, GameLogic.Singleton.GetGameFlow());
     }
 
