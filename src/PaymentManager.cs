@@ -16,6 +16,8 @@ public class PaymentManager
         public int PayIndex;
         public string ProductId;
         public float Price;
+        // The coins the pack gives when bought in the store.
+        public int Coins;
 
         // The price as the store shows it.
         public string PriceStr
@@ -45,6 +47,14 @@ public class PaymentManager
             m_instance = new PaymentManager();
         }
         return m_instance;
+    }
+
+    /// <summary>
+    /// The store's products, in the table's order.
+    /// </summary>
+    public List<PaymentSubItem> GetPaymentSubItems()
+    {
+        return m_subItems;
     }
 
     /// <summary>
