@@ -23,7 +23,6 @@ public class UILoading : UIWindow
 
     public static void HideLoading(Action onHidden = null)
     {
-        GlobalVars.IsLoading = false;
         UIWindowManager.Singleton.GetUIWindow<UILoading>().HideWindow(() =>
         {
             if (onHidden != null)
@@ -31,6 +30,17 @@ public class UILoading : UIWindow
                 onHidden();
             }
         });
+    }
+
+    // The back key is ignored while the loading screen shows.
+    public override void OnShow()
+    {
+        GlobalVars.IsLoading = true;
+    }
+
+    public override void OnHide()
+    {
+        GlobalVars.IsLoading = false;
     }
 
     /// <summary>
