@@ -31,20 +31,35 @@ public class SocialLoginManager
             string savedId = DB.GetString("SocialUserId");
             if (savedId != "" && savedId != userId)
             {
-                UIWindowManager.Singleton.GetUIWindow<UIFacebookSwitchNotice>();
-                UIFacebookSwitchNotice.ShowNotice(() => OnLogined(userId, onSuccess), () =>
+                Action ask = () =>
                 {
-                    FB.LogOut();
-                    if (onFail != null)
+                    UIWindowManager.Singleton.GetUIWindow<UIFacebookSwitchNotice>();
+                    UIFacebookSwitchNotice.ShowNotice(() => OnLogined(userId, onSuccess), () =>
                     {
-                        onFail();
-                    }
-                });
+                        FB.LogOut();
+                        if (onFail != null)
+                        {
+                            onFail();
+                        }
+                    });
+                };
+                // At start-up no game state exists yet: the question waits until the map shows.
+                if (BaseApplication.BaseSingleton.mCurGameState == null)
+                {
+                    m_switchQuestion = ask;
+                }
+                else
+                {
+                    ask();
+                }
                 return;
             }
             OnLogined(userId, onSuccess);
         });
     }
+
+    // The switch question of the start-up's login, waiting for the map.
+    private Action m_switchQuestion;
 
     private void OnLogined(string userId, Action onSuccess)
     {
@@ -102,9 +117,15 @@ public class SocialLoginManager
 
     /// <summary>
     /// Run each frame once loading has ended; the social SDK answers through its callbacks, so
-    /// nothing is polled.
+    /// only a waiting switch question is asked, once the map shows.
     /// </summary>
     public void Update()
     {
+        if (m_switchQuestion != null && GlobalVars.CurAppFlow == TAppFlow.Map)
+        {
+            Action question = m_switchQuestion;
+            m_switchQuestion = null;
+            question();
+        }
     }
 }
