@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application (UnityEngine): paths from Engine, recorded OpenURL calls, Quit request.
+// Stand-in for Unity's Application (UnityEngine): paths from Engine, the network from MATCH3_NETWORK, recorded OpenURL calls, Quit request.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +17,10 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = 30;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // The device's network: the environment variable MATCH3_NETWORK names it (NotReachable, ReachableViaCarrierDataNetwork,
+        // ReachableViaLocalAreaNetwork); the local network when unset.
+        public static NetworkReachability internetReachability { get; set; } =
+            Enum.TryParse(Environment.GetEnvironmentVariable("MATCH3_NETWORK"), true, out NetworkReachability network) ? network : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string persistentDataPath { get { return Engine.DataFolder; } }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/'); } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
