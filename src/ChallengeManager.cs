@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// The daily challenge: how far the player has come in it, whether it is open, and the reward
 /// levels that can be claimed today.
@@ -8,7 +11,20 @@ public class ChallengeManager
     public static int CurrChallengeProgress;
     // 1 once the challenge mode is open to the player.
     public static int HasOpenChallenge;
+    // The rewards to claim: per reward level, how many runs earned it (saved).
     public static int[] CanGetChallengeRewardLevelToday = new int[5];
+    // The rewards of each level (table Config/ChallengeRewards).
+    public static List<GameRewards> ChallengeRewards = new ConfigOperator().ReadTable("ChallengeRewards").ToObject<List<GameRewards>>();
+
+    /// <summary>
+    /// A run that ended at the rank leaves the reward of its level to claim: level 0 for rank 1,
+    /// and so on, the last level for every rank below.
+    /// </summary>
+    public static void AddChallengeReward(int rank)
+    {
+        CanGetChallengeRewardLevelToday[Math.Min(rank, CanGetChallengeRewardLevelToday.Length) - 1]++;
+        DB.SetIntArray("CanGetChallengeRewardLevelToday", CanGetChallengeRewardLevelToday);
+    }
 
     /// <summary>
     /// True when a reward level of today's challenge is still to be claimed.

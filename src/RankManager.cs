@@ -3,7 +3,7 @@ using kii;
 
 /// <summary>
 /// The challenge ranking: loaded from the cloud bucket "ChallengeRank" into a cache; a quit
-/// challenge commits the player's result there.
+/// challenge commits the player's result there and leaves the reward of the rank reached.
 /// </summary>
 public class RankManager
 {
@@ -66,6 +66,9 @@ public class RankManager
             return;
         }
         IsCommitingChallengeResult = true;
+        // The rank reached counts the other players with a higher score.
+        string me = KiiStore.Open().CurrentUser.UserName;
+        ChallengeManager.AddChallengeReward(1 + RankList.FindAll(o => o.Get<string>("user") != me && o.Get<long>("score") > ChallengeManager.CurrChallengeProgress).Count);
         KiiObject result = new KiiObject();
         result["user"] = KiiStore.Open().CurrentUser.UserName;
         result["score"] = (long)ChallengeManager.CurrChallengeProgress;
