@@ -33,7 +33,8 @@ public class LocalUser
     public float PayScore = 15f;
     public int[] PayScoresCountArray = new int[25];
 
-    public GameStatistics GameStatistics = new GameStatistics();
+    // Null until InitStatisticsData has read the saved statistics; the start-up waits for them.
+    public GameStatistics GameStatistics;
 
     /// <summary>
     /// The event's score change from CapsConfig.PayScoresMap, plus extra, is added and saved.
