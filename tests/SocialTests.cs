@@ -374,4 +374,43 @@ public class SocialTests
         Assert.Equal(1, MapController.Instance.CurrentMapIndex);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockerSelector>());
     }
+
+    [Fact]
+    public void F1_SwitchesShowTheirStateAlsoAfterARestart()
+    {
+        string data = StartTests.NewData();
+        string first = StartTests.Play(data, "wait 1;click MainBtn;click SettingBtn;show;click Android/MusicBtn;click Android/SoundBtn;show");
+        string again = StartTests.Play(data, "wait 1;click MainBtn;click SettingBtn;show");
+        Assert.Contains("Android/MusicBtn : switch-on\n  Android/SoundBtn : switch-on", first);
+        Assert.Contains("Android/MusicBtn : switch-off\n  Android/SoundBtn : switch-off", first);
+        Assert.Contains("Android/OpenPushBtn : switch-on", again);
+        Assert.Contains("Android/MusicBtn : switch-off\n  Android/SoundBtn : switch-off", again);
+    }
+
+    [Fact]
+    public void F3_StartUpLoginUnderAnotherAccountAsksOnTheMap()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () => DB.SetString("SocialUserId", "old-account"));
+        System.IO.File.WriteAllText(System.IO.Path.Combine(data, "facebook.json"), "{\"UserId\":\"222333444\"}");
+        string output = StartTests.Play(data, "wait 2;show;click UIFacebookSwitchNotice/OKBtn;show");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("[UIFacebookSwitchNotice]", output.Split("[Map]")[0]);
+        Assert.DoesNotContain("[UIFacebookSwitchNotice]", output.Split("[Map]")[1]);
+        Assert.Equal("222333444", (string)StartTests.Prefs(data)["SocialUserId"]);
+    }
+
+    [Fact]
+    public void F7_ClaimWithoutNetworkShowsTheOfflineNotice()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 10);
+            DB.SetInt("FinishedStageCount", 9);
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click ArchivementBtn;click List/Item/GetRewardBtn;wait 0.2;show", "NotReachable");
+        Assert.Contains("NoticeMap/Content = Please connect to the internet.", output);
+        Assert.Contains("List/Item/GetRewardBtn = Claim", output);
+    }
 }

@@ -37,6 +37,7 @@ public class StageTests
         new HudManager();
         new MapController();
         LocalUser.Current = new LocalUser { StageAvailableCount = available, StageStars = new int[100] };
+        LocalUser.Current.InitStatisticsData("");
         GlobalVars.CurStageNum = stage;
         // Stages 1 to 3 ship; the others are given as loaded, with no goals.
         GlobalVars.CurStageData = stage > 3 ? new StageData { LoadedStageNum = stage } : null;
@@ -493,5 +494,21 @@ public class StageTests
         Assert.Equal(2, DB.GetInt("UnlockedBlockers"));
         Assert.Equal(2, GlobalVars.CurBlockerIndex);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockComplete>());
+    }
+
+    [Fact]
+    public void D5_TimeStageFlagShowsItsPanelPastStage29()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 30);
+            DB.SetInt("UnlockedBlockers", 1);
+            DB.SetInt("ServerFlag_OpenTimeStage", 1);
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click Map/Stage30;show");
+        Assert.Contains("[UIStageInfo]", output);
+        Assert.Contains("[UITimeStage]", output);
+        Assert.DoesNotContain("[UIRankBottom]", output);
     }
 }

@@ -15,7 +15,7 @@ public class StartTests
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "match3-start", Guid.NewGuid().ToString("N"))).FullName;
     }
 
-    internal static string Play(string data, string commands)
+    internal static string Play(string data, string commands, string network = null)
     {
         ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\"")
         {
@@ -25,6 +25,10 @@ public class StartTests
             UseShellExecute = false,
         };
         info.Environment["MATCH3_DATA"] = data;
+        if (network != null)
+        {
+            info.Environment["MATCH3_NETWORK"] = network;
+        }
         using (Process process = Process.Start(info))
         {
             Task<string> error = process.StandardError.ReadToEndAsync();
@@ -200,8 +204,10 @@ public class StartTests
             DB.SetInt("StageAvailableCount", 25);
             DB.SetString("StartDate", Convert.ToString(DateTime.Now.AddDays(-2.5)));
             DB.SetFloat("PlayTime", 2 * 90 * 60);
+            DB.SetString("GameStatistics", "{\"NoHeartWithCoinsCount\":20,\"DontUseGoldWhenNoHeart\":5}");
         });
         string output = Play(data, "wait 1");
+        Assert.Contains("GA design: UserLogin:UseCoinsRateWhenNoHeart:0.8", output);
         Assert.Contains("GA design: UserLogin:80Mins User", output);
         Assert.Contains("GA design: Challenge:NoChallengeYesterday:80Mins User", output);
     }
@@ -316,8 +322,12 @@ public class StartTests
         Save(data, () => DB.SetInt("StageAvailableCount", 20));
         File.WriteAllText(Path.Combine(data, "kii-seed.json"), "{\"Buckets\":{\"ChallengeRank\":[{\"Id\":\"a\",\"Fields\":{\"user\":\"amy\",\"score\":3}},{\"Id\":\"b\",\"Fields\":{\"user\":\"bob\",\"score\":1}}]}}");
         string output = Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click ChallengeBtn;wait 1;click UIChallengeList/StartBtn;wait 2;"
-            + WinStage1 + "wait 10;show;back;click UIMessageBox/ConfirmBtn;wait 2;click MainBtn;click ChallengeBtn;wait 1;show");
+            + WinStage1 + "wait 10;show;back;click UIMessageBox/ConfirmBtn;wait 2;click MainBtn;click ChallengeBtn;wait 1;show;"
+            + "click UIChallengeReward/GetBtn;click UIChallengeReward/GetBtn;show;click MainBtn;click ChallengeBtn;wait 1;show");
         Assert.Contains("Dog/NoLabel = No.2", output);
+        // Rank 2 earns the second reward level: 200 coins and 20 pet points, given once.
+        Assert.Contains("[UIChallengeReward]\n  Coins = 200\n  PetPoint = 20", output);
+        Assert.Contains("Coins = 200\n  Coins : BoxGold\n  Hearts = 5\n  Stars = 0\n  PetPoint = 20", output);
         Assert.Matches(@"List/Rank\d = \d\. [0-9a-f]{32} 1", output);
     }
 
@@ -330,5 +340,43 @@ public class StartTests
         Assert.Contains("Blocker = 21", output);
         Assert.DoesNotContain("Stage21", output);
         Assert.Contains("[UIBlocker]", output);
+    }
+
+    // Twenty moves that leave stage 1's goals open, so the play-on offer shows.
+    const string LoseStage1 = "drag Cell_5_2 Cell_6_2;wait 2;drag Cell_5_2 Cell_5_3;wait 2;drag Cell_5_3 Cell_6_3;wait 2;"
+        + "drag Cell_2_0 Cell_2_1;wait 2;drag Cell_0_0 Cell_0_1;wait 2;drag Cell_5_0 Cell_5_1;wait 2;"
+        + "drag Cell_4_1 Cell_5_1;wait 2;drag Cell_0_1 Cell_0_2;wait 2;drag Cell_0_4 Cell_1_4;wait 2;"
+        + "drag Cell_0_3 Cell_0_4;wait 2;drag Cell_4_3 Cell_5_3;wait 2;drag Cell_2_0 Cell_2_1;wait 2;"
+        + "drag Cell_3_0 Cell_3_1;wait 2;drag Cell_1_3 Cell_2_3;wait 2;drag Cell_0_0 Cell_0_1;wait 2;"
+        + "drag Cell_1_1 Cell_1_2;wait 2;drag Cell_0_0 Cell_0_1;wait 2;drag Cell_1_1 Cell_2_1;wait 2;"
+        + "drag Cell_1_1 Cell_2_1;wait 2;drag Cell_2_3 Cell_2_4;wait 2;";
+
+    [Fact]
+    public void A8_StoreOverThePlayOnOfferRefusesUnpaidBuysAndClosesBackToIt()
+    {
+        string output = Play(NewData(), "wait 1;click Map/Stage1;click UIStageInfo/PlayBtn;wait 2;" + LoseStage1
+            + "click UIGameEndConfirm/PlayOnWithPayBtn;click UIStore/Pack1/BuyBtn;wait 1;show;click UIStore/CloseBtn;click UIGameEndConfirm/PlayOnWithVideo;wait 1;show");
+        int last = output.LastIndexOf("\nSteps ");
+        string store = output.Substring(0, last), after = output.Substring(last);
+        Assert.Contains("[UIGameEndConfirm]", store);
+        Assert.Contains("Pack1/Coins = x 200\n  Pack1/Price = $0.99", store);
+        Assert.Contains("Pack6/Price = $4.99", store);
+        Assert.Contains("Billing purchase: pay1 not paid", store);
+        Assert.StartsWith("\nSteps 5 ", after);
+        Assert.DoesNotContain("[UIStore]", after);
+        Assert.DoesNotContain("[UIGameEndConfirm]", after);
+    }
+
+    [Fact]
+    public void A6_BackWhileTheLevelLoadsLeavesTheStageInfo()
+    {
+        string data = NewData();
+        Save(data, () => DB.SetInt("StageAvailableCount", 15));
+        string output = Play(data, "wait 1;click UILogin/StartBtn;click Map/Stage15;click UIStageInfo/PlayBtn;back;show;wait 2;show");
+        string[] shows = output.Split("[Map]");
+        Assert.Contains("[UIStageInfo]", shows[0]);
+        Assert.Contains("[UILoading]", shows[0]);
+        Assert.Contains("Stage = 15", shows[1]);
+        Assert.DoesNotContain("[UIQuitConfirm]", output);
     }
 }
