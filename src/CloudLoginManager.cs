@@ -36,7 +36,7 @@ public class CloudLoginManager
     }
 
     /// <summary>
-    /// Signs in, registering the account on first use. A new account gets the next NumberId
+    /// Signs in, registering the account on first use; fails when the server can't be reached. A new account gets the next NumberId
     /// above 10000 (the ids that other players can add). The friends are loaded with the
     /// progress they uploaded, the server's newest client version, then the server notices.
     /// </summary>
@@ -45,6 +45,11 @@ public class CloudLoginManager
         CurrLoginState = KiiLoginState.Logining;
         KiiStore store = KiiStore.Open();
         m_user = store.Login(m_deviceId);
+        if (m_user == null)
+        {
+            CurrLoginState = KiiLoginState.LoginFailed;
+            return;
+        }
         if (!m_user.Has("NumberId"))
         {
             m_user["NumberId"] = store.QueryUsers(u => u.Has("NumberId")).Select(u => u.Get<int>("NumberId")).DefaultIfEmpty(10000).Max() + 1;

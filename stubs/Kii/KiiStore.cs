@@ -37,9 +37,12 @@ namespace kii
             return store;
         }
 
-        // Signs in the user of that name, registering it first if there is none.
+        // Signs in the user of that name, registering it first if there is none; null when the device has no
+        // network, as the server can't be reached.
         public KiiUser Login(string userName)
         {
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+                return null;
             lock (m_lock)
             {
                 KiiUser user = Users.FirstOrDefault(u => u.UserName == userName);
