@@ -35,7 +35,7 @@ public static class Harness
         }
     }
 
-    public static void Start(string data = null)
+    public static void Start(string data = null, string network = null)
     {
         foreach (KeyValuePair<FieldInfo, object> s in s_statics)
         {
@@ -58,8 +58,19 @@ public static class Harness
             }
             s.Key.SetValue(null, value);
         }
+        if (network != null)
+        {
+            Application.internetReachability = Enum.Parse<NetworkReachability>(network, true);
+        }
         Engine.DataFolder = data ?? StartTests.NewData();
         Host.Start(typeof(Match3Application));
+        // The second frame reads the saved statistics on a pool thread, and the start-up waits for
+        // them: here the frames run faster than a thread starts, so the start waits for it.
+        Engine.Step();
+        for (int i = 0; i < 3000 && LocalUser.Current.GameStatistics == null; i++)
+        {
+            System.Threading.Thread.Sleep(10);
+        }
     }
 
     // A start on the values saved by save, run to the map (a player past stage 1 passes the login

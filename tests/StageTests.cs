@@ -404,4 +404,20 @@ public class StageTests
         Assert.Equal(1, GlobalVars.CurBlockerIndex);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockComplete>());
     }
+
+    [Fact]
+    public void D5_TimeStageFlagShowsItsPanelPastStage29()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 30);
+            DB.SetInt("UnlockedBlockers", 1);
+            DB.SetInt("ServerFlag_OpenTimeStage", 1);
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click Map/Stage30;show");
+        Assert.Contains("[UIStageInfo]", output);
+        Assert.Contains("[UITimeStage]", output);
+        Assert.DoesNotContain("[UIRankBottom]", output);
+    }
 }
