@@ -37,6 +37,9 @@ public static class Harness
 
     public static void Start(string data = null, string network = null)
     {
+        // The stand-ins' read-only records are emptied (the engine's own by its reset); the other
+        // statics take their first values again, arrays copied, empty collections and the player
+        // made anew.
         foreach (KeyValuePair<FieldInfo, object> s in s_statics)
         {
             object value = s.Value;

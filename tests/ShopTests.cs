@@ -74,6 +74,7 @@ public class ShopTests
     public void E2_PaidGiftBagShowsItsPricesAndABuyEndsUnpaid()
     {
         Map(100);
+        // As leaving a normal level pops it (GameStateDefaultImpl.QuitGame).
         MapPopManager.PopGiftBag(GiftBagManager.PopPos.Login);
         Harness.Run("wait 3");
         Assert.Equal("Starter", Label("Normal/TitleTxt"));
