@@ -169,7 +169,10 @@ public class SocialTests
         Harness.Run("click UIServerNotice/OKBtn");
         Assert.Contains("http://example.com/news", Application.OpenedUrls);
 
-        new CloudStore();
+        // Both stay read in the next start.
+        Engine.Quit();
+        Harness.Start(Engine.DataFolder);
+        Harness.Run("wait 1");
         Assert.Equal(2, CloudStore.Instance.LocalNotice.Count(n => n.IsRead));
     }
 
