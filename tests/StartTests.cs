@@ -285,9 +285,11 @@ public class StartTests
     [Fact]
     public void B6_PopUpPausesTheLevelUntilClosed()
     {
-        string output = Play(NewData(), EnterStage1 + "click MainBtn;click StoreBtn;drag Cell_4_3 Cell_5_3;wait 1;back;drag Cell_4_3 Cell_5_3;wait 2;show");
-        Assert.Contains("Steps = 19", output);
-        Assert.DoesNotContain("[UIStore]", output);
+        string output = Play(NewData(), EnterStage1 + "click MainBtn;click StoreBtn;show;drag Cell_4_3 Cell_5_3;wait 1;back;drag Cell_4_3 Cell_5_3;wait 2;show");
+        string[] shows = output.Split("[UIGameHead]");
+        Assert.Contains("[UIStore]", shows[1]);
+        Assert.Contains("Steps = 19", shows[2]);
+        Assert.DoesNotContain("[UIStore]", shows[2]);
     }
 
     [Fact]
