@@ -221,9 +221,7 @@ public abstract class FestivalActivity
         List<GameRewards.RewardValue> rewardVaule = null;
         for (int i = 0; i < rewards.Count; i++)
         {
-            // This needs an exact match on rewardLevel, while IsSendRewards uses >=, so skipped
-            // levels give no reward here.
-            if (rewards[i].rewardLevel == FinishedStageId)
+            if (i == GetRewardIndex())
             {
                 rewards[i].HadReward = true;
                 rewardVaule = rewards[i].rewardItems.Items;

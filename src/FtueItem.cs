@@ -9,4 +9,6 @@ public class FtueItem
     public string Window;
     public int Type;
     public string Text;
+    // The first-time player's mystery gift that the step gives (none: null).
+    public GameRewards Gift;
 }

@@ -68,6 +68,12 @@ public class GameUserItemManager
     /// </summary>
     public void AddItem(PurchasedItem item, int count, int timeLimit = 0)
     {
+        // Unlimited hearts for some hours are a free-heart period, as the festival rewards give them.
+        if (item == PurchasedItem.Item_InfiniteHeart && timeLimit > 0)
+        {
+            HeartManager.StartFreeHeart(timeLimit * 60);
+            return;
+        }
         if (timeLimit <= 0)
         {
             DB.SetInt("Item_" + item, DB.GetInt("Item_" + item) + count);

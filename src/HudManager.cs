@@ -50,7 +50,18 @@ public class HudManager
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/PayTypeBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIPayType>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/GiftTimeBtn", () =>
         {
-            // The timed coin bag runs until the saved "TimeBagExpireDate".
+            // The timed coin bag runs a day from its first offer, until the saved "TimeBagExpireDate";
+            // after that it is gone.
+            if (DB.GetLong("TimeBagExpireDate") == 0)
+            {
+                DB.SetLong("TimeBagExpireDate", GlobalVars.TimeNow.AddDays(1).Ticks);
+                DB.Save();
+            }
+            if (new DateTime(DB.GetLong("TimeBagExpireDate")) <= GlobalVars.TimeNow)
+            {
+                SetExtend(false);
+                return;
+            }
             UIGiftTime.timeBag = CapsConfig.GiftBags.Find(p => p.Id == 7);
             PopUp(UIWindowManager.Singleton.GetUIWindow<UIGiftTime>());
         });

@@ -131,10 +131,11 @@ public class MapController
         m_map.SetActive(true);
         m_shownStageCount = LocalUser.Current.StageAvailableCount;
         ChangeMapArea(GetMapAreaIndex(m_shownStageCount), true);
-        // The chase's key got: its reward pops up.
+        // The chase's key got: its reward pops up, after the caller has set the map's top bar, so
+        // that the window keeps its own.
         if (ChasingManager.Instance.IsActive && ChasingManager.Instance.State == ChasingManager.ChasingState.GetKey)
         {
-            LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIChasingReward>());
+            Timer.AddDelayFunc(0f, () => LoginState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UIChasingReward>()));
         }
     }
 

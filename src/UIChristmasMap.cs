@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The Christmas map screen: the activity's time left, map, stars, retries and star box. Play
-/// opens the next stage; the due level reward is granted when the map shows.
+/// opens the next stage; the due level reward is granted when the map shows, and a reward granted
+/// shows in UIChristmasReward. Closing it brings back the map's top bar.
 /// </summary>
 public class UIChristmasMap : UIWindow
 {
@@ -34,7 +37,8 @@ public class UIChristmasMap : UIWindow
         Activity.RefreshActive();
         if (Activity.IsSendRewards())
         {
-            Activity.SendReward();
+            List<GameRewards.RewardValue> rewards = Activity.GetRewardItems(Activity.GetRewardIndex());
+            Activity.SendReward(() => UIWindowManager.Singleton.GetUIWindow<UIChristmasReward>().ShowRewards(rewards));
         }
         mapBackground.spriteName = "christmas_map_" + Activity.GetCurrentMap();
         labelCountDown.text = StringHelper.GetTimeCountDownString(Activity.GetActivityCountDown());
@@ -54,7 +58,9 @@ public class UIChristmasMap : UIWindow
     {
         if (Activity.IsOpenBox())
         {
+            List<GameRewards.RewardValue> rewards = Activity.GetBoxItems(Activity.GetBoxIndex());
             Activity.SendBoxReward();
+            UIWindowManager.Singleton.GetUIWindow<UIChristmasReward>().ShowRewards(rewards);
         }
     }
 
@@ -62,5 +68,6 @@ public class UIChristmasMap : UIWindow
     {
         FestivalManager.Instance.isFestivalMode = false;
         HideWindow();
+        HudManager.Instance.ShowMapItems();
     }
 }

@@ -34,6 +34,10 @@ public class UIFTUENew : UIWindow
     private void OnNext()
     {
         FtueManager.Instance.Finish(m_items[m_index]);
+        if (m_items[m_index].Gift != null)
+        {
+            ShowGift(m_items[m_index].Gift);
+        }
         m_index++;
         if (m_index < m_items.Count)
         {
@@ -46,5 +50,30 @@ public class UIFTUENew : UIWindow
         {
             m_onDone();
         }
+    }
+
+    /// <summary>
+    /// The mystery gift shows its items and pet points in UINewItem; OK credits them.
+    /// </summary>
+    private void ShowGift(GameRewards gift)
+    {
+        List<GameRewards.RewardValue> items = gift.Items.FindAll(r => r.Type == GameRewardType.Item);
+        foreach (GameRewards.RewardValue reward in items)
+        {
+            UINewItem.AppendItem(reward.ItemId, reward.Value, reward.TimeLimit);
+        }
+        foreach (GameRewards.RewardValue reward in gift.Items.FindAll(r => r.Type == GameRewardType.PetPoint))
+        {
+            // UINewItem takes the shown points off until OK gives them back.
+            PetManager.Singleton.AddPetPoint(reward.Value);
+            UINewItem.AppendPetPoint(reward.Value);
+        }
+        UINewItem.ShowItems(() =>
+        {
+            foreach (GameRewards.RewardValue reward in items)
+            {
+                GameUserItemManager.Instance.AddItem(reward.ItemId, reward.Value, reward.TimeLimit);
+            }
+        });
     }
 }

@@ -306,6 +306,13 @@ public class UIGiftGuide : UIWindow {
             m_videoBtn.isEnabled = true;
             m_videoBtn.gameObject.SetActive(false);
         }
+        // The window is made once, so a claim's disabled buttons are turned back on for the next box.
+        m_btOK.isEnabled = true;
+        m_boxBtn.isEnabled = true;
+        if (m_doubleBtn != null)
+        {
+            m_doubleBtn.isEnabled = true;
+        }
         m_btOK.gameObject.SetActive(true);
         if (m_btClose != null)
             m_btClose.gameObject.SetActive(false);

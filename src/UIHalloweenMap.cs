@@ -1,6 +1,6 @@
 /// <summary>
 /// The Halloween map screen. A due level reward opens UIHalloweenReward to be claimed; the reward
-/// list button opens it as a preview.
+/// list button opens it as a preview. Closing it brings back the map's top bar.
 /// </summary>
 public class UIHalloweenMap : UIWindow
 {
@@ -56,5 +56,6 @@ public class UIHalloweenMap : UIWindow
     {
         FestivalManager.Instance.isFestivalMode = false;
         HideWindow();
+        HudManager.Instance.ShowMapItems();
     }
 }

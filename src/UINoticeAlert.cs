@@ -78,6 +78,8 @@ public class UINoticeAlert : UIWindow
     public void SetPushItem(NotificationManager.NotificationItem notice)
     {
         m_noticeItem = notice;
+        // The window is reused, so the button a claim disabled is turned back on.
+        GetChildComponent<UIButton>("MidBtn").isEnabled = true;
         // Hide every slot first so slots left over from a longer earlier notice stay hidden.
         foreach (var item in m_list)
         {

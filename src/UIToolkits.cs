@@ -63,7 +63,8 @@ public static class UIToolkits
 
     /// <summary>
     /// The action runs when the object's button is clicked; the button is added when missing.
-    /// The same handler is not added twice.
+    /// A registration replaces the handler registered before from the same place (a refresh
+    /// registering a row's button again), while handlers from other places stay.
     /// </summary>
     public static void AddChildComponentMouseClick(GameObject obj, EventDelegate.Callback callback)
     {
@@ -72,10 +73,8 @@ public static class UIToolkits
         {
             button = obj.AddComponent<UIButton>();
         }
-        if (!button.onClick.Exists(d => d.callback == callback))
-        {
-            EventDelegate.Add(button.onClick, callback);
-        }
+        button.onClick.RemoveAll(d => d.callback.Method == callback.Method);
+        EventDelegate.Add(button.onClick, callback);
     }
 
     public static void AddChildComponentMouseClick(this Transform root, string name, EventDelegate.Callback callback)
