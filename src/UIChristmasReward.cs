@@ -19,12 +19,13 @@ public class UIChristmasReward : UIWindow
     }
 
     /// <summary>
-    /// Pops the window up with the rewards granted.
+    /// Pops the window up with the rewards granted, in the next frame: back from a level the map
+    /// state sets its top bar first, and the window then keeps its own.
     /// </summary>
     public void ShowRewards(List<GameRewards.RewardValue> rewards)
     {
         m_rewards = rewards;
-        LoginState.Instance.PopUpWindow(this);
+        Timer.AddDelayFunc(0f, () => LoginState.Instance.PopUpWindow(this));
     }
 
     /// <summary>

@@ -294,4 +294,61 @@ public class FestivalTests
         Assert.False(ChasingManager.Instance.showKeyCreate);
         Assert.Equal("45", Label("Map/ChasingKey"));
     }
+
+    [Fact]
+    public void G1_ChristmasRewardsShowInTheirWindowAndClosingTheMapBringsBackTheBar()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 25);
+            OpenedDaysAgo("Christmas", 1);
+            OpenedDaysAgo("Halloween", 100);
+            DB.SetInt("Key_FinishStageIdChristmas", 5);
+            DB.SetString("Key_Stage_StarsChristmas", "3,3,3,3,0");
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click FestivalBtn;wait 1;show;"
+            + "click UIChristmasReward/ButtonOK;click UIChristmasMap/ButtonBox;wait 1;show;back;back;wait 1;show");
+        string[] shows = output.Split("[UIChristmasReward]");
+        Assert.Contains("Item2/Label = +30min", shows[1]);
+        Assert.Contains("Item1/Label = x50", shows[2]);
+        Assert.Equal(1, (int)StartTests.Prefs(data)["Key_Had_RewardChristmas12"]);
+        string bar = output.Substring(output.LastIndexOf("[UIHud]"));
+        Assert.Contains("Coins = 150", bar);
+        Assert.Contains("Stars = 0", bar);
+    }
+
+    [Fact]
+    public void G2_LateHalloweenRewardIsGrantedOnce()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 20);
+            OpenedDaysAgo("Halloween", 1);
+            DB.SetInt("Key_FinishStageIdHalloween", 6);
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click FestivalBtn;wait 5;click UIHalloweenReward/ButtonGetReward;wait 3;"
+            + "click UIHalloweenMap/ButtonClose;wait 1;click MainBtn;click FestivalBtn;wait 3;show");
+        string last = output.Substring(output.LastIndexOf("[UIHud]"));
+        Assert.Contains("Coins = 200", last);
+        Assert.DoesNotContain("[UIHalloweenReward]", last);
+        Assert.Equal(1, (int)StartTests.Prefs(data)["Key_Had_RewardHalloween5"]);
+    }
+
+    [Fact]
+    public void G4_ChaseRewardAtMapShowKeepsItsTopBar()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 31);
+            SetChase(ChasingManager.ChasingState.GetKey, 30, 2);
+        });
+        string bar = StartTests.Play(data, "wait 1;click UILogin/StartBtn;wait 1;show");
+        bar = bar.Substring(bar.LastIndexOf("[UIHud]"));
+        Assert.Contains("[UIChasingReward]", bar);
+        Assert.Contains("Festival = 0", bar);
+        Assert.DoesNotContain("Stars =", bar);
+    }
 }

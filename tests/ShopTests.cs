@@ -84,7 +84,7 @@ public class ShopTests
         Start(0, 0);
         LoginState.Instance.PopUpSubWindow(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>());
         Harness.Run("click UINoMoreHearts/WatchVideoBtn\nwait 0.1");
-        Assert.Equal(1, Count(PurchasedItem.Item_InfiniteHeart));
+        Assert.True(HeartManager.CanUseHeart());
         Assert.Equal("You got unlimited hearts for 1 hour!", Label("UIMessageBox/Message"));
         Harness.Run("click UIMessageBox/OkBtn\nclick UINoMoreHearts/WatchVideoBtn\nwait 0.1");
         Assert.Equal(1, HeartManager.HeartCount);
@@ -169,7 +169,7 @@ public class ShopTests
             billing.Billing.TestPaid = false;
         }
         Assert.Equal(2, Count(PurchasedItem.ItemPreGame_AddBomb));
-        Assert.Equal(1, Count(PurchasedItem.Item_InfiniteHeart));
+        Assert.True(DB.GetLong(HeartManager.Key_Free_Heart_End) > DateTime.Now.AddHours(23).Ticks);
         Assert.False(window.Visible);
     }
 
@@ -216,9 +216,9 @@ public class ShopTests
     {
         Start(0, 2);
         GameUserItemManager.Instance.AddItem(PurchasedItem.Item_AddOneHeart, 3);
-        GameUserItemManager.Instance.AddItem(PurchasedItem.Item_InfiniteHeart, 1, 2);
+        GameUserItemManager.Instance.AddItem(PurchasedItem.ItemPreGame_PlusStep, 1, 2);
         Pop<UIBaggage>();
-        Assert.Equal("Unlimited Hearts", Label("Item0/ItemName"));
+        Assert.Equal("Extra Moves", Label("Item0/ItemName"));
         Assert.Equal("x3", Label("Item1/ItemNum"));
         Harness.Run("click Item1/ItemBtn");
         Assert.Equal("Gives one heart.", Label("IntroBoard/ItemIntro"));
@@ -311,5 +311,76 @@ public class ShopTests
         Harness.Run("click UINewItem/OKBtn\nwait 2");
         Assert.Equal(500, LocalUser.Current.Coins);
         Assert.False(UIWindowManager.Singleton.IsVisible<UINewItem>());
+    }
+
+    [Fact]
+    public void E1_UnlimitedHeartsVideoOpensAStageAtNoHeartsAndPlayTakesNone()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("HeartCount", 0);
+            DB.SetInt("Coins", 100);
+        });
+        string output = StartTests.Play(data, "wait 1;click Map/Stage1;click UINoMoreHearts/WatchVideoBtn;wait 1;click UIMessageBox/OkBtn;"
+            + "click UINoMoreHearts/CloseBtn;wait 1;click Map/Stage1;show;click UIStageInfo/PlayBtn;wait 2;show");
+        Assert.Contains("[UIStageInfo]", output);
+        Assert.Contains("[UIGameHead]", output);
+        Assert.Equal(0, (int)StartTests.Prefs(data)["HeartCount"]);
+        Assert.InRange(new DateTime((long)StartTests.Prefs(data)["FreeHeartEnd"]), DateTime.Now.AddMinutes(59), DateTime.Now.AddHours(1));
+    }
+
+    [Fact]
+    public void E3_TimedBagCountsDownFromItsFirstOfferAndIsGoneAfterIt()
+    {
+        string data = StartTests.NewData();
+        string output = StartTests.Play(data, "wait 1;click MainBtn;click GiftTimeBtn;show");
+        Assert.Contains("Body1/TimeCountDown = 23:59:5", output);
+        Assert.InRange(new DateTime((long)StartTests.Prefs(data)["TimeBagExpireDate"]), DateTime.Now.AddHours(23.9), DateTime.Now.AddDays(1));
+        StartTests.Save(data, () => DB.SetLong("TimeBagExpireDate", DateTime.Now.AddSeconds(-1).Ticks));
+        Assert.DoesNotContain("[UIGiftTime]", StartTests.Play(data, "wait 1;click MainBtn;click GiftTimeBtn;show"));
+    }
+
+    [Fact]
+    public void E3_SecondGiftBoxOfASessionIsOpenedAndClaimed()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 9);
+            DB.SetInt("FinishedStageCount", 8);
+            DB.SetString("StageStars", "3,3,3,3,2,2,2,2");
+            DB.SetInt("GetGiftGuidReward", 1);
+            DB.SetInt("GiftGuidProgress", 1);
+        });
+        string claim = "click UIGiftGuide/BackroundBox;wait 2;show;click UIGiftGuide/BtOK;wait 3;";
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;wait 1;click Map/Stage9;wait 3;" + claim
+            + "click UIStageInfo/CloseBtn;wait 2;click Map/Stage9;wait 4;" + claim);
+        Assert.Contains("ItemPosBoard/Num1 = 25", output.Substring(output.LastIndexOf("[UIGiftGuide]")));
+        Assert.Equal(12, (int)StartTests.Prefs(data)["GiftGuidStage"]);
+        Assert.Equal(1, (int)StartTests.Prefs(data)["Item_ItemPreGame_PlusStep"]);
+    }
+
+    [Fact]
+    public void E8_BagShowsTheItemsIntroText()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () => DB.SetInt("Item_ItemPreGame_PlusStep", 2));
+        string output = StartTests.Play(data, "wait 1;click MainBtn;click BagBtn;wait 1;click Item0/ItemBtn;wait 1;show");
+        Assert.Contains("IntroBoard/ItemIntro = Start a level with five more moves.", output);
+    }
+
+    [Fact]
+    public void E9_MysteryGiftShowsAnItemAndPetPointsThatOkCredits()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () => DB.SetInt("StageAvailableCount", 2));
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click Map/Stage2;wait 1;show;click UIFTUENew/NextBtn;wait 1;show;click UINewItem/OKBtn;wait 2;show");
+        Assert.Contains("Text = A mystery gift for you!", output);
+        string gift = output.Substring(output.IndexOf("[UINewItem]"));
+        Assert.Contains("Item1 : Item_AddOneHeart", gift);
+        Assert.Contains("Item2/ItemNum = x20", gift);
+        Assert.Contains("PetPoint = 20", output.Substring(output.LastIndexOf("[UIHud]")));
+        Assert.Equal(1, (int)StartTests.Prefs(data)["Item_Item_AddOneHeart"]);
     }
 }

@@ -374,4 +374,20 @@ public class SocialTests
         Assert.Equal(1, MapController.Instance.CurrentMapIndex);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockerSelector>());
     }
+
+    [Fact]
+    public void F7_ATapClaimsOnlyItsOwnRowsTier()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 8);
+            DB.SetInt("FinishedStageCount", 7);
+            DB.SetString("EatBlocks", "{\"Bomb\":12}");
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click ArchivementBtn;wait 1;click Item/GetRewardBtn;wait 1;show");
+        Assert.Equal(1, (int)StartTests.Prefs(data)["Archivement1"]);
+        Assert.Null(StartTests.Prefs(data)["Archivement4"]);
+        Assert.Contains("TabBtn2/Badge/Count = 1", output);
+    }
 }
