@@ -321,6 +321,7 @@ public class GameArea
                 CollectedCount++;
             }
             block.Eat(0);
+            GameLogic.Singleton.m_score += GameLogic.EatBlockScore;
             block.EnableAndPlayAnim(GameUitil.GetEatAnimStr(block.special));
             // The piece's eat particle and sound, where it stood (AddPartile takes y growing down).
             FlyEffectManager.Singleton.AddPartile(GameUitil.GetEatEffectStr(block.special), GameUitil.GetEatAudioStr(block.special), (int)GameLogic.GetXPos(block.x), (int)GameLogic.GetYPos(block.x, block.y), block.m_blockTransform.parent);

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The level engine: builds the playing stage on the game area, takes the player's moves, counts
-/// the steps and goals and ends the level. The game state drives it: Init, PlayStartEffect, then
-/// Update and FixedUpdate each frame.
+/// the steps, goals and score and ends the level. The game state drives it: Init, PlayStartEffect,
+/// then Update and FixedUpdate each frame.
 /// </summary>
 public class GameLogic
 {
@@ -16,11 +16,15 @@ public class GameLogic
     public const float BLOCKWIDTH = 76f;
     // Time from the end of a level to its end window.
     public const float EndAnimTime = 1f;
+    // Points for each piece eaten.
+    public const int EatBlockScore = 10;
 
     // A copy of the stage being played; its StepLimit is the steps left.
     public StageData PlayingStageData;
     public int m_eatColorBombCount;
     public int m_eatOneStepTimeBomb;
+    // Points won in the level so far.
+    public int m_score;
 
     public GameArea m_gameArea;
     private GameTransporter m_transporter;
@@ -35,6 +39,7 @@ public class GameLogic
     private bool m_bEndShown;
     private float m_hideUITime = -1;
     private int m_undoStepLimit;
+    private int m_undoScore;
 
     public GameLogic()
     {
@@ -82,6 +87,7 @@ public class GameLogic
         m_hideUITime = -1;
         m_eatColorBombCount = 0;
         m_eatOneStepTimeBomb = 0;
+        m_score = 0;
         m_gameArea.Init(PlayingStageData);
         ApplyStartItems();
         m_transporter.InitLogic();
@@ -204,6 +210,7 @@ public class GameLogic
         }
         m_gameArea.SaveUndo();
         m_undoStepLimit = PlayingStageData.StepLimit;
+        m_undoScore = m_score;
         m_gameArea.SwapBlocks(from, to);
         m_gameArea.EatRuns();
         PlayingStageData.StepLimit--;
@@ -211,7 +218,7 @@ public class GameLogic
         return true;
     }
 
-    // Undoes the last move: the board, the counters and the step.
+    // Undoes the last move: the board, the counters, the score and the step.
     public void CtrlZ()
     {
         if (m_gameArea == null || !m_gameArea.Undo())
@@ -219,6 +226,7 @@ public class GameLogic
             return;
         }
         PlayingStageData.StepLimit = m_undoStepLimit;
+        m_score = m_undoScore;
         m_gameFlow = TGameFlow.EGameState_Playing;
         m_failReason = TGameFailReason.Default;
         m_bStageFinish = false;
@@ -393,6 +401,22 @@ public class GameLogic
         m_gameArea.Clear();
         m_transporter.Clear();
         m_gameFlow = TGameFlow.EGameState_Start;
+    }
+
+    /// <summary>
+    /// The stars of the score: one for each of the stage's star scores reached, and at least one.
+    /// </summary>
+    public int GetStarCount()
+    {
+        int stars = 0;
+        foreach (int starScore in PlayingStageData.StarScores)
+        {
+            if (m_score >= starScore)
+            {
+                stars++;
+            }
+        }
+        return Mathf.Max(stars, 1);
     }
 
     public int GetCollectRemain(int index)

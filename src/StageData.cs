@@ -4,8 +4,8 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// One stage, read from Resources/Stages/Stage&lt;n&gt;: the step limit, up to 4 goals, the board
-/// and its portals and belts.
+/// One stage, read from Resources/Stages/Stage&lt;n&gt;: the step limit, up to 4 goals, the three
+/// star scores, the board and its portals and belts.
 /// Grid holds one string per row, cells split by spaces: "#" is a hole, otherwise a colour digit
 /// (0 = random), then "L" for a locked cell and ":Name" for a special piece, e.g. "5L" or "3:Bomb".
 /// </summary>
@@ -17,6 +17,7 @@ public class StageData
     public int Seed;
     public int[] CollectCount = new int[4];
     public TBlockColor[] CollectColors = new TBlockColor[4];
+    public int[] StarScores = new int[3];
     public int TimeBombCountDown;
     public int MinBeeCount;
     public Dictionary<int, int> BigGridsMap = new Dictionary<int, int>();
