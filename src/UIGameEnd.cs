@@ -12,11 +12,17 @@ public class UIGameEnd : UIWindow
     }
 
     /// <summary>
-    /// The board shows the stage just won.
+    /// The board shows the stage just won, its score and the stars it earned.
     /// </summary>
     public void RefreshBoard()
     {
         GetChildComponent<UILabel>("StageNum").text = (FestivalManager.Instance.isFestivalMode ? FestivalManager.Instance.GetCurrentStageId() : GlobalVars.CurStageNum).ToString();
+        GetChildComponent<UILabel>("Score").text = GameLogic.Singleton.m_score.ToString();
+        int stars = GameLogic.Singleton.GetStarCount();
+        for (int i = 0; i < 3; i++)
+        {
+            GetChildComponent<UISprite>("Star" + (i + 1)).gameObject.SetActive(stars > i);
+        }
     }
 
     public override void OnCreate()
@@ -40,11 +46,11 @@ public class UIGameEnd : UIWindow
     {
         if (FestivalManager.Instance.isFestivalMode)
         {
-            // A festival stage counts for the activity, and its map shows again. The level engine
-            // keeps no score, so a win is one star.
+            // A festival stage counts for the activity, with its better stars, and its map shows
+            // again.
             FestivalActivity activity = FestivalManager.Instance.CurrentActivity;
             int stage = FestivalManager.Instance.GetCurrentStageId();
-            activity.SetStageStars(stage - 1, System.Math.Max(activity.GetStageStars(stage - 1), 1));
+            activity.SetStageStars(stage - 1, System.Math.Max(activity.GetStageStars(stage - 1), GameLogic.Singleton.GetStarCount()));
             activity.FinishedStageId = System.Math.Max(activity.FinishedStageId, stage);
             GameState.Instance.ClosePopUpWindow();
             GlobalVars.GotoMap();
@@ -58,10 +64,15 @@ public class UIGameEnd : UIWindow
             DB.SetInt("FinishedStageCount", user.FinishedStageCount);
             UIWindowManager.Singleton.GetUIWindow<UIGiftGuide>().SetGiftGuidProgress();
         }
-        // As a festival stage: the level engine keeps no score, so a win is one star.
-        if (user.StageStars.Length >= GlobalVars.CurStageNum && user.StageStars[GlobalVars.CurStageNum - 1] < 1)
+        // The better score and stars of the stage are kept.
+        if (user.StageScores.Length >= GlobalVars.CurStageNum && user.StageScores[GlobalVars.CurStageNum - 1] < GameLogic.Singleton.m_score)
         {
-            user.StageStars[GlobalVars.CurStageNum - 1] = 1;
+            user.StageScores[GlobalVars.CurStageNum - 1] = GameLogic.Singleton.m_score;
+            DB.SetIntArray("StageScores", user.StageScores);
+        }
+        if (user.StageStars.Length >= GlobalVars.CurStageNum && user.StageStars[GlobalVars.CurStageNum - 1] < GameLogic.Singleton.GetStarCount())
+        {
+            user.StageStars[GlobalVars.CurStageNum - 1] = GameLogic.Singleton.GetStarCount();
             DB.SetIntArray("StageStars", user.StageStars);
             user.SumStars();
         }
