@@ -158,6 +158,10 @@ public static class Host
         output.WriteLine("[" + window.name + "]");
         foreach (UIWidget widget in window.GetComponentsInChildren<UIWidget>(false))
         {
+            if (!widget.enabled)
+            {
+                continue;
+            }
             if (widget is UILabel label)
             {
                 output.WriteLine("  " + PathIn(window, widget.transform) + " = " + label.text);
