@@ -195,4 +195,25 @@ public class BoardTests
         Assert.Same(last, Block(0, 4));
         Assert.Same(first, Block(1, 4));
     }
+
+    [Fact]
+    public void AWinKeepsTheBetterScoreAndTheBetterStarsEachSavedAndRanked()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 13);
+            DB.SetIntArray("StageScores", new[] { 700 });
+            DB.SetIntArray("StageStars", new[] { 1 });
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click Map/Stage1;click UIStageInfo/PlayBtn;wait 2;" + StartTests.WinStage1
+            + "wait 3;show;click UIGameEnd/NextBtn;wait 1;show;click Map/Stage1;wait 1;show");
+        string after = output.Substring(output.IndexOf("[UIGameEnd]"));
+        Assert.Contains("Score = 600", after);
+        Assert.Contains("Stars = 2", after);
+        Assert.Contains("Stage1 : Star2", after);
+        Assert.Contains("Score1 = 700", after);
+        Assert.Equal("700", (string)StartTests.Prefs(data)["StageScores"]);
+        Assert.StartsWith("2,0", (string)StartTests.Prefs(data)["StageStars"]);
+    }
 }

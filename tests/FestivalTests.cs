@@ -96,6 +96,7 @@ public class FestivalTests
         MakeManagers();
         FestivalManager.Instance.ShowFestivalMap();
         Harness.Run("click UIChristmasMap/ButtonPlay");
+        new GameLogic().PlayingStageData = new StageData();
         UIGameEnd end = UIWindowManager.Singleton.GetUIWindow<UIGameEnd>();
         end.RefreshBoard();
         Assert.Equal("6", end.GetChildComponent<UILabel>("StageNum").text);
@@ -293,5 +294,27 @@ public class FestivalTests
         Assert.False(info.Visible);
         Assert.False(ChasingManager.Instance.showKeyCreate);
         Assert.Equal("45", Label("Map/ChasingKey"));
+    }
+
+    // A win of 550 on the second stage.
+    const string WinStage2 = "drag Cell_1_2 Cell_2_2;wait 2;drag Cell_3_5 Cell_4_5;wait 2;drag Cell_1_0 Cell_2_0;wait 2;drag Cell_2_2 Cell_3_2;wait 2;"
+        + "drag Cell_3_2 Cell_3_3;wait 2;drag Cell_6_0 Cell_6_1;wait 2;drag Cell_3_2 Cell_3_3;wait 2;drag Cell_0_4 Cell_1_4;wait 2;";
+
+    [Fact]
+    public void G1_AFestivalWinKeepsTheBetterOfItsStarsAndTheSaved()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 20);
+            OpenedDaysAgo("Christmas", 2);
+            DB.SetString("Key_Stage_StarsChristmas", "0,3");
+        });
+        string play = "click UIChristmasMap/ButtonPlay;click UIStageInfo/PlayBtn;wait 2;";
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click Extend/FestivalBtn;" + play + StartTests.WinStage1
+            + "wait 3;click UIGameEnd/NextBtn;wait 1;" + play + WinStage2 + "wait 3;show;click UIGameEnd/NextBtn;wait 1;show");
+        Assert.Contains("Score = 550", output);
+        Assert.Contains("LabelStars = 5", output);
+        Assert.StartsWith("2,3,0", (string)StartTests.Prefs(data)["Key_Stage_StarsChristmas"]);
     }
 }
