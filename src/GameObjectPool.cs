@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Keeps copies of prefabs and loaded resources: a copy freed to the pool is deactivated and
-/// handed out again by the next Instantiate of its template.
+/// handed out again, active, by the next Instantiate of its template.
 /// </summary>
 public class GameObjectPool
 {
@@ -62,6 +62,7 @@ public class GameObjectPool
             {
                 GameObject obj = free[free.Count - 1];
                 free.RemoveAt(free.Count - 1);
+                obj.SetActive(true);
                 return obj;
             }
         }

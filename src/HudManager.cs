@@ -190,7 +190,7 @@ public class HudManager
 
     /// <summary>
     /// Each item flies from its slot into the main menu's bag, one after the other; done runs when
-    /// the last one lands.
+    /// the last one lands. Gold (no item) flies the coin icon.
     /// </summary>
     public void PlayFlyItems(List<PurchasedItem> items, List<Transform> froms, List<int> counts, Action done)
     {
@@ -203,7 +203,7 @@ public class HudManager
         for (int i = 0; i < items.Count; i++)
         {
             bool last = i == items.Count - 1;
-            FlyEffectManager.Singleton.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, items[i].ToString(), ScreenPos(froms[i]), to, 0, i * 0.1f, () =>
+            FlyEffectManager.Singleton.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, items[i] == PurchasedItem.None ? "BoxGold" : items[i].ToString(), ScreenPos(froms[i]), to, 0, i * 0.1f, () =>
             {
                 if (last)
                 {
