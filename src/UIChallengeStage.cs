@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using kii;
 
 /// <summary>
@@ -39,7 +40,18 @@ public class UIChallengeStage : UIWindow
         race.SetMyPos(1 + others.FindAll(o => o.Get<long>("score") >= progress).Count, 1 + others.FindAll(o => o.Get<long>("score") > progress).Count);
         foreach (KiiObject passed in others.FindAll(o => o.Get<long>("score") == progress))
         {
-            race.AddCompetitor(passed.Get<string>("user"));
+            // The runner's head shows the passed player's head picture and name; none is given
+            // once all five runners are out.
+            string user = passed.Get<string>("user");
+            SocialHeadTexture head = race.AddCompetitor(user);
+            if (head != null)
+            {
+                KiiUser account = KiiStore.Open().QueryUsers(u => u.UserName == user).FirstOrDefault();
+                head.TryDisplayHead(account == null ? null : account.Get<string>("HeadUrl"));
+                UILabel name = UIToolkits.FindComponent<UILabel>(head.transform, "UserName");
+                name.text = user;
+                name.gameObject.SetActive(true);
+            }
         }
         race.ChangeRunState(RunState.Passing);
     }
