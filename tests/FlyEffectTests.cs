@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -107,5 +109,97 @@ public class FlyEffectTests
         fly.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, "Coin", "HalloweenRewardFly", "ScoreGetStar", Vector3.zero, new Vector3(0, 300, 0), 0, 0, null);
         Engine.RunSeconds(1f);
         Assert.Contains("ScoreGetStar", AudioController.SoundsPlayed);
+    }
+
+    // The start's scene with the effects and windows joined as Match3Application joins them: its
+    // screen figures (its object stays inactive, so the game itself does not run), the window
+    // anchors, and each frame the windows' OnUpdate and the manager's Update and FixedUpdate.
+    internal static FlyEffectManager StartEffects()
+    {
+        Engine.DataFolder = StartTests.NewData();
+        Host.CreateScene();
+        LocalUser.Current = new LocalUser();
+        GameObject app = new GameObject("Match3Application");
+        app.SetActive(false);
+        typeof(Match3Application).GetProperty("Singleton").SetValue(null, null);
+        app.AddComponent<Match3Application>();
+        typeof(Match3Application).GetProperty("Singleton").SetValue(null, null);
+        new UIWindowManager();
+        typeof(FlyEffectManager).GetProperty("Singleton").SetValue(null, null);
+        FlyEffectManager.CheckInit();
+        new GameObject("Frames").AddComponent<Frames>();
+        Engine.Step();
+        return FlyEffectManager.Singleton;
+    }
+
+    class Frames : MonoBehaviour
+    {
+        void Update()
+        {
+            UIWindowManager.Singleton.Update();
+        }
+
+        void FixedUpdate()
+        {
+            FlyEffectManager.Singleton.Update();
+            FlyEffectManager.Singleton.FixedUpdate();
+        }
+    }
+
+    static Transform Widget(string name, Vector3 localPos)
+    {
+        Transform widget = new GameObject(name).transform;
+        widget.parent = GameObject.Find("NGUIRootUI/CenterAnchor").transform;
+        widget.localPosition = localPos;
+        widget.gameObject.AddComponent<UISprite>().spriteName = "BoxGold";
+        return widget;
+    }
+
+    [Fact]
+    public void C3_EatEffectGoesBackToThePoolAndIsReused()
+    {
+        FlyEffectManager fly = StartEffects();
+        Transform board = new GameObject("Board").transform;
+        // As GameArea plays an eaten piece's effect where it stood.
+        ParticleSystem eat = fly.AddPartile(CapsConfig.EatEffect, "Eat", 100, 200, board);
+        Engine.RunSeconds(5f);
+        Assert.False(eat.gameObject.activeSelf);
+        Assert.Same(eat, fly.AddPartile(CapsConfig.EatEffect, "Eat", 100, 200, board));
+        Assert.True(eat.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void C4_BurstStartsAtItsSourceWidgetAndLandsWithinTwoSeconds()
+    {
+        FlyEffectManager fly = StartEffects();
+        Transform from = Widget("Item1", new Vector3(125, -300, 0));
+        Transform to = Widget("Coins", new Vector3(0, 200, 0));
+        int landed = 0;
+        // As HudManager flies coins into the top bar.
+        fly.PlayFlyEffectWithCount(GameObject.Find("NGUIRootUI/CameraUI").GetComponent<Camera>(), from, to, 10, (count, index) => landed++, EffectCase.Attractor, EffectSprite.UISingleSpriteOnUI);
+        List<UISprite> coins = GameObject.Find("OverLayWindow").GetComponentsInChildren<UISprite>().ToList();
+        Assert.Equal(5, coins.Count);
+        // Within a pixel: the UI root spans 2 world units over the 1136 pixels.
+        Assert.All(coins, s => Assert.InRange(((Vector2)(s.transform.position - from.position)).magnitude * 568, 0f, 1f));
+        Engine.RunSeconds(2f);
+        Assert.Equal(5, landed);
+    }
+
+    [Fact]
+    public void HalloweenClaimFliesTheCoinIconForGoldAndNoOtherFlightsSprite()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", 20);
+            DB.SetString("Key_User_Open_DateHalloween", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
+            DB.SetInt("Key_FinishStageIdHalloween", 5);
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;wait 1;click MainBtn;click FestivalBtn;wait 5.5;click UIHalloweenReward/ButtonGetReward;wait 0.2;show");
+        string flying = output.Substring(output.LastIndexOf("[OverLayWindow]") + 1);
+        flying = flying.Substring(0, flying.IndexOf('['));
+        Assert.Contains("UISingle : BoxGold", flying);
+        Assert.DoesNotContain("None", flying);
+        Assert.DoesNotContain("gift_1", flying);
     }
 }

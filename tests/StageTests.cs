@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -493,5 +496,32 @@ public class StageTests
         Assert.Equal(2, DB.GetInt("UnlockedBlockers"));
         Assert.Equal(2, GlobalVars.CurBlockerIndex);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockComplete>());
+    }
+
+    [Fact]
+    public void D10_PassedPlayersRunWithTheirNames()
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () => DB.SetInt("StageAvailableCount", 20));
+        File.WriteAllText(Path.Combine(data, "kii-seed.json"), "{\"Buckets\":{\"ChallengeRank\":[{\"Id\":\"a\",\"Fields\":{\"user\":\"amy\",\"score\":1}},{\"Id\":\"b\",\"Fields\":{\"user\":\"bob\",\"score\":1}}]}}");
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click ChallengeBtn;wait 1;click UIChallengeList/StartBtn;wait 2;"
+            + StartTests.WinStage1 + "wait 3;show");
+        Assert.Contains("SocialHead/UserName = amy", output);
+        Assert.Contains("SocialHead/UserName = bob", output);
+    }
+
+    [Fact]
+    public void D10_RaceCompetitorsRunAtTheirOwnSpeeds()
+    {
+        FlyEffectTests.StartEffects();
+        new CloudLoginManager();
+        UIPassOthers race = UIWindowManager.Singleton.GetUIWindow<UIPassOthers>();
+        race.ShowWindow();
+        race.SetMyPos(6, 1);
+        List<Transform> runners = Enumerable.Range(1, 5).Select(i => race.AddCompetitor("p" + i).transform.parent).ToList();
+        race.ChangeRunState(RunState.Passing);
+        List<float> from = runners.Select(r => r.localPosition.x).ToList();
+        Engine.RunSeconds(1f);
+        Assert.True(runners.Select((r, i) => Math.Round(r.localPosition.x - from[i], 2)).Distinct().Count() > 1);
     }
 }

@@ -251,7 +251,7 @@ public class StartTests
     }
 
     // The fourteen moves that win stage 1 (its board and refills are the same on every run).
-    const string WinStage1 = "drag Cell_3_5 Cell_3_6;wait 2;drag Cell_2_1 Cell_2_2;wait 2;drag Cell_3_5 Cell_4_5;wait 2;drag Cell_1_0 Cell_2_0;wait 2;"
+    internal const string WinStage1 = "drag Cell_3_5 Cell_3_6;wait 2;drag Cell_2_1 Cell_2_2;wait 2;drag Cell_3_5 Cell_4_5;wait 2;drag Cell_1_0 Cell_2_0;wait 2;"
         + "drag Cell_0_2 Cell_1_2;wait 2;drag Cell_3_1 Cell_3_2;wait 2;drag Cell_2_0 Cell_3_0;wait 2;drag Cell_4_0 Cell_5_0;wait 2;drag Cell_5_0 Cell_5_1;wait 2;"
         + "drag Cell_5_1 Cell_6_1;wait 2;drag Cell_6_0 Cell_6_1;wait 2;drag Cell_0_1 Cell_0_2;wait 2;drag Cell_0_4 Cell_1_4;wait 2;drag Cell_2_0 Cell_3_0;wait 2;";
 
