@@ -50,7 +50,18 @@ public class HudManager
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/PayTypeBtn", () => PopUp(UIWindowManager.Singleton.GetUIWindow<UIPayType>()));
         UIToolkits.AddChildComponentMouseClick(menu, "Extend/GiftTimeBtn", () =>
         {
-            // The timed coin bag runs until the saved "TimeBagExpireDate".
+            // The timed coin bag runs a day from its first offer, until the saved "TimeBagExpireDate";
+            // after that it is gone.
+            if (DB.GetLong("TimeBagExpireDate") == 0)
+            {
+                DB.SetLong("TimeBagExpireDate", GlobalVars.TimeNow.AddDays(1).Ticks);
+                DB.Save();
+            }
+            if (new DateTime(DB.GetLong("TimeBagExpireDate")) <= GlobalVars.TimeNow)
+            {
+                SetExtend(false);
+                return;
+            }
             UIGiftTime.timeBag = CapsConfig.GiftBags.Find(p => p.Id == 7);
             PopUp(UIWindowManager.Singleton.GetUIWindow<UIGiftTime>());
         });
@@ -190,7 +201,7 @@ public class HudManager
 
     /// <summary>
     /// Each item flies from its slot into the main menu's bag, one after the other; done runs when
-    /// the last one lands.
+    /// the last one lands. Gold (no item) flies the coin icon.
     /// </summary>
     public void PlayFlyItems(List<PurchasedItem> items, List<Transform> froms, List<int> counts, Action done)
     {
@@ -203,7 +214,7 @@ public class HudManager
         for (int i = 0; i < items.Count; i++)
         {
             bool last = i == items.Count - 1;
-            FlyEffectManager.Singleton.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, items[i].ToString(), ScreenPos(froms[i]), to, 0, i * 0.1f, () =>
+            FlyEffectManager.Singleton.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, items[i] == PurchasedItem.None ? "BoxGold" : items[i].ToString(), ScreenPos(froms[i]), to, 0, i * 0.1f, () =>
             {
                 if (last)
                 {
