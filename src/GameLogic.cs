@@ -92,6 +92,29 @@ public class GameLogic
     {
         m_gameFlow = TGameFlow.EGameState_Playing;
         m_transporter.SetFramedLoop(true);
+        // An area opened at its blocker: its tip plays once, in the next level.
+        if (GlobalVars.NeedPlayArearTip == 1)
+        {
+            PlayArearTip();
+        }
+    }
+
+    // Time the area tip shows.
+    private const float ArearTipTime = 2f;
+
+    // The tip names the area of the stage; when it is over the flag is cleared (saved), and the
+    // back key, ignored in levels while the flag is set, works again.
+    private void PlayArearTip()
+    {
+        UIWindow tip = UIWindowManager.Singleton.CreateWindow<UIWindow>("UIArearTip");
+        tip.GetChildComponent<UILabel>("Area").text = (MapController.Instance.GetMapAreaIndex(GlobalVars.CurStageNum) + 1).ToString();
+        tip.ShowWindow();
+        Timer.AddDelayFunc(ArearTipTime, () =>
+        {
+            tip.HideWindow();
+            GlobalVars.NeedPlayArearTip = 0;
+            DB.SetInt("NeedPlayArearTip", GlobalVars.NeedPlayArearTip);
+        });
     }
 
     public void Update()
@@ -278,13 +301,19 @@ public class GameLogic
         GameState.Instance.ClosePopUpWindow();
     }
 
-    // A lost tutorial stage: try again starts it over at once (for a heart), help shows how to play.
+    // A lost tutorial stage: try again starts it over at once (for a heart; with none the no-hearts
+    // window opens), help shows how to play.
     private void PopUpFailedFtue()
     {
         UIFailedFTUE failed = UIWindowManager.Singleton.GetUIWindow<UIFailedFTUE>();
         failed.RestartFunc = () =>
         {
             GameState.Instance.ClosePopUpWindow();
+            if (!HeartManager.CanUseHeart())
+            {
+                GameState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>());
+                return;
+            }
             HeartManager.EnterStage();
             Init(-1);
             PlayStartEffect();

@@ -172,7 +172,7 @@ public class MapController
     }
 
     /// <summary>
-    /// The map is shown again when a new stage has opened.
+    /// The map is shown again when a new stage has opened, and its waiting pop-ups come in turn.
     /// </summary>
     public void Update()
     {
@@ -180,6 +180,7 @@ public class MapController
         {
             Show();
         }
+        MapPopManager.Update();
     }
 
     /// <summary>

@@ -36,8 +36,12 @@ public static class MapPopManager
         return true;
     }
 
+    // The challenge list waits for the windows popped before it to be closed.
+    private static bool m_challengeListWaiting;
+
     /// <summary>
-    /// After a normal level, offers today's challenge when the player has not started it.
+    /// After a normal level, offers today's challenge when the player has not started it. The
+    /// list closes every pop-up, so it comes after those already shown.
     /// </summary>
     public static bool PopStartChallengeFromNormalGame()
     {
@@ -45,8 +49,25 @@ public static class MapPopManager
         {
             return false;
         }
+        if (LoginState.Instance.GetPopUpWindow() != null)
+        {
+            m_challengeListWaiting = true;
+            return true;
+        }
         LoginState.Instance.PopChallengeListUI();
         return true;
+    }
+
+    /// <summary>
+    /// Runs each frame on the map: a waiting challenge list pops once no pop-up is left.
+    /// </summary>
+    public static void Update()
+    {
+        if (m_challengeListWaiting && LoginState.Instance.GetPopUpWindow() == null)
+        {
+            m_challengeListWaiting = false;
+            LoginState.Instance.PopChallengeListUI();
+        }
     }
 
     /// <summary>

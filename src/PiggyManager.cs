@@ -11,8 +11,10 @@ public class PiggyManager
 
     public static PiggyManager Instance { get; private set; }
 
-    // The items that come out with the coins, by piggy type (table Config/PiggyRewards).
-    private Dictionary<PiggyType, Dictionary<PurchasedItem, int>> m_rewards = new ConfigOperator().ReadTable("PiggyRewards").ToObject<Dictionary<PiggyType, Dictionary<PurchasedItem, int>>>();
+    // The items that come out with the coins, by piggy type, and the coins a level puts in
+    // (table Config/PiggyRewards).
+    private Dictionary<PiggyType, Dictionary<PurchasedItem, int>> m_rewards = new ConfigOperator().ReadTable("PiggyRewards")["Rewards"].ToObject<Dictionary<PiggyType, Dictionary<PurchasedItem, int>>>();
+    private int m_fillCoin = new ConfigOperator().ReadTable("PiggyRewards")["FillCoin"].ToObject<int>();
 
     public PiggyManager()
     {
@@ -31,6 +33,16 @@ public class PiggyManager
     public void ClearPiggy()
     {
         CurrCoin = 0;
+    }
+
+    /// <summary>
+    /// A level's coins go into the piggy, no more than fill it; returns the coins put in.
+    /// </summary>
+    public int FillPiggy()
+    {
+        int coin = System.Math.Max(0, System.Math.Min(m_fillCoin, FullCoin - CurrCoin));
+        CurrCoin += coin;
+        return coin;
     }
 
     public PiggyType CurrType

@@ -57,6 +57,13 @@ public class UIGameEnd : UIWindow
             user.FinishedStageCount = GlobalVars.CurStageNum;
             DB.SetInt("FinishedStageCount", user.FinishedStageCount);
             UIWindowManager.Singleton.GetUIWindow<UIGiftGuide>().SetGiftGuidProgress();
+            // A hard stage's first win gives its devil reward.
+            HardStage hardStage = CapsConfig.GetHardStage(GlobalVars.CurStageNum);
+            if (hardStage != null)
+            {
+                PaymentManager.GetInstance().AddCoins(hardStage.Coin, true);
+                PetManager.Singleton.AddPetPoint(hardStage.PetPoint);
+            }
         }
         // As a festival stage: the level engine keeps no score, so a win is one star.
         if (user.StageStars.Length >= GlobalVars.CurStageNum && user.StageStars[GlobalVars.CurStageNum - 1] < 1)

@@ -1,6 +1,6 @@
 /// <summary>
-/// The lost-level window: retry opens the stage's info again, close goes back to the map. With
-/// SetShowReduceHeart it tells that a heart was lost.
+/// The lost-level window: retry opens the stage's info again (the no-hearts window with no heart),
+/// close goes back to the map. With SetShowReduceHeart it tells that a heart was lost.
 /// </summary>
 public class UIRetry : UIWindow
 {
@@ -50,13 +50,26 @@ public class UIRetry : UIWindow
             OnClose();
             return;
         }
-        GameState.Instance.ClosePopUpWindow();
+        GameState.Instance.ClosePopUpWindow(false);
+        // With no heart to spend the no-hearts window opens in the level instead.
+        if (!FestivalManager.Instance.isFestivalMode && !HeartManager.CanUseHeart())
+        {
+            GameState.Instance.PopUpWindow(UIWindowManager.Singleton.GetUIWindow<UINoMoreHearts>());
+            return;
+        }
         GameState.Instance.PopUpStageInfo();
     }
 
     private void OnClose()
     {
         GameState.Instance.ClosePopUpWindow();
+    }
+
+    /// <summary>
+    /// Closed by its Close or by the back key, the window goes back to the map.
+    /// </summary>
+    public override void OnCloseWindow()
+    {
         GlobalVars.GotoMap();
         if (FestivalManager.Instance.isFestivalMode)
         {
