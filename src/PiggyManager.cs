@@ -40,7 +40,7 @@ public class PiggyManager
     /// </summary>
     public int FillPiggy()
     {
-        int coin = System.Math.Max(0, System.Math.Min(m_fillCoin, FullCoin - CurrCoin));
+        int coin = System.Math.Min(m_fillCoin, FullCoin - CurrCoin);
         CurrCoin += coin;
         return coin;
     }

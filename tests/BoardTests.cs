@@ -195,4 +195,67 @@ public class BoardTests
         Assert.Same(last, Block(0, 4));
         Assert.Same(first, Block(1, 4));
     }
+
+    // Moves as "xyXY" (cell x_y to cell X_Y), each followed by the time the board takes to settle.
+    internal static string Moves(string moves)
+    {
+        return string.Concat(moves.Split(' ').Select(m => "drag Cell_" + m[0] + "_" + m[1] + " Cell_" + m[2] + "_" + m[3] + ";wait 2;"));
+    }
+
+    // Stage 12 wants a bomb, which no move makes: its steps run out and closing the offer loses it.
+    internal const string LoseStage12 = "wait 1;click UILogin/StartBtn;click Map/Stage12;click UIStageInfo/PlayBtn;wait 2;";
+    internal static readonly string LostStage12 = Moves("5262 5051 2122 0001 5262 3132 2232 2021 3031 4142 5051 2021 4041 1121 2122")
+        + "click UIGameEndConfirm/ButtonClose;wait 3;";
+
+    internal static string Saved(int stage, Action more = null)
+    {
+        string data = StartTests.NewData();
+        StartTests.Save(data, () =>
+        {
+            DB.SetInt("StageAvailableCount", stage);
+            DB.SetInt("FinishedStageCount", stage - 1);
+            more?.Invoke();
+        });
+        return data;
+    }
+
+    [Fact]
+    public void B4_LostLevelFillsThePiggyThenTheRetryWhoseBackGoesToTheMap()
+    {
+        string data = Saved(12, () => DB.SetInt("PiggyCoin", 1950));
+        string output = StartTests.Play(data, LoseStage12 + LostStage12 + "show;click UIPiggyEffect/OkBtn;wait 1;show;back;wait 1;show");
+        Assert.Contains("[UIPiggyEffect]\n  AddCoin = +50\n  PiggyCoin = 2000", output.Replace("\r", ""));
+        Assert.Equal(2000, (int)StartTests.Prefs(data)["PiggyCoin"]);
+        Assert.True(output.IndexOf("[UIPiggyEffect]") < output.IndexOf("[UIRetry]"));
+        string last = output.Substring(output.LastIndexOf("[OverLayWindow]"));
+        Assert.Contains("[Map]", last);
+        Assert.DoesNotContain("[UIRetry]", last);
+    }
+
+    [Fact]
+    public void B7_AreaTipPlaysOnceAfterAnUnlockAndTheBackKeyWorksAgain()
+    {
+        string data = Saved(21, () => DB.SetString("StageStars", string.Join(",", Enumerable.Repeat(3, 20))));
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click Map/Blocker;click UIBlockComplete/ConfirmBtn;wait 1;"
+            + "click Map/Stage21;click UIStageInfo/PlayBtn;wait 1;show;back;wait 3;show;back;wait 2;show;click Map/Stage21;click UIStageInfo/PlayBtn;wait 1;show");
+        string[] shown = output.Split("[OverLayWindow]");
+        Assert.Contains("[UIArearTip]\n  Area = 2", shown[1].Replace("\r", ""));
+        // The back key during the tip is ignored; after it the untouched level goes to the map.
+        Assert.Contains("[UIGameHead]", shown[2]);
+        Assert.Contains("[Map]", shown[3]);
+        Assert.DoesNotContain("[UIArearTip]", shown[4]);
+        Assert.Equal(0, (int)StartTests.Prefs(data)["NeedPlayArearTip"]);
+    }
+
+    [Fact]
+    public void B8_AfterAWinAtStage20TheChallengeListComesAfterTheDailyPopUpAndTheGiftBag()
+    {
+        string output = StartTests.Play(Saved(20), "wait 1;click UILogin/StartBtn;click Map/Stage20;click UIStageInfo/PlayBtn;wait 2;"
+            + Moves("5051 4041 0414 1222 4656 5262 4243 0001 2131 1121 4142 2030 4041 5152 3242 2434")
+            + "wait 3;click UIGameEnd/NextBtn;wait 1;show;back;wait 4;show;click UIGift/Normal/CancelBtn;wait 2;show");
+        string[] shown = output.Split("[OverLayWindow]");
+        Assert.True(shown[1].Contains("[UIDailyRewards]") || shown[1].Contains("[UIActivityDraw]"));
+        Assert.Contains("[UIGift]", shown[2]);
+        Assert.Contains("[UIChallengeList]", shown[3]);
+    }
 }

@@ -294,4 +294,21 @@ public class FestivalTests
         Assert.False(ChasingManager.Instance.showKeyCreate);
         Assert.Equal("45", Label("Map/ChasingKey"));
     }
+
+    [Fact]
+    public void G1_AChristmasLevelLostPastThePiggyCostsOneRetry()
+    {
+        string data = BoardTests.Saved(20, () =>
+        {
+            OpenedDaysAgo("Christmas", 2);
+            DB.SetInt("Key_FinishStageIdChristmas", 2);
+            DB.SetInt(ChristmasActivity.Key_Energy_Count, 3);
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click MainBtn;click FestivalBtn;click UIChristmasMap/ButtonPlay;click UIStageInfo/PlayBtn;wait 2;"
+            + BoardTests.Moves("5262 4151 3132 0001 0203 3132 0111 1011 0001 2021 2122 2021 1011 2021 1121")
+            + "click UIGameEndConfirm/ButtonClose;wait 3;show;click UIPiggyEffect/OkBtn;wait 1;show");
+        Assert.Contains("[UIPiggyEffect]", output);
+        Assert.Contains("[UIRetry]", output);
+        Assert.Equal(2, (int)StartTests.Prefs(data)[ChristmasActivity.Key_Energy_Count]);
+    }
 }

@@ -312,4 +312,37 @@ public class ShopTests
         Assert.Equal(500, LocalUser.Current.Coins);
         Assert.False(UIWindowManager.Singleton.IsVisible<UINewItem>());
     }
+
+    [Fact]
+    public void E1_RetryWithNoHeartOpensTheNoHeartsWindowInTheLevelAndItsCloseGoesToTheMap()
+    {
+        string data = BoardTests.Saved(12, () => DB.SetInt("HeartCount", 1));
+        string output = StartTests.Play(data, BoardTests.LoseStage12 + BoardTests.LostStage12
+            + "click UIPiggyEffect/OkBtn;wait 1;click UIRetry/RetryBtn;wait 1;show;click UINoMoreHearts/CloseBtn;wait 2;show");
+        string[] shown = output.Split("[OverLayWindow]");
+        Assert.Contains("[UINoMoreHearts]", shown[1]);
+        Assert.Contains("[UIGameHead]", shown[1]);
+        Assert.Contains("[Map]", shown[2]);
+        Assert.Equal(0, (int)StartTests.Prefs(data)["HeartCount"]);
+    }
+
+    [Fact]
+    public void E1_TryAgainWithNoHeartOpensTheNoHeartsWindowWhosePlayLeadsToTheStageInfo()
+    {
+        string data = BoardTests.Saved(3, () =>
+        {
+            DB.SetInt("HeartCount", 1);
+            DB.SetInt("Item_Item_AddOneHeart", 1);
+            DB.SetString("FtueFinished", ",FtuePlayOn");
+        });
+        string output = StartTests.Play(data, "wait 1;click UILogin/StartBtn;click Map/Stage3;click UIStageInfo/PlayBtn;wait 2;"
+            + BoardTests.Moves("5262 4151 3132 0001 0203 3132 0111 1011 0001 2021 2122 2021 1011 2021 1121")
+            + "click UIGameEndConfirm/ButtonClose;wait 3;click UIFailedFTUE/TryAgainBtn;wait 1;show;click UINoMoreHearts/Heart1Btn;"
+            + "click UINoMoreHearts/PlayGameBtn;wait 1;show;click UIStageInfo/PlayBtn;wait 2;show");
+        string[] shown = output.Split("[OverLayWindow]");
+        Assert.Contains("[UINoMoreHearts]", shown[1]);
+        Assert.Contains("[UIStageInfo]", shown[2]);
+        Assert.Contains("Steps = 15", shown[3]);
+        Assert.Equal(0, (int)StartTests.Prefs(data)["HeartCount"]);
+    }
 }

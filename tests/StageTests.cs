@@ -494,4 +494,15 @@ public class StageTests
         Assert.Equal(2, GlobalVars.CurBlockerIndex);
         Assert.False(UIWindowManager.Singleton.IsVisible<UIBlockComplete>());
     }
+
+    [Fact]
+    public void HardStageFirstWinGrantsItsDevilReward()
+    {
+        string output = StartTests.Play(BoardTests.Saved(8), "wait 1;click UILogin/StartBtn;click Map/Stage8;click UIStageInfo/PlayBtn;wait 2;"
+            + BoardTests.Moves("5051 2535 5363 5363 3444 0203 0212 5565 3435 5253 4041 2232 2131 4050 5051 5161 1626 0203 0616 2526 2232")
+            + "wait 3;click UIGameEnd/NextBtn;wait 1;show");
+        string map = output.Substring(output.LastIndexOf("[UIHud]"));
+        Assert.Contains("Coins = 100", map);
+        Assert.Contains("PetPoint = 10", map);
+    }
 }
