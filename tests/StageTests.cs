@@ -505,4 +505,15 @@ public class StageTests
         Assert.Contains("Coins = 100", map);
         Assert.Contains("PetPoint = 10", map);
     }
+
+    [Fact]
+    public void NewestHardStageLostShowsTheDevilRewardThenTheRetry()
+    {
+        string output = StartTests.Play(BoardTests.Saved(8), "wait 1;click UILogin/StartBtn;click Map/Stage8;click UIStageInfo/PlayBtn;wait 2;"
+            + BoardTests.Moves("3242 2535 5051 3141 1525 3233 3233 5262 3031 1112 4353 3242 4050 2122 0102 3141 2131 2232 4050 0010")
+            + "wait 3;click UIGameEndConfirm/ButtonClose;wait 3;back;wait 1;show;click UIDevilRewards/OkBtn;wait 1;show");
+        string[] shown = output.Replace("\r", "").Split("[OverLayWindow]");
+        Assert.Contains("[UIDevilRewards]\n  Coin = 100\n  PetPoint = 10", shown[1]);
+        Assert.Contains("[UIRetry]", shown[2]);
+    }
 }
