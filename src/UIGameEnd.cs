@@ -63,6 +63,13 @@ public class UIGameEnd : UIWindow
             user.FinishedStageCount = GlobalVars.CurStageNum;
             DB.SetInt("FinishedStageCount", user.FinishedStageCount);
             UIWindowManager.Singleton.GetUIWindow<UIGiftGuide>().SetGiftGuidProgress();
+            // A hard stage's first win gives its devil reward.
+            HardStage hardStage = CapsConfig.GetHardStage(GlobalVars.CurStageNum);
+            if (hardStage != null)
+            {
+                PaymentManager.GetInstance().AddCoins(hardStage.Coin, true);
+                PetManager.Singleton.AddPetPoint(hardStage.PetPoint);
+            }
         }
         // The better score and stars of the stage are kept.
         if (user.StageScores.Length >= GlobalVars.CurStageNum && user.StageScores[GlobalVars.CurStageNum - 1] < GameLogic.Singleton.m_score)

@@ -449,4 +449,26 @@ public class StageTests
         Engine.RunSeconds(1f);
         Assert.True(runners.Select((r, i) => Math.Round(r.localPosition.x - from[i], 2)).Distinct().Count() > 1);
     }
+
+    [Fact]
+    public void HardStageFirstWinGrantsItsDevilReward()
+    {
+        string output = StartTests.Play(BoardTests.Saved(8), "wait 1;click UILogin/StartBtn;click Map/Stage8;click UIStageInfo/PlayBtn;wait 2;"
+            + BoardTests.Moves("5051 2535 5363 5363 3444 0203 0212 5565 3435 5253 4041 2232 2131 4050 5051 5161 1626 0203 0616 2526 2232")
+            + "wait 3;click UIGameEnd/NextBtn;wait 1;show");
+        string map = output.Substring(output.LastIndexOf("[UIHud]"));
+        Assert.Contains("Coins = 100", map);
+        Assert.Contains("PetPoint = 10", map);
+    }
+
+    [Fact]
+    public void NewestHardStageLostShowsTheDevilRewardThenTheRetry()
+    {
+        string output = StartTests.Play(BoardTests.Saved(8), "wait 1;click UILogin/StartBtn;click Map/Stage8;click UIStageInfo/PlayBtn;wait 2;"
+            + BoardTests.Moves("3242 2535 5051 3141 1525 3233 3233 5262 3031 1112 4353 3242 4050 2122 0102 3141 2131 2232 4050 0010")
+            + "wait 3;click UIGameEndConfirm/ButtonClose;wait 3;back;wait 1;show;click UIDevilRewards/OkBtn;wait 1;show");
+        string[] shown = output.Replace("\r", "").Split("[OverLayWindow]");
+        Assert.Contains("[UIDevilRewards]\n  Coin = 100\n  PetPoint = 10", shown[1]);
+        Assert.Contains("[UIRetry]", shown[2]);
+    }
 }
