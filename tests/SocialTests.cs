@@ -204,6 +204,11 @@ public class SocialTests
         Assert.Equal(coins + 100, LocalUser.Current.Coins);
         Assert.Equal(5, LocalUser.Current.PetPoint);
         Assert.False(alert.Visible);
+        // The window is reused: a second notice's button grants its rewards too.
+        alert.SetPushItem(new NotificationManager.NotificationItem { Content = "Again", AlertDay = 3, Rewards = rewards });
+        alert.ShowWindow();
+        Harness.Run("click UINoticeAlert/MidBtn;wait 2.1");
+        Assert.Equal(coins + 200, LocalUser.Current.Coins);
     }
 
     [Fact]
