@@ -43,8 +43,13 @@ public class CloudLoginManager
     public void AutoLogin()
     {
         CurrLoginState = KiiLoginState.Logining;
+        KiiStore.Open().Login(m_deviceId, OnLogin);
+    }
+
+    private void OnLogin(KiiUser user)
+    {
         KiiStore store = KiiStore.Open();
-        m_user = store.Login(m_deviceId);
+        m_user = user;
         if (m_user == null)
         {
             CurrLoginState = KiiLoginState.LoginFailed;

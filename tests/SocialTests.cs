@@ -21,7 +21,8 @@ public class SocialTests
     static KiiUser SeedUser(string name, int numberId, int stage)
     {
         KiiStore store = KiiStore.Open();
-        KiiUser user = store.Login(name);
+        KiiUser user = null;
+        store.Login(name, u => user = u);
         user["NumberId"] = numberId;
         user["DisplayName"] = name;
         user["HeadUrl"] = "http://heads/" + name;
@@ -311,7 +312,7 @@ public class SocialTests
         {
             KiiUser friend = SeedUser("ann", 10050, 45);
             KiiObject link = new KiiObject();
-            link["Owner"] = KiiStore.Open().Login("me").Id;
+            KiiStore.Open().Login("me", me => link["Owner"] = me.Id);
             link["FriendUserId"] = friend.Id;
             KiiStore.Open().Bucket("Friend").Save(link);
             DB.SetInt("StageAvailableCount", 25);

@@ -157,6 +157,15 @@ public class StartTests
     }
 
     [Fact]
+    public void A7_WithoutNetworkTheChallengeListWaitsOnTheConnectingWindowUntilTheLoginFails()
+    {
+        string[] shown = Play(NewData(), "wait 1;click MainBtn;click ChallengeBtn;show;wait 11;show", "NotReachable").Split("[Map]");
+        Assert.Contains("[UIConnectWaitting]", shown[0]);
+        Assert.DoesNotContain("[UIConnectWaitting]", shown[1]);
+        Assert.DoesNotContain("[UIChallengeList]", shown[1]);
+    }
+
+    [Fact]
     public void A7_OlderClientThanTheServersIsAskedToUpdate()
     {
         string data = NewData();

@@ -37,12 +37,18 @@ namespace kii
             return store;
         }
 
-        // Signs in the user of that name, registering it first if there is none; null when the device has no
-        // network, as the server can't be reached.
-        public KiiUser Login(string userName)
+        // Seconds of game time before a request that can't reach the server gives up.
+        public const float ConnectTimeout = 10f;
+
+        // Signs in the user of that name, registering it first if there is none, and hands it to done; when the
+        // device has no network the server can't be reached, and done gets null after the connect time-out.
+        public void Login(string userName, Action<KiiUser> done)
         {
             if (Application.internetReachability == NetworkReachability.NotReachable)
-                return null;
+            {
+                SdkRunner.After(ConnectTimeout, () => done(null));
+                return;
+            }
             lock (m_lock)
             {
                 KiiUser user = Users.FirstOrDefault(u => u.UserName == userName);
@@ -53,8 +59,8 @@ namespace kii
                     Write();
                 }
                 CurrentUser = user.Clone<KiiUser>();
-                return CurrentUser;
             }
+            done(CurrentUser);
         }
 
         // Signs in the user holding that token; null when no user has it.
