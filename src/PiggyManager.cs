@@ -13,12 +13,15 @@ public class PiggyManager
 
     // The items that come out with the coins, by piggy type, and the coins a level puts in
     // (table Config/PiggyRewards).
-    private Dictionary<PiggyType, Dictionary<PurchasedItem, int>> m_rewards = new ConfigOperator().ReadTable("PiggyRewards")["Rewards"].ToObject<Dictionary<PiggyType, Dictionary<PurchasedItem, int>>>();
-    private int m_fillCoin = new ConfigOperator().ReadTable("PiggyRewards")["FillCoin"].ToObject<int>();
+    private Dictionary<PiggyType, Dictionary<PurchasedItem, int>> m_rewards;
+    private int m_fillCoin;
 
     public PiggyManager()
     {
         Instance = this;
+        Newtonsoft.Json.Linq.JToken table = new ConfigOperator().ReadTable("PiggyRewards");
+        m_rewards = table["Rewards"].ToObject<Dictionary<PiggyType, Dictionary<PurchasedItem, int>>>();
+        m_fillCoin = table["FillCoin"].ToObject<int>();
     }
 
     public int CurrCoin

@@ -70,7 +70,7 @@ public class RankManager
         string me = KiiStore.Open().CurrentUser.UserName;
         ChallengeManager.AddChallengeReward(1 + RankList.FindAll(o => o.Get<string>("user") != me && o.Get<long>("score") > ChallengeManager.CurrChallengeProgress).Count);
         KiiObject result = new KiiObject();
-        result["user"] = KiiStore.Open().CurrentUser.UserName;
+        result["user"] = me;
         result["score"] = (long)ChallengeManager.CurrChallengeProgress;
         KiiStore.Open().Bucket("ChallengeRank").Save(result);
         RankList = null;

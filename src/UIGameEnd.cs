@@ -44,13 +44,14 @@ public class UIGameEnd : UIWindow
     /// </summary>
     private void OnNext()
     {
+        int stars = GameLogic.Singleton.GetStarCount();
         if (FestivalManager.Instance.isFestivalMode)
         {
             // A festival stage counts for the activity, with its better stars, and its map shows
             // again.
             FestivalActivity activity = FestivalManager.Instance.CurrentActivity;
             int stage = FestivalManager.Instance.GetCurrentStageId();
-            activity.SetStageStars(stage - 1, System.Math.Max(activity.GetStageStars(stage - 1), GameLogic.Singleton.GetStarCount()));
+            activity.SetStageStars(stage - 1, System.Math.Max(activity.GetStageStars(stage - 1), stars));
             activity.FinishedStageId = System.Math.Max(activity.FinishedStageId, stage);
             GameState.Instance.ClosePopUpWindow();
             GlobalVars.GotoMap();
@@ -77,9 +78,9 @@ public class UIGameEnd : UIWindow
             user.StageScores[GlobalVars.CurStageNum - 1] = GameLogic.Singleton.m_score;
             DB.SetIntArray("StageScores", user.StageScores);
         }
-        if (user.StageStars.Length >= GlobalVars.CurStageNum && user.StageStars[GlobalVars.CurStageNum - 1] < GameLogic.Singleton.GetStarCount())
+        if (user.StageStars.Length >= GlobalVars.CurStageNum && user.StageStars[GlobalVars.CurStageNum - 1] < stars)
         {
-            user.StageStars[GlobalVars.CurStageNum - 1] = GameLogic.Singleton.GetStarCount();
+            user.StageStars[GlobalVars.CurStageNum - 1] = stars;
             DB.SetIntArray("StageStars", user.StageStars);
             user.SumStars();
         }
