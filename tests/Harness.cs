@@ -96,11 +96,7 @@ public static class Harness
     // The commands' output with the program's log, as a run of play/ prints them.
     public static string Run(string commands)
     {
-        TextWriter stdout = Console.Out, stderr = Console.Error;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        Console.SetError(output);
-        try
+        return Capture(output =>
         {
             foreach (string line in commands.Split(';'))
             {
@@ -109,6 +105,19 @@ public static class Harness
                     Host.Execute(line.Trim(), output);
                 }
             }
+        });
+    }
+
+    // What the work writes, with the program's log printed meanwhile.
+    internal static string Capture(Action<TextWriter> work)
+    {
+        TextWriter stdout = Console.Out, stderr = Console.Error;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        Console.SetError(output);
+        try
+        {
+            work(output);
         }
         finally
         {

@@ -17,21 +17,11 @@ public class StartTests
     // commands, then the device's quit; what it printed.
     internal static string Play(string data, string commands, string network = null)
     {
-        TextWriter stdout = Console.Out, stderr = Console.Error;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        Console.SetError(output);
-        try
+        return Harness.Capture(output =>
         {
             Harness.Start(data, network);
             Host.Run(new StringReader(commands.Replace(";", "\n")), output);
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-            Console.SetError(stderr);
-        }
-        return output.ToString();
+        });
     }
 
     internal static JObject Prefs(string data)
