@@ -94,9 +94,9 @@ public class ChristmasActivity : FestivalActivity
             IsActive = false;
             return;
         }
-        // The event closes when the per-player countdown has run out or the player has fewer
-        // stages open than openLevel.
-        if (GetActivityCountDown().CompareTo(System.TimeSpan.Zero) <= 0 || LocalUser.Current.StageAvailableCount < openLevel)
+        // The event closes when the player has fewer stages open than openLevel or the per-player
+        // countdown has run out; the level comes first, as the countdown saves the open date.
+        if (LocalUser.Current.StageAvailableCount < openLevel || GetActivityCountDown().CompareTo(System.TimeSpan.Zero) <= 0)
         {
             IsActive = false;
         }

@@ -102,7 +102,7 @@ public class GameTransporter
             Object objPortalEnd = Resources.Load("Effects/PortalEnd");
 
             // A clone of an inactive object starts inactive, so the templates are switched on
-            // before any belt is cloned.
+            // before any belt is cloned, and hidden again after.
             m_TransPorterAni1.gameObject.SetActive(true);
             m_TransPorterAni2.gameObject.SetActive(true);
 
@@ -251,6 +251,8 @@ public class GameTransporter
 					}
 				}
             }
+            m_TransPorterAni1.gameObject.SetActive(false);
+            m_TransPorterAni2.gameObject.SetActive(false);
 		}
         return bregened;
     }

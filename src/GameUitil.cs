@@ -119,9 +119,9 @@ public class GameUitil
             case TSpecialBlock.ColorBubble:
                 return "ColorBubble1";
             case TSpecialBlock.Bomb:
-                return "FlyBomb1";
-            case TSpecialBlock.FlyBomb:
                 return "Bomb1";
+            case TSpecialBlock.FlyBomb:
+                return "FlyBomb1";
             case TSpecialBlock.Rainbow:
                 return "Rainbow";
             case TSpecialBlock.EatLineDir0:

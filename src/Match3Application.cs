@@ -940,7 +940,7 @@ public class Match3Application : BaseApplication
         GlobalVars.CurAppFlow = TAppFlow.LoginScreen;
         // Players still on stage 1, players already logged in socially, low-memory devices and
         // builds without the login UI skip the login window and enter the game at once.
-        if (LocalUser.Current.StageAvailableCount == 1 || SocialLoginManager.Instance.HasLogined() ||
+        if (LocalUser.Current.StageAvailableCount == 1 || (SocialLoginManager.Instance != null && SocialLoginManager.Instance.HasLogined()) ||
             GameEnviroment.Instance.EffectLevel == 0 || !GameEnviroment.Instance.useLoginUI)
         {
             GlobalVars.InitFinished = true;
@@ -1410,7 +1410,7 @@ public class Match3Application : BaseApplication
     protected void LoadServerLocalization()
     {
         string labelText;
-        if (CloudLoginManager.Instance.GetConfigString(Localization.language, out labelText))
+        if (CloudLoginManager.Instance != null && CloudLoginManager.Instance.GetConfigString(Localization.language, out labelText))
         {
             byte[] dynamicConfigBytes = System.Text.Encoding.UTF8.GetBytes(labelText);
             Localization.Set(Localization.language, dynamicConfigBytes);

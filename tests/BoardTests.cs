@@ -32,6 +32,7 @@ public class BoardTests
         Enter(2);
         Assert.NotNull(Engine.FindByPathTail("Transporter1_3_4"));
         Assert.NotNull(Engine.FindByPathTail("TransporterSideLeft_0_4"));
+        Assert.Null(Engine.FindByPathTail("Transporters/TransporterAnim1"));
     }
 
     [Fact]

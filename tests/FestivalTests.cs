@@ -131,6 +131,13 @@ public class FestivalTests
     }
 
     [Fact]
+    public void ChristmasBelowItsOpenLevelLeavesThePlayersPeriodUnstarted()
+    {
+        Map(19);
+        Assert.False(DB.HasKey(FestivalActivity.Key_User_Open_Date + "Christmas"));
+    }
+
+    [Fact]
     public void ClosedActivityClearsItsRunOnce()
     {
         Map(5, () =>
