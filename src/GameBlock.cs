@@ -728,7 +728,7 @@ public class GameBlock : LogicBlock
         m_impactStartTime = m_myArea.CurTime + delay + 0.05f;
         m_impactEndTime = m_impactStartTime + (m_impactMoveSpeed.magnitude / m_impactMoveAcc.magnitude) * 2;
 
-        m_impactStartPos = Vector2.zero;
+        m_impactStartPos = m_impactMove;
     }
 
     /// <summary>

@@ -128,7 +128,7 @@ public class GridSprites
         {
             foreach(var kp in ropes)
             {
-                Object.DestroyObject(kp.Value);
+                Object.DestroyObject(kp.Value.gameObject);
             }
         }
     }

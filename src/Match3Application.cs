@@ -233,7 +233,7 @@ public class Match3Application : BaseApplication
             {
                 LocalUser.Current.GameStatistics.DontUseHeartItemWhenNoHeart++;
             }
-            else if (LocalUser.Current.Coins >
+            else if (LocalUser.Current.Coins >=
                 GameUserItemManager.Instance.GetItem(PurchasedItem.Item_AddOneHeart).ItemData.Price)
             {
                 LocalUser.Current.GameStatistics.DontUseGoldWhenNoHeart++;
@@ -585,7 +585,7 @@ public class Match3Application : BaseApplication
                 LocalUser.Current.StageScores, score => score > 0) + 1;
             DB.SetInt("FinishedStageCount", LocalUser.Current.FinishedStageCount);
 
-            GlobalVars.NeedSaveUserInfo++;
+            GlobalVars.NeedSaveUserInfo = DB.GetInt("NeedSaveUserInfo") + 1;
             DB.SetInt("NeedSaveUserInfo", GlobalVars.NeedSaveUserInfo);
         }
         loadLocalDataStep = 12;
