@@ -72,9 +72,9 @@ public class UIBuyPetPosition : UIWindow
         // division rounding down.
         m_petPoint = m_price / 2;
         m_needGoldNum.SetNumberRapid(m_price);
-        m_needPetPoint.SetNumberRapid(m_price);
-        // Enabling compares the balance against the full coin price, not m_petPoint.
-        if (LocalUser.Current.PetPoint < m_price)
+        m_needPetPoint.SetNumberRapid(m_petPoint);
+        // Enabling compares the balance against the pet point cost that a buy spends.
+        if (LocalUser.Current.PetPoint < m_petPoint)
         {
             GetChildComponent<UIButton>("BuyPositionPetPointBtn").isEnabled = false;
         }

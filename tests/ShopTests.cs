@@ -189,6 +189,18 @@ public class ShopTests
     }
 
     [Fact]
+    public void E7_PetSlotCostsHalfItsCoinPriceInPetPoints()
+    {
+        Map();
+        PetManager.Singleton.AddPetPoint(150);
+        string shown = Harness.Run("click MainBtn;click ChallengeBtn;wait 1;click UIChallengeList/PetPosition1;show");
+        Assert.Contains("PositionPetPointNum/Digit0 : Num1", shown);
+        Harness.Run("click UIBuyPetPosition/BuyPositionPetPointBtn");
+        Assert.Equal(50, LocalUser.Current.PetPoint);
+        Assert.Equal(1, DB.GetInt("PetPositionCount"));
+    }
+
+    [Fact]
     public void E8_BagListsItemsAndUsingAHeartItemAddsAHeart()
     {
         Map(0, 2, () => DB.SetInt("Item_Item_AddOneHeart", 3));
