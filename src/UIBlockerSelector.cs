@@ -162,9 +162,8 @@ public class UIBlockerSelector : UIWindow
                     }
                     int starCount = 0;
                     // Each blocker is treated as a 20-stage block rated against 60 stars (3 per
-                    // stage); the skip offset uses count * i, which matches the area start only
-                    // when all areas have equal size.
-                    starCount = LocalUser.Current.StageStars.Skip(count * i + 20 * p).Take(20).Sum();
+                    // stage), counted from the area's first stage (its end stage less its count).
+                    starCount = LocalUser.Current.StageStars.Skip(CapsConfig.MapAreaEndStageArray[i] - count + 20 * p).Take(20).Sum();
                     targetText.text = string.Format(Localization.Get("BlockerGetStar"),  starCount, 60);
                 }
                 else

@@ -332,6 +332,23 @@ public class SocialTests
     }
 
     [Fact]
+    public void F9_BlockerStarsCountTheStagesOfTheirOwnArea()
+    {
+        Map(() =>
+        {
+            DB.SetInt("StageAvailableCount", 45);
+            DB.SetInt("UnlockedBlockers", 2);
+            DB.SetIntArray("StageStars", new int[20].Concat(new[] { 3, 2 }).Concat(new int[18]).Concat(new[] { 1 }).ToArray());
+        });
+        // Areas of 20, 40 and 20 stages: the blockers at 21 and 41 both stand in the second.
+        CapsConfig.MapAreaEndStageArray = new[] { 20, 60, 80 };
+        CapsConfig.Instance.LoadBlockerDatas();
+        string shown = Harness.Run("click MainBtn;click AreaBtn;show");
+        Assert.Contains("Map2/BlockerItem1/SelectBtn/Level = 5/60", shown);
+        Assert.Contains("Map2/BlockerItem2/SelectBtn/Level = 1/60", shown);
+    }
+
+    [Fact]
     public void F1_SwitchesShowTheirStateAlsoAfterARestart()
     {
         string data = StartTests.NewData();
