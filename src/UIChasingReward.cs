@@ -82,6 +82,7 @@ public class UIChasingReward : UIWindow
         isClickClaim = false;
         isClickClaimDouble = false;
         buttonClaim.gameObject.SetActive(true);
+        buttonClaim.isEnabled = true;
         // Close stays hidden until a claim finishes, so the player must claim or watch the ad
         // first.
         buttonClose.gameObject.SetActive(false);

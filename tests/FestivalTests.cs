@@ -212,6 +212,19 @@ public class FestivalTests
     }
 
     [Fact]
+    public void G4_ChasingRewardShownAgainIsClaimed()
+    {
+        Map(31, () => SetChase(ChasingManager.ChasingState.GetKey, 30, 2));
+        // Claimed while the video is offered, then closed without it.
+        Harness.Run("click UIChasingReward/ButtonClaim;wait 3;click UIChasingReward/ButtonClose");
+        // The next key got: the map pops the reward again.
+        ChasingManager.Instance.State = ChasingManager.ChasingState.GetKey;
+        MapController.Instance.Show();
+        Harness.Run("wait 0.1;click UIChasingReward/ButtonClaim;wait 3");
+        Assert.Equal(100, LocalUser.Current.Coins);
+    }
+
+    [Fact]
     public void G5_ChasingTipShowsStagesLeftAndTheKeyCountdown()
     {
         Map(27, () => SetChase(ChasingManager.ChasingState.GetBox, 30, 1));
