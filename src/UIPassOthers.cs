@@ -329,9 +329,9 @@ public class UIPassOthers : UIWindow
                 if (finishedCount > 0)
                 {
                     float t = Timer.GetSysTimeSinceStartUp() - m_passingStartTime;
-                    // Counts linearly over one second from fromPos toward toPos minus the
-                    // not-yet-passed count, e.g. from 10 to 4 with one left gives 10 + (-7 × t).
-                    m_curShowingPos = m_fromPos + (int)((m_toPos - finishedCount - m_fromPos) * t / 1.0f );
+                    // Counts linearly over one second from fromPos toward toPos plus the
+                    // not-yet-passed count, e.g. from 10 to 4 with one left gives 10 + (-5 × t).
+                    m_curShowingPos = m_fromPos + (int)((m_toPos + finishedCount - m_fromPos) * t / 1.0f );
                     if (m_curShowingPos < m_toPos + finishedCount)
                         m_curShowingPos = m_toPos + finishedCount;
                     m_meLabel.text = "No." + m_curShowingPos;

@@ -365,13 +365,18 @@ public class StageTests
         Assert.InRange(runner.localPosition.x, -305f, -295f);
         Assert.InRange(layer.transform.localPosition.x, -110f, -90f);
         Assert.Equal("7", runner.Find("SocialHead").GetComponent<SocialHeadTexture>().HeadUrl);
-        // The rank never passes the runner still ahead, and ends at the rank given.
+        // The rank never passes the runner still ahead, and ends at the rank given; it counts down
+        // to the runner ahead over a second from the first overtake (its first step at 0.2 s).
         UILabel rank = runner.Find("NoLabel").GetComponent<UILabel>();
+        int counting = 0;
         for (int i = 0; i < 420; i++)
         {
             Engine.Step();
-            Assert.InRange(int.Parse(rank.text.Substring(3)), 4, 10);
+            int shown = int.Parse(rank.text.Substring(3));
+            Assert.InRange(shown, 4, 10);
+            counting += shown > 5 && shown < 10 ? 1 : 0;
         }
+        Assert.InRange(counting, 22, 26);
         Assert.Equal("No.4", rank.text);
         Assert.Equal(450f, runner.localPosition.x);
     }
