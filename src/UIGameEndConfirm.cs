@@ -147,11 +147,11 @@ public class UIGameEndConfirm : UIWindow
         base.OnUpdate();
         if (uiWindowState != UIWindowStateEnum.Show)
             return;
-        // Seconds left in the cooldown; it goes negative once the cooldown has passed, and
-        // OnUpdate keeps re-enabling the button on every frame after that.
+        // Seconds left in the cooldown; it goes negative once the cooldown has passed, and the
+        // button that OnShow put in cooldown (its countdown showing) is enabled again.
         float deltaTime = watchVideoCD * 60 - (Timer.GetSysTimeSinceStartUp() - lastWatchVideoTime);
         labelVideo.text = StringHelper.GetTimeCountDownString((int)deltaTime);
-        if(deltaTime <= 0)
+        if(deltaTime <= 0 && labelVideo.gameObject.activeSelf)
         {
             buttonPlayWithVideo.SetState(UIButtonColor.State.Normal, true);
             buttonPlayWithVideo.enabled = true;
