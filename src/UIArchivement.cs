@@ -304,10 +304,10 @@ public class UIArchivement : UIWindow
 
         UISprite targetImg = UIToolkits.FindComponent<UISprite>(item, "CollectImg");
         // Resized to 38 wide with height kept in proportion to the sprite.
+        targetImg.spriteName = data.targetImg;
         targetImg.MakePixelPerfect();
         targetImg.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
         targetImg.width = 38;
-        targetImg.spriteName = data.targetImg;
         // The shadow is hidden for the "None" placeholder sprite.
         if (data.targetImg == "None")
         {

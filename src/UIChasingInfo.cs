@@ -179,13 +179,12 @@ public class UIChasingInfo : UIWindow
                 labelTargetCount.text = "finish";
                 buttonLabel.text = Localization.Get("OK");
                 break;
-            // The Fail branch leaves iconSliderFinish as it was, so it relies on the previous
-            // state having cleared it.
             case ChasingManager.ChasingState.Fail:
                 iconNormal.gameObject.SetActive(false);
                 iconChasing.gameObject.SetActive(false);
                 iconFinish.gameObject.SetActive(false);
                 iconFailed.gameObject.SetActive(true);
+                iconSliderFinish.gameObject.SetActive(false);
                 iconSlider.gameObject.SetActive(false);
                 iconCountDown.gameObject.SetActive(true);
 

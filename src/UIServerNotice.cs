@@ -36,8 +36,8 @@ public class UIServerNotice : UIWindow
 
 		GetChildComponent<UILabel> ("MessageLabel").text = m_notice.DialogContent;
 
-		// The handler is registered again on every ShowNotice call, and each copy reads m_notice
-		// when it fires, so it acts on the current notice.
+		// The handler is registered again on every ShowNotice call, replacing the one before, and
+		// reads m_notice when it fires, so it acts on the current notice.
 		AddChildComponentMouseClick ("OKBtn", delegate {
 			if (m_notice.OKType == "url") {
 				Application.OpenURL(m_notice.OKContent);
