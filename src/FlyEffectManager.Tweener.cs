@@ -324,12 +324,11 @@ public partial class FlyEffectManager
             {
                 if (pars.posFrom == Vector3.zero)
                 {
-                    // The z term uses fromPos.y, not fromPos.z.
-                    data.posTweener.from = new Vector3(fromPos.x + para.posMoveOffset.x, fromPos.y + para.posMoveOffset.y, fromPos.y + para.posMoveOffset.z);
+                    data.posTweener.from = new Vector3(fromPos.x + para.posMoveOffset.x, fromPos.y + para.posMoveOffset.y, fromPos.z + para.posMoveOffset.z);
                 }
                 else
                 {
-                    data.posTweener.from = new Vector3(fromPos.x + pars.posFrom.x, fromPos.y + pars.posFrom.y, fromPos.y + pars.posFrom.z);
+                    data.posTweener.from = new Vector3(fromPos.x + pars.posFrom.x, fromPos.y + pars.posFrom.y, fromPos.z + pars.posFrom.z);
                 }
                 
                 data.posTweener.to = toPos;
@@ -339,10 +338,10 @@ public partial class FlyEffectManager
                 data.posTweener.from = fromPos;
                 if(pars.posTo == Vector3.zero)
                 {
-                    data.posTweener.to = new Vector3(toPos.x + para.posMoveOffset.x, toPos.y + para.posMoveOffset.y, toPos.y + para.posMoveOffset.z);
+                    data.posTweener.to = new Vector3(toPos.x + para.posMoveOffset.x, toPos.y + para.posMoveOffset.y, toPos.z + para.posMoveOffset.z);
                 }else
                 {
-                    data.posTweener.to = new Vector3(toPos.x + pars.posTo.x, toPos.y + pars.posTo.y, toPos.y + pars.posTo.z);
+                    data.posTweener.to = new Vector3(toPos.x + pars.posTo.x, toPos.y + pars.posTo.y, toPos.z + pars.posTo.z);
                 }
                 
             }
