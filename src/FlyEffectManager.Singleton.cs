@@ -337,7 +337,6 @@ public partial class FlyEffectManager {
                                 data.effectWaitTime = (Timer.GetGameTimeSinceStartUp() + 0.8f);
                                 var emParticle = data.particle.GetComponent<ParticleSystem>().emission;
                                 emParticle.enabled = false;
-                                data.particle.gameObject.SetActive(false);
                             }
                         }
                         else
@@ -397,7 +396,6 @@ public partial class FlyEffectManager {
                                 data.effectWaitTime = (Timer.GetGameTimeSinceStartUp() + 0.8f);
                                 var emParticle = data.particle.GetComponent<ParticleSystem>().emission;
                                 emParticle.enabled = false;
-                                data.particle.gameObject.SetActive(false);
                             }
                         }
                         else
@@ -1001,7 +999,7 @@ public partial class FlyEffectManager {
             data.particle = GetAPartile(name, parent);
             data.trans = data.particle.transform;
             data.partileName = name;
-            data.trans.parent = m_flyImgOnGameCamera.transform.parent;
+            data.trans.parent = parent != null ? parent : m_flyImgOnGameCamera.transform.parent;
             data.trans.localScale = Vector3.one;
 
         }
@@ -1152,9 +1150,9 @@ public partial class FlyEffectManager {
         data.curSpeed = attractor.startSpeed;
         data.action = action;
         data.effectCase = EffectCase.AttractorReverse;
-        // Reverse particles get a 0.3 entry that Update reads as an absolute time, so they are
-        // removed on the first frame after setup.
-        data.effectWaitTime = 0.3f;
+        // Update reads effectWaitTime as an absolute game time, so it starts at 0 and the arrival
+        // sets the 0.8 s linger.
+        data.effectWaitTime = 0;
 
         m_effectList.Add(data);
         NeedWaitFlyingToCheckStageFinish = false;

@@ -90,6 +90,21 @@ public class FlyEffectTests
     }
 
     [Fact]
+    public void C4_ReverseParticleFliesDownToItsTargetInTheGivenOverlay()
+    {
+        FlyEffectManager fly = StartFly();
+        ParticleSystem spark = fly.GetAPartile("BeeEffect", null);
+        fly.AddParticleToFreeList("BeeEffect", spark);
+        FlyAttractor attr = new FlyAttractor { attractor = new Vector2(0, -300), attractorAcc = 500, gravity = 100, startTime = Time.realtimeSinceStartup, startAttractWaitTime = 0.3f, startSpeed = new Vector2(0, 200) };
+        float arrivedY = 0;
+        Transform parent = null;
+        fly.AddFlyPartileWithAttractorReverse(attr, "BeeEffect", Vector2.zero, () => { arrivedY = spark.transform.localPosition.y; parent = spark.transform.parent; });
+        Engine.RunSeconds(3f);
+        Assert.True(arrivedY < -300);
+        Assert.Same(fly.overlayWindow.transform, parent);
+    }
+
+    [Fact]
     public void BurstReportsEachArrivalsOwnIndex()
     {
         FlyEffectManager fly = StartFly();
