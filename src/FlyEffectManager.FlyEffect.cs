@@ -566,7 +566,7 @@ public partial class FlyEffectManager {
             data.startTime = Timer.GetGameTimeSinceStartUp();
         }
         data.effectCase = EffectCase.TweenerFly;
-        data.lifeTime = duration;
+        data.lifeTime = duration + startDelay;
         data.attractor = null;
 
         m_effectList.Add(data);

@@ -90,6 +90,16 @@ public class FlyEffectTests
     }
 
     [Fact]
+    public void ADelayedScaleFlightLandsBeforeItCallsBack()
+    {
+        FlyEffectManager fly = StartFly();
+        Vector3 landed = Vector3.zero;
+        fly.AddFlyEffectWithScale(EffectSprite.UISingleSpriteOnUI, "Coin", Vector2.zero, new Vector2(0, 300), Vector3.one, Vector3.one, 1, 1, 0.5f, 0.5f, () => { landed = Flying("OverLayWindow", "Coin").localPosition; });
+        Engine.RunSeconds(1.5f);
+        Assert.True(landed == new Vector3(0, 300, 0));
+    }
+
+    [Fact]
     public void C4_ReverseParticleFliesDownToItsTargetInTheGivenOverlay()
     {
         FlyEffectManager fly = StartFly();
