@@ -211,12 +211,10 @@ public class UIBaggage : UIWindow
                 HeartManager.AddHeart(6);
                 if (GameEnviroment.Instance.EnableGA)
                 {
-                    // The amount logged is the gap to the maximum read after AddHeart(6) has run,
-                    // so it is not the number of hearts the item added.
                     GameAnalyticsSDK.Wrapper.GA_Wrapper.AddResourceEvent(
                     GameAnalyticsSDK.GAResourceFlowType.Source,
                     "Heart",
-                    HeartManager.MaxHeartCount - HeartManager.HeartCount,
+                    6,
                     "UseItem",
                     "Add5Heart");
                 }

@@ -137,9 +137,7 @@ public class UINoMoreHearts : UIWindow
                 HeartManager.AddHeart(6);
                 if (GameEnviroment.Instance.EnableGA)
                 {
-                    // Logged after AddHeart, so this is the gap left to max after the grant, not
-                    // the amount granted; at or above max it is zero or negative.
-                    GA_Wrapper.AddResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "Heart", HeartManager.MaxHeartCount - HeartManager.HeartCount, "UseItem", "Add5Heart");
+                    GA_Wrapper.AddResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "Heart", 6, "UseItem", "Add5Heart");
                 }
                 RefreshHeartDisplay();
             }
@@ -242,6 +240,9 @@ public class UINoMoreHearts : UIWindow
                 }
                 // text is set on every branch, so a localized message is always shown.
                 UIMessageBox.Show(Localization.Get(text), true, null, "UIMessageTitle");
+                // The popup stays open: the ad offer and Play follow the new hearts and watch count.
+                RefreshADBtn();
+                RefreshHeartDisplay();
 
                 LocalUser.Current.LastWatchHeartVideoTick = System.DateTime.Now.Ticks;
                 // Persisted so the last ad watch time survives restarts.
