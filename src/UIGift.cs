@@ -129,6 +129,7 @@ public class UIGift : UIWindow
             var noAdsBoard = GetChildComponent<Transform>("Normal").gameObject;
             noAdsBoard.SetActive(false);
             root = GetChildComponent<Transform>("Ads");
+            root.gameObject.SetActive(true);
             // The click handlers are bound each time RefreshUI runs, so the same buttons are
             // registered again on every show.
             UIToolkits.AddChildComponentMouseClick(UIToolkits.FindComponent<Transform>(root, "CancelBtn").gameObject, OnBack);
