@@ -125,10 +125,10 @@ public class UIStageInfo : UIWindow
             // Seconds left before the next gift video, from .NET ticks (10,000,000 per second).
             // With m_adInterval 180 and 100 s elapsed, t is 80 and the label shows "01:20".
             long t = m_adInterval - (System.DateTime.Now.Ticks - LocalUser.Current.LastWatchGiftTick) / 10000000;
-            // Only the exact value -1 triggers a refresh. Integer division makes t step once per
-            // second, so a frame landing in that second hits it, but a long stall that skips past
-            // -1 leaves t negative and the label is never refreshed here.
-            if (t == -1) //刷新可以看视频
+            // Integer division makes t step once per second, and the offer is refreshed in the
+            // second at -1; a countdown still showing past it (a stall or pause skipped that
+            // second) is refreshed too.
+            if (t == -1 || (t < 0 && m_giftTips.gameObject.activeSelf)) //刷新可以看视频
             {
                 RefreshGiftAD();
                 return;
@@ -183,13 +183,12 @@ public class UIStageInfo : UIWindow
                 }
             }
 
-            // The inner test uses itemIndex, not i. When the first test holds, the loop always
-            // breaks at i = 0, so a locked item falls back to slot 0.
+            // A locked item falls back to the first unlocked slot.
             if (GlobalVars.CurStageNum < CapsConfig.GameItems[(int) m_items[itemIndex]].UnLockStage + 1)
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    if (GlobalVars.CurStageNum < CapsConfig.GameItems[(int) m_items[itemIndex]].UnLockStage + 1)
+                    if (GlobalVars.CurStageNum >= CapsConfig.GameItems[(int) m_items[i]].UnLockStage + 1)
                     {
                         itemIndex = i;
                         break;
