@@ -71,6 +71,17 @@ public class ShopTests
     }
 
     [Fact]
+    public void E1_AHeartFromTheVideoHidesTheOfferAndShowsPlay()
+    {
+        Map(0, 0, () => DB.SetLong("firstViewHeartAd", DateTime.Now.Ticks));
+        Harness.Run("click Map/Stage1;click UINoMoreHearts/WatchVideoBtn;wait 0.1;click UIMessageBox/OkBtn");
+        Assert.Equal(1, HeartManager.HeartCount);
+        Assert.Null(Engine.FindByPathTail("UINoMoreHearts/WatchVideoBtn"));
+        Harness.Run("click UINoMoreHearts/PlayGameBtn");
+        Assert.IsType<UIStageInfo>(LoginState.Instance.GetPopUpWindow());
+    }
+
+    [Fact]
     public void E2_PaidGiftBagShowsItsPricesAndABuyEndsUnpaid()
     {
         Map(100);
@@ -107,6 +118,24 @@ public class ShopTests
         Assert.True(GiftBagManager.Instance.AdsCDTime > TimeSpan.Zero);
         Harness.Run("click Ads/CancelBtn");
         Assert.False(UIWindowManager.Singleton.IsVisible<UIGift>());
+    }
+
+    [Fact]
+    public void E2_AdGiftBagShowsAfterThePaidBagIsBought()
+    {
+        Map(100);
+        MapPopManager.PopGiftBag(GiftBagManager.PopPos.Login);
+        billing.Billing.TestPaid = true;
+        try
+        {
+            Harness.Run("wait 3;click Normal/ConfirmBtn;wait 0.5;click Normal/CancelBtn");
+        }
+        finally
+        {
+            billing.Billing.TestPaid = false;
+        }
+        MapPopManager.PopGiftBag(GiftBagManager.PopPos.Login);
+        Assert.Equal("0/4", Label("Ads/ProgressTxt"));
     }
 
     [Fact]
