@@ -337,6 +337,7 @@ public partial class FlyEffectManager {
                                 data.effectWaitTime = (Timer.GetGameTimeSinceStartUp() + 0.8f);
                                 var emParticle = data.particle.GetComponent<ParticleSystem>().emission;
                                 emParticle.enabled = false;
+                                data.particle.gameObject.SetActive(false);
                             }
                         }
                         else
@@ -396,6 +397,7 @@ public partial class FlyEffectManager {
                                 data.effectWaitTime = (Timer.GetGameTimeSinceStartUp() + 0.8f);
                                 var emParticle = data.particle.GetComponent<ParticleSystem>().emission;
                                 emParticle.enabled = false;
+                                data.particle.gameObject.SetActive(false);
                             }
                         }
                         else

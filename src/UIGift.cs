@@ -118,7 +118,7 @@ public class UIGift : UIWindow
         // With no bag to show, the pop-up closes itself instead of showing an empty board.
         if (giftbag == null)
         {
-            LoginState.Instance.ClosePopUpWindow(true, false);
+            BaseApplication.BaseSingleton.mCurGameState.ClosePopUpWindow(true, false);
             return;
         }
 
