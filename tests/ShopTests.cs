@@ -28,6 +28,20 @@ public class ShopTests
         return GameUserItemManager.Instance.GetItemCount(item);
     }
 
+    // The commands, with the billing stand-in answering paid (a test's own call) meanwhile.
+    static void RunPaid(string commands)
+    {
+        billing.Billing.TestPaid = true;
+        try
+        {
+            Harness.Run(commands);
+        }
+        finally
+        {
+            billing.Billing.TestPaid = false;
+        }
+    }
+
     [Fact]
     public void E1_NoMoreHeartsCountsDownAndUsesHeartItems()
     {
@@ -125,15 +139,7 @@ public class ShopTests
     {
         Map(100);
         MapPopManager.PopGiftBag(GiftBagManager.PopPos.Login);
-        billing.Billing.TestPaid = true;
-        try
-        {
-            Harness.Run("wait 3;click Normal/ConfirmBtn;wait 0.5;click Normal/CancelBtn");
-        }
-        finally
-        {
-            billing.Billing.TestPaid = false;
-        }
+        RunPaid("wait 3;click Normal/ConfirmBtn;wait 0.5;click Normal/CancelBtn");
         MapPopManager.PopGiftBag(GiftBagManager.PopPos.Login);
         Assert.Equal("0/4", Label("Ads/ProgressTxt"));
     }
@@ -168,15 +174,7 @@ public class ShopTests
         Harness.Run("click UIGiftBag/OKBtn;wait 0.5");
         Assert.Equal(0, Count(PurchasedItem.ItemPreGame_AddBomb));
         Assert.True(window.Visible);
-        billing.Billing.TestPaid = true;
-        try
-        {
-            Harness.Run("click UIGiftBag/OKBtn;wait 0.5");
-        }
-        finally
-        {
-            billing.Billing.TestPaid = false;
-        }
+        RunPaid("click UIGiftBag/OKBtn;wait 0.5");
         Assert.Equal(2, Count(PurchasedItem.ItemPreGame_AddBomb));
         Assert.True(DB.GetLong(HeartManager.Key_Free_Heart_End) > DateTime.Now.AddHours(23).Ticks);
         Assert.False(window.Visible);
