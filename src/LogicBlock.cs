@@ -111,7 +111,7 @@ public class LogicBlock
     /// </summary>
     public void InitLockState(long flag)
     {
-        if ((flag & 64L) > 0)
+        if ((flag & (long)GridFlag.Locked) > 0)
         {
             if (CurState != BlockState.Eating)
             {
