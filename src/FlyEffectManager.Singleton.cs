@@ -873,7 +873,7 @@ public partial class FlyEffectManager {
         for (int i = 0; i < num; i++)
         {
             FlyEffectData data = new FlyEffectData();
-            GameObject img = UnityEngine.Object.Instantiate(m_flyImgOnGameCamera) as GameObject;
+            GameObject img = UnityEngine.Object.Instantiate(m_flyImgOnGameCamera);
             img.transform.parent = m_flyImgOnGameCamera.transform.parent;
             img.transform.localScale = Vector3.one;
             img.transform.localPosition = Vector3.zero;

@@ -84,7 +84,7 @@ public class GameBlock : LogicBlock
         : base()
     {
         // 拷贝预置
-        GameObject instance = GameObject.Instantiate(m_capInstance) as GameObject;
+        GameObject instance = GameObject.Instantiate(m_capInstance);
         // Starts hidden; SetVisible shows it once the block is placed.
         instance.SetActive(false);
         instance.transform.parent = m_capInstance.transform.parent;
