@@ -544,7 +544,7 @@ public partial class FlyEffectManager
         // delyButShow shows the object and the original at once, overriding the delayed show.
         if(para.delyButShow)
         {
-            data.trans.gameObject.gameObject.SetActive(true);
+            data.trans.gameObject.SetActive(true);
             if (attachTrans != null)
             {
                 attachTrans.gameObject.SetActive(true);
