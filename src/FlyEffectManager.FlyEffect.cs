@@ -745,8 +745,8 @@ public partial class FlyEffectManager {
     {
         float dx = from.x - to.x;
         float dy = from.y - to.y;
-        float inAngle = Mathf.Sqrt(Mathf.Pow(dx, 2) + Mathf.Pow(dy, 2));
-        float cos = dx / inAngle;
+        float distance = Mathf.Sqrt(Mathf.Pow(dx, 2) + Mathf.Pow(dy, 2));
+        float cos = dx / distance;
         float rad = Mathf.Acos(cos);
         float hd = 180 / (Mathf.PI / rad);
         if (float.IsNaN(hd))
