@@ -303,7 +303,7 @@ public class GameTransporter
 	/// </summary>
 	private void GeneratePortalSideLeft(Position pos,bool reverseArrow)
 	{
-		GameObject go = Object.Instantiate(m_transporterLeft) as GameObject;
+		GameObject go = Object.Instantiate(m_transporterLeft);
 		go.name = "TransporterSideLeft_" + pos.x + "_" + pos.y;
 		go.transform.parent = m_transporterLeft.transform.parent;
 		go.transform.localScale = m_transporterLeft.transform.localScale;
@@ -318,7 +318,7 @@ public class GameTransporter
 
 	private void GeneratePortalSideRight(Position pos,bool reverseArrow)
 	{
-		GameObject go = Object.Instantiate(m_transporterRight) as GameObject;
+		GameObject go = Object.Instantiate(m_transporterRight);
 		go.name = "TransporterSideRight_" + pos.x + "_" + pos.y;
 		go.transform.parent = m_transporterRight.transform.parent;
 		go.transform.localScale = m_transporterRight.transform.localScale;
@@ -331,7 +331,7 @@ public class GameTransporter
 
 	private void GeneratePortalSideTop(Position pos,bool reverseArrow)
 	{
-		GameObject go = Object.Instantiate(m_transporterTop) as GameObject;
+		GameObject go = Object.Instantiate(m_transporterTop);
 		go.name = "TransporterSideTop_" + pos.x + "_" + pos.y;
 		go.transform.parent = m_transporterTop.transform.parent;
 		go.transform.localScale = m_transporterTop.transform.localScale;
@@ -344,7 +344,7 @@ public class GameTransporter
 
 	private void GeneratePortalSideBottom(Position pos,bool reverseArrow)
 	{
-		GameObject go = Object.Instantiate(m_transporterBottom) as GameObject;
+		GameObject go = Object.Instantiate(m_transporterBottom);
 		go.name = "TransporterSideBottom_" + pos.x + "_" + pos.y;
 		go.transform.parent = m_transporterBottom.transform.parent;
 		go.transform.localScale = m_transporterBottom.transform.localScale;
@@ -364,7 +364,7 @@ public class GameTransporter
 	{
 		// The belt cell must have a back tile; unlike the portal effects, nothing here checks for
 		// null.
-		m_gridBackImage[currPos.x,currPos.y].transporter = (Object.Instantiate(m_TransPorterAni2.gameObject) as GameObject).GetComponent<UISprite>();
+		m_gridBackImage[currPos.x,currPos.y].transporter = Object.Instantiate(m_TransPorterAni2.gameObject).GetComponent<UISprite>();
 		m_gridBackImage[currPos.x,currPos.y].transporter.name = "Transporter2_" + currPos.x + "_" + currPos.y;
 		m_gridBackImage[currPos.x,currPos.y].transporter.transform.parent = m_TransPorterAni2.transform.parent;
 		m_gridBackImage[currPos.x,currPos.y].transporter.transform.localScale = m_TransPorterAni2.transform.localScale;
@@ -486,7 +486,7 @@ public class GameTransporter
 	/// </summary>
 	private void GeneratePortalLine(Position currPos, Position fromPos, Position toPos, int groupId)
 	{
-		m_gridBackImage[currPos.x,currPos.y].transporter = (Object.Instantiate(m_TransPorterAni1.gameObject) as GameObject).GetComponent<UISprite>();
+		m_gridBackImage[currPos.x,currPos.y].transporter = Object.Instantiate(m_TransPorterAni1.gameObject).GetComponent<UISprite>();
 		m_gridBackImage[currPos.x,currPos.y].transporter.name = "Transporter1_" + currPos.x + "_" + currPos.y;
 		m_gridBackImage[currPos.x,currPos.y].transporter.transform.parent = m_TransPorterAni1.transform.parent;
 		m_gridBackImage[currPos.x,currPos.y].transporter.transform.localScale = m_TransPorterAni1.transform.localScale;
