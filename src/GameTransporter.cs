@@ -73,17 +73,17 @@ public class GameTransporter
 	/// With true a belt animates only if its portal is not bStoped; with false every belt stops.
 	/// Cells with no entry in TransporterFromMap keep their current state.
 	/// </summary>
-	public void SetFramedLoop(bool b)
+	public void SetFramedLoop(bool loop)
 	{
 		foreach(Position pos in m_transporterFramed.Keys)
 		{
 			Portal portal;
 			if (GameLogic.Singleton.PlayingStageData.TransporterFromMap.TryGetValue(pos.ToInt(), out portal))
 			{
-				if (b)
+				if (loop)
 					m_transporterFramed[pos].bLoop = !portal.bStoped;
 				else
-					m_transporterFramed[pos].bLoop = b;
+					m_transporterFramed[pos].bLoop = loop;
 			}
 		}
 
