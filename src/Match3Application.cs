@@ -326,7 +326,7 @@ public class Match3Application : BaseApplication
     {
         try
         {
-            var tempSeverFlag = new ServerFlag();
+            new ServerFlag();
         }
         catch (Exception e)
         {
@@ -565,7 +565,7 @@ public class Match3Application : BaseApplication
             // Challenge mode opens on its own once the player reaches the configured stage, and
             // the flag is persisted so it stays open.
             if (ChallengeManager.HasOpenChallenge == 0 &&
-                LocalUser.Current.StageAvailableCount >= (CapsConfig.Instance).OpenChallengeStageNum)
+                LocalUser.Current.StageAvailableCount >= CapsConfig.Instance.OpenChallengeStageNum)
             {
                 ChallengeManager.HasOpenChallenge = 1;
                 DB.SetInt("HasOpenChallenge", 1);
@@ -853,7 +853,6 @@ public class Match3Application : BaseApplication
             yield return 0;
         }
 
-        // Built after the pet manager, as the note says.
         new MissionManager(); //after pet init
 
         OnLoadingSteps(3);
