@@ -437,7 +437,7 @@ public class GameArea
 
     void CreateCell(int x, int y)
     {
-        GameObject cell = UnityEngine.Object.Instantiate(m_gridInstance) as GameObject;
+        GameObject cell = UnityEngine.Object.Instantiate(m_gridInstance);
         cell.name = "Cell_" + x + "_" + y;
         cell.transform.parent = m_gridInstance.transform.parent;
         cell.transform.localScale = Vector3.one;

@@ -66,7 +66,7 @@ public class GameObjectPool
                 return obj;
             }
         }
-        GameObject copy = Object.Instantiate(template) as GameObject;
+        GameObject copy = Object.Instantiate(template);
         m_templateOf[copy] = template;
         return copy;
     }
