@@ -1,5 +1,5 @@
-// Namespaces that first-commit files name in their usings (UIPiggyClear) while taking no type
-// from them; declared here so that the usings resolve.
+// Namespaces that the windows name in their usings (UIPiggyClear) while taking no type from
+// them; declared here so that the usings resolve.
 namespace Assets.Scripts.Support { }
 namespace EvtaDex.UI { }
 namespace EvtaDex.Puzzle { }
