@@ -19,7 +19,7 @@ public class GameEnviroment
 
     public bool EnableGA = true;
     public SkinName CurSkin = SkinName.JellyJam;
-    public LanguageName CurLanguage = LanguageName.English;
+    public Language CurLanguage = Language.English;
     // Stages up to 12 show the gift guide under UIStageInfo.
     public bool OpenGiftGuide = true;
     // Gift videos are offered below stage 41 too (test build), or with no cooldown at all.

@@ -595,7 +595,7 @@ public class UIStageInfo : UIWindow
             {
                 levelLabel.text = string.Format(Localization.Get("UILevel"), FestivalManager.Instance.GetCurrentStageId());
             }
-            else if (GameEnviroment.Instance.CurLanguage == LanguageName.SimplifiedChinese)
+            else if (GameEnviroment.Instance.CurLanguage == Language.SimplifiedChinese)
             {
                 levelLabel.text = string.Format(Localization.Get("UILevel"), StringHelper.GetChineseNumber(GlobalVars.CurStageNum));
             }

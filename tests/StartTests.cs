@@ -209,7 +209,7 @@ public class StartTests
     public void H1_ThaiLabelsAreRestyled()
     {
         Harness.Map();
-        GameEnviroment.Instance.CurLanguage = LanguageName.Thailand;
+        GameEnviroment.Instance.CurLanguage = Language.Thailand;
         GameObject obj = Host.NewChild(GameObject.Find("UIHud"), "Title");
         UILabel label = obj.AddComponent<UILabel>();
         obj.AddComponent<LabelFont3Localize>();

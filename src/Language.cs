@@ -1,0 +1,9 @@
+/// <summary>
+/// The languages of the text tables.
+/// </summary>
+public enum Language
+{
+    English,
+    SimplifiedChinese,
+    Thailand,
+}
