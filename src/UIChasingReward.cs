@@ -190,13 +190,13 @@ public class UIChasingReward : UIWindow
                 {
                     if (rewards[i].ItemId == PurchasedItem.Item_InfiniteHeart)
                     {
-                        spriteItems[i].GetComponent<UISprite>().spriteName = PurchasedItem.Item_InfiniteHeart + "_3".ToString();
+                        spriteItems[i].GetComponent<UISprite>().spriteName = PurchasedItem.Item_InfiniteHeart + "_3";
                         labelItems[i].text = "+" + rewards[i].TimeLimit.ToString() + "min";
                         spriteItemsLimit[i].alpha = 0;
                     }
                     else if (rewards[i].ItemId == PurchasedItem.ItemPreGame_AddEatColor && rewards[i].TimeLimit > 0)
                     {
-                        spriteItems[i].GetComponent<UISprite>().spriteName = PurchasedItem.ItemPreGame_AddEatColor + "_1".ToString();
+                        spriteItems[i].GetComponent<UISprite>().spriteName = PurchasedItem.ItemPreGame_AddEatColor + "_1";
                         labelItems[i].text = "+" + rewards[i].TimeLimit.ToString() + "min";
                         spriteItemsLimit[i].alpha = 0;
                     }
