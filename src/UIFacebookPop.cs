@@ -4,7 +4,7 @@ public class UIFacebookPop : UIWindow
 	public override void OnCreate()
 	{
 		base.OnCreate();
-		base.AddChildComponentMouseClick("SocialLoginBtn", new EventDelegate.Callback(this.OnFacebookLogin));
+		base.AddChildComponentMouseClick("SocialLoginBtn", this.OnFacebookLogin);
 		base.AddChildComponentMouseClick("CloseBtn", delegate()
 		{
 			LoginState.Instance.ClosePopUpWindow(true, false);
