@@ -29,9 +29,8 @@ public class UIGameEndSpecial : UIWindow
     {
         base.OnShow();
 
-        var ret = GameLogic.Singleton.GetFailReason();
         // Other fail reasons keep whatever title the prefab already has.
-        switch (ret)
+        switch (GameLogic.Singleton.GetFailReason())
         {
             case TGameFailReason.CanNotRestore:
                 m_title.text = Localization.Get("UICanNotRestore");
