@@ -71,7 +71,7 @@ public class UIBlocker : UIWindow
                 // The key is built from the blocker's stage, not its index, so the count belongs
                 // to that stage.
                 int times = DB.GetInt(key) + 1;
-                DB.SetInt(key, times); ;
+                DB.SetInt(key, times);
                 if (times == CapsConfig.Blockers[GlobalVars.CurBlockerIndex].UnLockUser)
                 {
                     UnlockLevelAndGoToMap();
