@@ -36,9 +36,8 @@ public class UIBuyPetPosition : UIWindow
             PetManager.Singleton.UnlockPetPosition();
             CloudLoginManager.Instance.UploadUserData();
             LoginState.Instance.ClosePopUpWindow(true);
-            UIChallengeList win = UIWindowManager.Singleton.GetUIWindow<UIChallengeList>();
             // The challenge list is refreshed after closing so it shows the new slot.
-            win.RefreshPetPosition();
+            UIWindowManager.Singleton.GetUIWindow<UIChallengeList>().RefreshPetPosition();
         });
         if (BaseApplication.BaseSingleton.IsWideMode)
         {
@@ -103,8 +102,7 @@ public class UIBuyPetPosition : UIWindow
             PetManager.Singleton.UnlockPetPosition();
             CloudLoginManager.Instance.UploadUserData();
             LoginState.Instance.ClosePopUpWindow(true);
-            UIChallengeList win = UIWindowManager.Singleton.GetUIWindow<UIChallengeList>();
-            win.RefreshPetPosition();
+            UIWindowManager.Singleton.GetUIWindow<UIChallengeList>().RefreshPetPosition();
         }
         else
         {
