@@ -32,14 +32,11 @@ public class UIBaggage : UIWindow
                 EventDelegate.Set(m_introBoard.onFinished, () =>
                 {
                     m_introBoard.gameObject.SetActive(false);
-                    return;
                 });
-                return;
             });
         AddChildComponentMouseClick("CloseBtn", () =>
             {
                 BaseSingleton.mCurGameState.ClosePopUpWindow();
-                return;
             });
         AddChildComponentMouseClick("UseBtn", () =>
             {
@@ -49,9 +46,7 @@ public class UIBaggage : UIWindow
                 EventDelegate.Set(m_introBoard.onFinished, () =>
                 {
                     m_introBoard.gameObject.SetActive(false);
-                    return;
                 });
-                return;
             });
 
         m_originTimeCountY = m_timeCountDown.transform.localPosition.y;
