@@ -126,8 +126,7 @@ public class UIGift : UIWindow
         Transform root = null;
         if (m_bag.PayIndex == -1)
         {
-            var noAdsBoard = GetChildComponent<Transform>("Normal").gameObject;
-            noAdsBoard.SetActive(false);
+            GetChildComponent<Transform>("Normal").gameObject.SetActive(false);
             root = GetChildComponent<Transform>("Ads");
             root.gameObject.SetActive(true);
             // The click handlers are bound each time RefreshUI runs, so the same buttons are
@@ -230,8 +229,8 @@ public class UIGift : UIWindow
         m_okText = UIToolkits.FindComponent<UILabel>(root, "OKText");
         m_titletxt.text = m_bag.GiftName;
         m_showTime = Timer.GetSysTimeSinceStartUp();
-        TweenPosition scalePos = UIToolkits.FindComponent<TweenPosition>(root, "SaleTxt");
-        scalePos.gameObject.SetActive(false);
+        TweenPosition salePos = UIToolkits.FindComponent<TweenPosition>(root, "SaleTxt");
+        salePos.gameObject.SetActive(false);
         TweenScale scaleSale = UIToolkits.FindComponent<TweenScale>(root, "SaleImg");
         scaleSale.gameObject.SetActive(false);
 
@@ -355,10 +354,10 @@ public class UIGift : UIWindow
                         // so that chain runs once.
                         if (tmpIndex == m_bag.Rewards.Items.Count - 1)
                         {
-                            scalePos.gameObject.SetActive(true);
-                            scalePos.direction = AnimationOrTween.Direction.Forward;
-                            scalePos.ResetToBeginning();
-                            EventDelegate.Set(scalePos.onFinished, delegate
+                            salePos.gameObject.SetActive(true);
+                            salePos.direction = AnimationOrTween.Direction.Forward;
+                            salePos.ResetToBeginning();
+                            EventDelegate.Set(salePos.onFinished, delegate
                             {
                                 scaleSale.gameObject.SetActive(true);
                                 scaleSale.direction = AnimationOrTween.Direction.Forward;
@@ -371,7 +370,7 @@ public class UIGift : UIWindow
 
                                 scaleSale.PlayForward();
                             });
-                            scalePos.PlayForward();
+                            salePos.PlayForward();
                         }
                     });
                 }
