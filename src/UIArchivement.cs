@@ -116,15 +116,15 @@ public class UIArchivement : UIWindow
         // Claimable achievements sort first; OrderByDescending is stable, so the others keep the
         // manager's order.
         List<ArchivementData> archivements = ArchivementManager.Instance.ArchivementList.Where(p => p.type == type).OrderByDescending(p => p.state == ArchivementState.CanGetReward).ToList();
-        int curState = archivements.Count(p => p.state == ArchivementState.CanGetReward);
+        int canGetRewardCount = archivements.Count(p => p.state == ArchivementState.CanGetReward);
         // The tab badge shows how many achievements of this type can be claimed and is hidden at
         // zero.
         UILabel countImg = UIToolkits.FindComponent<UILabel>(tab.transform, "Count");
 
-        if (curState > 0)
+        if (canGetRewardCount > 0)
         {
             countImg.transform.parent.gameObject.SetActive(true);
-            countImg.text = curState.ToString();
+            countImg.text = canGetRewardCount.ToString();
         }
         else
         {
