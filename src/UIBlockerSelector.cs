@@ -123,11 +123,11 @@ public class UIBlockerSelector : UIWindow
         for (int i = 0; i < m_maps.Count; i++)
         {
             int count = 0;
-            int atarget = 0;
+            int areaStars = 0;
             if (i == 0)
             {
                 count = CapsConfig.MapAreaEndStageArray[0];
-                atarget = LocalUser.Current.StageStars.Take(count).Sum();
+                areaStars = LocalUser.Current.StageStars.Take(count).Sum();
                 UIToolkits.FindComponent<Transform>(m_maps[i], "StartAnimation").gameObject.SetActive(GameEnviroment.Instance.useComic);
             }
             else
@@ -136,7 +136,7 @@ public class UIBlockerSelector : UIWindow
                 // Area i covers the stages after the previous area's end stage, e.g. ends 20 and
                 // 60 give area 1 a count of 40 stages.
                 count = CapsConfig.MapAreaEndStageArray[i] - CapsConfig.MapAreaEndStageArray[i - 1];
-                atarget = LocalUser.Current.StageStars.Skip(CapsConfig.MapAreaEndStageArray[i - 1]).Take(count).Sum();
+                areaStars = LocalUser.Current.StageStars.Skip(CapsConfig.MapAreaEndStageArray[i - 1]).Take(count).Sum();
             }
 
             for (int p = 0; p < CapsConfig.MapBlockers[i].Count; p++)
