@@ -23,7 +23,7 @@ public class UIAddFriend : UIWindow
     private List<CloudFriendNomination> m_friendNominations = new List<CloudFriendNomination>();
     private UILabel m_userId;
     private UIInput m_numberIdTxt;
-    private Transform m_addFrientTrnas;
+    private Transform m_addFriendTrans;
     private Transform m_userTrans;
     private UIPanel m_userPanel;
     private BoxCollider m_userCollider;
@@ -46,7 +46,7 @@ public class UIAddFriend : UIWindow
 
         m_numberIdTxt = this.GetChildComponent<UIInput>("NumberIdTxt");
         m_userId = this.GetChildComponent<UILabel>("UserID");
-        m_addFrientTrnas = this.GetChildComponent<Transform>("AddFriend");
+        m_addFriendTrans = this.GetChildComponent<Transform>("AddFriend");
         m_addBtn = this.GetChildComponent<UIButton>("AddBtn");
         // The first row reuses the template object itself and the other 19 are clones, so the pool
         // holds exactly 20 rows including the template.
@@ -238,7 +238,7 @@ public class UIAddFriend : UIWindow
     private void RefreshAddFriend()
     {
         m_userTrans.gameObject.SetActive(false);
-        m_addFrientTrnas.gameObject.SetActive(true);
+        m_addFriendTrans.gameObject.SetActive(true);
 
         m_userId.text = CloudLoginManager.Instance.CurrentUser.NumberId.ToString();
         m_numberIdTxt.value = string.Empty;        
@@ -266,9 +266,9 @@ public class UIAddFriend : UIWindow
 
         m_userTrans.gameObject.SetActive(false);
 
-        if (m_addFrientTrnas != null)
+        if (m_addFriendTrans != null)
         {
-            m_addFrientTrnas.gameObject.SetActive(false);
+            m_addFriendTrans.gameObject.SetActive(false);
         }
 
         WindowHelper.LoadingData(this, true);
@@ -287,9 +287,9 @@ public class UIAddFriend : UIWindow
     private void RefreshNominationFriends()
     {
         m_userTrans.gameObject.SetActive(true);
-        if (m_addFrientTrnas != null)
+        if (m_addFriendTrans != null)
         {
-            m_addFrientTrnas.gameObject.SetActive(false);
+            m_addFriendTrans.gameObject.SetActive(false);
         }
         //推荐好友
         for (int i = 0; i < 10; i++)
