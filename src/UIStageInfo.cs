@@ -124,7 +124,7 @@ public class UIStageInfo : UIWindow
         {
             // Seconds left before the next gift video, from .NET ticks (10,000,000 per second).
             // With m_adInterval 180 and 100 s elapsed, t is 80 and the label shows "01:20".
-            long t = m_adInterval - (System.DateTime.Now.Ticks - LocalUser.Current.LastWatchGiftTick) / 10000000;
+            long t = m_adInterval - (System.DateTime.Now.Ticks - LocalUser.Current.LastWatchGiftTick) / TimeSpan.TicksPerSecond;
             // Integer division makes t step once per second, and the offer is refreshed in the
             // second at -1; a countdown still showing past it (a stall or pause skipped that
             // second) is refreshed too.
@@ -381,10 +381,10 @@ public class UIStageInfo : UIWindow
             && GlobalVars.CurAppFlow != TAppFlow.RiddleScreen 
             && GlobalVars.CurAppFlow != TAppFlow.GameMode_Riddle)
         {
-            UIRankBottom rankTop = m_popBottom as UIRankBottom;
-            if (rankTop != null)
+            UIRankBottom rankBottom = m_popBottom as UIRankBottom;
+            if (rankBottom != null)
             {
-                rankTop.RefreshFriendsRank();
+                rankBottom.RefreshFriendsRank();
             }
         }
     }
@@ -872,7 +872,7 @@ public class UIStageInfo : UIWindow
                 {
                     // Elapsed seconds must be strictly greater than the interval. With interval 0,
                     // a tick stamp from the same second still hides the button.
-                    if ((System.DateTime.Now.Ticks - LocalUser.Current.LastWatchGiftTick)/10000000 > m_adInterval)
+                    if ((System.DateTime.Now.Ticks - LocalUser.Current.LastWatchGiftTick)/TimeSpan.TicksPerSecond > m_adInterval)
                     {
                         m_adBtn.gameObject.SetActive(true);
                         m_targetBoard.gameObject.SetActive(false);
@@ -886,7 +886,7 @@ public class UIStageInfo : UIWindow
                 }
                 else
                 {
-                    if ((System.DateTime.Now.Ticks - LocalUser.Current.LastWatchGiftTick)/10000000 > m_adInterval)
+                    if ((System.DateTime.Now.Ticks - LocalUser.Current.LastWatchGiftTick)/TimeSpan.TicksPerSecond > m_adInterval)
                     {
                         m_adBtn.gameObject.SetActive(true);
                         m_targetBoard.gameObject.SetActive(false);
