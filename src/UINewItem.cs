@@ -104,12 +104,12 @@ public class UINewItem : UIWindow
        
 		m_instance.m_addGold += goldNum;
         UISprite moneySprite = m_instance.m_items[m_instance.m_goldIndex].GetComponent<UISprite>();
-        UILabel label = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "BuffTime");
-        UILabel label2 = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "ItemNum");
-        if (label != null)
-                label.gameObject.SetActive(false);
+        UILabel buffTimeLabel = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "BuffTime");
+        UILabel numLabel = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "ItemNum");
+        if (buffTimeLabel != null)
+                buffTimeLabel.gameObject.SetActive(false);
         moneySprite.spriteName = "BoxGold";
-        label2.text = "x" + m_instance.m_addGold;
+        numLabel.text = "x" + m_instance.m_addGold;
     }
 
     public static void AppendPetPoint(int petPointNum)
@@ -133,12 +133,12 @@ public class UINewItem : UIWindow
 
         m_instance.m_addPetPoint += petPointNum;
         UISprite moneySprite = m_instance.m_items[m_instance.m_petPointIndex].GetComponent<UISprite>();
-        UILabel label = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "ItemNum");
-        UILabel label2 = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "BuffTime");
-        if (label2 != null)
-                label2.gameObject.SetActive(false);
+        UILabel numLabel = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "ItemNum");
+        UILabel buffTimeLabel = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "BuffTime");
+        if (buffTimeLabel != null)
+                buffTimeLabel.gameObject.SetActive(false);
         moneySprite.spriteName = "BoxPetPoint";
-        label.text = "x" + m_instance.m_addPetPoint;
+        numLabel.text = "x" + m_instance.m_addPetPoint;
     }
 
     public static void AppendItem(PurchasedItem item, int num, int timelimit = 0)
@@ -171,21 +171,21 @@ public class UINewItem : UIWindow
 
 
         UISprite moneySprite = m_instance.m_items[m_instance.m_itemIndexMap[item]].GetComponent<UISprite>();
-        UILabel label = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "BuffTime");
-        UILabel label2 = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "ItemNum");
+        UILabel buffTimeLabel = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "BuffTime");
+        UILabel numLabel = UIToolkits.FindComponent<UILabel>(moneySprite.transform, "ItemNum");
 
-        if (label != null)
-            label.gameObject.SetActive(false);
+        if (buffTimeLabel != null)
+            buffTimeLabel.gameObject.SetActive(false);
 
         string extraInfo = String.Empty;
 
 
         if (item == PurchasedItem.Item_InfiniteHeart)
         {
-            if (label != null)
+            if (buffTimeLabel != null)
             {
-                label.gameObject.SetActive(true);
-                label.text = timelimit + "h";
+                buffTimeLabel.gameObject.SetActive(true);
+                buffTimeLabel.text = timelimit + "h";
             }
             else
                 extraInfo = "(" + timelimit + "h)";
@@ -198,7 +198,7 @@ public class UINewItem : UIWindow
             moneySprite.spriteName = item.ToString();
         }
 
-        label2.text = "x" + m_instance.m_getItemMap[item] + extraInfo;
+        numLabel.text = "x" + m_instance.m_getItemMap[item] + extraInfo;
     }
 
     /// <summary>
