@@ -251,8 +251,7 @@ public class UINoMoreHearts : UIWindow
         });
         AddChildComponentMouseClick("AskFriendHeartBtn", () =>
         {
-            UIFriendsRequest UIRequestFriend = UIWindowManager.Singleton.CreateWindow<UIFriendsRequest>();
-            UIRequestFriend.ShowFriendRequestUI(0);
+            UIWindowManager.Singleton.CreateWindow<UIFriendsRequest>().ShowFriendRequestUI(0);
         });
         m_askfriendBtn = GetChildComponent<UIButton>("AskfriendsBtn");
         UISprite askFriendBoard = GetChildComponent<UISprite>("AdBoard");
@@ -551,7 +550,7 @@ public class UINoMoreHearts : UIWindow
             
             if (GameEnviroment.Instance.EnableGA &&
                 !m_showAD && 
-                LocalUser.Current.Coins < CapsConfig.GameItems[21].Price)
+                LocalUser.Current.Coins < CapsConfig.GameItems[(int)PurchasedItem.Item_AddOneHeart].Price)
             {
                 int num = GameUserItemManager.Instance.GetItemCount(PurchasedItem.Item_AddOneHeart);
                 num += GameUserItemManager.Instance.GetItemCount(PurchasedItem.Item_Hearts);
