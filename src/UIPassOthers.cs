@@ -85,9 +85,9 @@ public class UIPassOthers : UIWindow
             // Range(-160, -200) yields a negative speed, so competitors drift leftward past the
             // runner.
             roles.speed = UnityEngine.Random.Range(-160, -200);
-            var obj = GameObject.Instantiate(m_me.trans.gameObject);
-            roles.trans = obj.transform;
-            UIToolkits.FindComponent<UILabel>(obj.transform, "NoLabel").gameObject.SetActive(false);
+            var clone = GameObject.Instantiate(m_me.trans.gameObject);
+            roles.trans = clone.transform;
+            UIToolkits.FindComponent<UILabel>(clone.transform, "NoLabel").gameObject.SetActive(false);
             roles.trans.parent = m_me.trans.parent;
             roles.trans.localPosition = m_me.trans.localPosition;
             roles.trans.localScale = m_me.trans.localScale;
