@@ -264,14 +264,14 @@ public class UIHalloweenReward : UIWindow
                         // loop variable's final value.
                         int tmpIndex = i;
 
-                        Vector2 from2 = UIToolkits.GetUIObjectScreenPos(itemEffects[i].transform, CurCamera);
-                        Vector2 to2 = UIToolkits.GetUIObjectScreenPos(items[i].transform, CurCamera);
+                        Vector2 itemFrom = UIToolkits.GetUIObjectScreenPos(itemEffects[i].transform, CurCamera);
+                        Vector2 itemTo = UIToolkits.GetUIObjectScreenPos(items[i].transform, CurCamera);
                         itemEffects[i].gameObject.SetActive(false);
                         items[i].gameObject.SetActive(false);
 
                         // Each item's flight starts 0.2 s after the previous one, e.g. the fourth
                         // starts at 0.6 s.
-                        FlyEffectManager.Singleton.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, itemEffects[i].spriteName, "HalloweenRewardFly", "ScoreGetStar", from2, to2, 0, i * 0.2f, () =>
+                        FlyEffectManager.Singleton.AddFlyEffect(EffectSprite.UISingleSpriteOnUI, itemEffects[i].spriteName, "HalloweenRewardFly", "ScoreGetStar", itemFrom, itemTo, 0, i * 0.2f, () =>
                         {
                             items[tmpIndex].gameObject.SetActive(true);
                             // Only the last item's landing sends the car away and brings back the
