@@ -141,7 +141,7 @@ public class UIInGameNotice : UIWindow
 			
 		// Any count at or above the reward count shows "Finish" and the finish sprite; below it,
 		// e.g. 3 of 10, the label reads "3/10" and the sprite is hidden.
-		if ((float)CollectionManager.Instance.CollectCount >= (float)CollectionManager.Instance.GetRweardNeedCount ())
+		if (CollectionManager.Instance.CollectCount >= CollectionManager.Instance.GetRweardNeedCount ())
 		{
 			GetChildComponent<UILabel> ("LabelCollectCount").text = "Finish";
 			GetChildComponent<UISprite> ("SpriteCollectFinish").gameObject.SetActive (true);
