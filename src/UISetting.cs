@@ -389,9 +389,7 @@ public class UISetting : UIWindow
 			m_userId.gameObject.SetActive(false);
 			m_useridTxt.gameObject.SetActive(false);
 
-            string strLogin = "login success";
-
-            m_userId.text = strLogin;
+            m_userId.text = "login success";
         }
         else
         {
