@@ -95,7 +95,7 @@ public static class UIToolkits
     /// </summary>
     public static GameObject Instantiate(GameObject obj)
     {
-        GameObject copy = Object.Instantiate(obj) as GameObject;
+        GameObject copy = Object.Instantiate(obj);
         copy.transform.parent = obj.transform.parent;
         copy.transform.localPosition = obj.transform.localPosition;
         copy.transform.localRotation = obj.transform.localRotation;
