@@ -1,6 +1,6 @@
 // Stand-in for the Kii cloud (the game's server): an in-process store of users and bucket objects kept in
 // Engine.DataFolder/kii.json. When no kii.json exists yet, Open() starts from Engine.DataFolder/kii-seed.json
-// (same format) if a tryout supplies one. Queries return copies of what was stored; every change is written at once.
+// (same format) if a test or a run puts one there. Queries return copies of what was stored; every change is written at once.
 // File: {"Users":[{"Id":"..","UserName":"..","Token":"..","Fields":{..}}],"Buckets":{"name":[{"Id":"..","Fields":{..}}]}}
 using System;
 using System.Collections.Generic;
