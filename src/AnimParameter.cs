@@ -23,7 +23,7 @@ public class AnimParameter
     public Vector3 scaleFrom;
     public Vector3 scaleTo;
 
-    public float roattionDuration;
+    public float rotationDuration;
     public float rotationDely;
     public Vector3 rotationFrom;
     public Vector3 rotationTo;

@@ -65,7 +65,7 @@ public class ChristmasActivity : FestivalActivity
     {
         // Refilling the shared energy resets the Christmas retries to MaxEnergyCount through
         // OnAddEnergy and may queue the push window; base.Init may refill already.
-        energy.onAddEneryg += OnAddEnergy;
+        energy.onAddEnergy += OnAddEnergy;
         base.Init();
 
         // The saved retry count is kept only while shared energy is left. With none, the count is

@@ -38,7 +38,7 @@ public class CollectionManager
         }
     }
 
-    public int GetRweardNeedCount()
+    public int GetRewardNeedCount()
     {
         return RewardNeedCount;
     }

@@ -218,40 +218,40 @@ public abstract class FestivalActivity
         int currentRank = -1;
 
         //获得指定排名.
-        List<GameRewards.RewardValue> rewardVaule = null;
+        List<GameRewards.RewardValue> rewardValues = null;
         for (int i = 0; i < rewards.Count; i++)
         {
             if (i == GetRewardIndex())
             {
                 rewards[i].HadReward = true;
-                rewardVaule = rewards[i].rewardItems.Items;
+                rewardValues = rewards[i].rewardItems.Items;
                 currentRank = i + 1;
                 break;
             }
         }
 
         //发放奖励.
-        if (rewardVaule != null)
+        if (rewardValues != null)
         {
-            for (int i = 0; i < rewardVaule.Count; i++)
+            for (int i = 0; i < rewardValues.Count; i++)
             {
-                if (rewardVaule[i].Type == GameRewardType.Gold)
+                if (rewardValues[i].Type == GameRewardType.Gold)
                 {
-                    PaymentManager.GetInstance().AddCoins(rewardVaule[i].Value, true);
+                    PaymentManager.GetInstance().AddCoins(rewardValues[i].Value, true);
                 }
-                else if (rewardVaule[i].Type == GameRewardType.Item)
+                else if (rewardValues[i].Type == GameRewardType.Item)
                 {
-                    if (rewardVaule[i].ItemId == PurchasedItem.Item_InfiniteHeart)
+                    if (rewardValues[i].ItemId == PurchasedItem.Item_InfiniteHeart)
                     {
-                        HeartManager.StartFreeHeart(rewardVaule[i].TimeLimit);
+                        HeartManager.StartFreeHeart(rewardValues[i].TimeLimit);
                     }
-                    else if (rewardVaule[i].ItemId == PurchasedItem.ItemPreGame_AddEatColor && rewardVaule[i].TimeLimit > 0)
+                    else if (rewardValues[i].ItemId == PurchasedItem.ItemPreGame_AddEatColor && rewardValues[i].TimeLimit > 0)
                     {
-                        ItemTimeLimitManager.Instance.SetItemTimeLimit(rewardVaule[i].ItemId, rewardVaule[i].TimeLimit);
+                        ItemTimeLimitManager.Instance.SetItemTimeLimit(rewardValues[i].ItemId, rewardValues[i].TimeLimit);
                     }
                     else
                     {
-                        GameUserItemManager.Instance.AddItem(rewardVaule[i].ItemId, rewardVaule[i].Value, rewardVaule[i].TimeLimit);
+                        GameUserItemManager.Instance.AddItem(rewardValues[i].ItemId, rewardValues[i].Value, rewardValues[i].TimeLimit);
                     }
                 }
             }

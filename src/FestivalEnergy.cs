@@ -2,14 +2,14 @@ using System;
 
 /// <summary>
 /// The festival's energy: runs of the event left. Using one starts its recovery; after
-/// recoverMinutes the energy is full again and onAddEneryg fires.
+/// recoverMinutes the energy is full again and onAddEnergy fires.
 /// </summary>
 public class FestivalEnergy
 {
     public const string Key_Energy = "Key_Energy";          // energy left
     public const string Key_Energy_Used = "Key_Energy_Used"; // when the recovery started
 
-    public event Action onAddEneryg;
+    public event Action onAddEnergy;
 
     private string m_festivalName;
     private int m_maxCount;
@@ -50,9 +50,9 @@ public class FestivalEnergy
         if ((GlobalVars.TimeNow - used).TotalMinutes >= m_recoverMinutes)
         {
             EnergyCount = m_maxCount;
-            if (onAddEneryg != null)
+            if (onAddEnergy != null)
             {
-                onAddEneryg();
+                onAddEnergy();
             }
         }
     }

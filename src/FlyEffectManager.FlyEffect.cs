@@ -217,7 +217,7 @@ public partial class FlyEffectManager {
 
             if (anim.useMovingRatation)
             {
-                if(paras.roattionDuration == 0)
+                if(paras.rotationDuration == 0)
                 {
                     if(anim.movingRotationDuration == 0)
                     {
@@ -228,7 +228,7 @@ public partial class FlyEffectManager {
                     }
                 }else
                 {
-                    data.rotationTweener.duration = paras.roattionDuration;
+                    data.rotationTweener.duration = paras.rotationDuration;
                 }
                 data.rotationTweener.animationCurve = anim.movingRatation;
                 if(paras.rotationFrom == Vector3.zero)
@@ -528,7 +528,7 @@ public partial class FlyEffectManager {
         return data.callbackTime;
     }
 
-    public void AddFlyEffectWithScale(EffectSprite flyCase, string name, Vector2 posFrom, Vector2 posTo, Vector2 scaleFrom, Vector2 scaleTo, float fromAlhpa, float toAlpha, float duration, float startDelay = 0f, Action callback = null)
+    public void AddFlyEffectWithScale(EffectSprite flyCase, string name, Vector2 posFrom, Vector2 posTo, Vector2 scaleFrom, Vector2 scaleTo, float fromAlpha, float toAlpha, float duration, float startDelay = 0f, Action callback = null)
     {
         FlyEffectData data = GetFreeFlyEffect(flyCase,name,null);
 
@@ -548,7 +548,7 @@ public partial class FlyEffectManager {
 		data.scaleTweener.PlayForward();
 
 		data.alphaTweener.duration = duration; 
-		data.alphaTweener.from = fromAlhpa; 
+		data.alphaTweener.from = fromAlpha; 
 		data.alphaTweener.to = toAlpha; 
 		data.alphaTweener.delay = startDelay; 
 		data.alphaTweener.ResetToBeginning (); 

@@ -1191,6 +1191,6 @@ public partial class FlyEffectManager {
         public Vector3 scaleto;
         public string spname;
         public float duration;
-        public Action aciton;
+        public Action action;
     }
 }

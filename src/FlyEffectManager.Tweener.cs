@@ -441,13 +441,13 @@ public partial class FlyEffectManager
         if (para.useRotation)
         {
 
-            if (pars.roattionDuration == 0)
+            if (pars.rotationDuration == 0)
             {
                 timeMax = Mathf.Max(timeMax, para.rotationDuration);
             }
             else
             {
-                timeMax = Mathf.Max(timeMax, pars.roattionDuration);
+                timeMax = Mathf.Max(timeMax, pars.rotationDuration);
             }
 
             if (pars.rotationDely == 0)
@@ -479,9 +479,9 @@ public partial class FlyEffectManager
                 data.rotationTweener.to = new Vector3(para.rotationTo.x + data.trans.localEulerAngles.x, para.rotationTo.y + data.trans.localEulerAngles.y, para.rotationTo.z + data.trans.localEulerAngles.z);
             }
 
-            if (pars.roattionDuration > 0)
+            if (pars.rotationDuration > 0)
             {
-                data.rotationTweener.duration = pars.roattionDuration;
+                data.rotationTweener.duration = pars.rotationDuration;
             }
             else
             {

@@ -613,7 +613,7 @@ public class GameStateDefaultImpl : GameState
 
         // With the extended menu open the quit dialog is opened, and then the current pop-up is
         // closed as well.
-        if (HudManager.Instance.IsMainMuneShowingExtend)
+        if (HudManager.Instance.IsMainMenuShowingExtend)
         {
             PopUpQuitGameUI();
         }

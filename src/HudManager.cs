@@ -85,7 +85,7 @@ public class HudManager
 
     // The main menu is shown, and opened out to its buttons.
     public bool m_bShowMainMenu;
-    public bool IsMainMuneShowingExtend;
+    public bool IsMainMenuShowingExtend;
 
     /// <summary>
     /// Shows the items asked for, in the order of ItemNames, and hides the main menu.
@@ -121,7 +121,7 @@ public class HudManager
 
     private void SetExtend(bool bExtend)
     {
-        IsMainMuneShowingExtend = bExtend;
+        IsMainMenuShowingExtend = bExtend;
         m_hud.transform.Find("MainMenu/Extend").gameObject.SetActive(bExtend);
     }
 
@@ -130,7 +130,7 @@ public class HudManager
     /// </summary>
     public void OnMainBtn()
     {
-        SetExtend(!IsMainMuneShowingExtend);
+        SetExtend(!IsMainMenuShowingExtend);
     }
 
     /// <summary>

@@ -640,7 +640,7 @@ public class LoginStateDefaultImpl:LoginState
 		}
 		
 		// An expanded main menu is collapsed first, and nothing else runs.
-		if(HudManager.Instance != null && HudManager.Instance.IsMainMuneShowingExtend)
+		if(HudManager.Instance != null && HudManager.Instance.IsMainMenuShowingExtend)
 		{
 			HudManager.Instance.OnMainBtn();
 			return;

@@ -352,22 +352,22 @@ public class UIBlockerSelector : UIWindow
             });
         }
 
-        int totlaStar = 0;
+        int totalStar = 0;
         for (int i = 0; i < openRiddle.Count; i++)
         {
             RiddleManager.Singleton.GetSubLevelStar(openRiddle[i], out mainScore, out bonusScore1, out bonusScore2);
-            totlaStar += mainScore + bonusScore1 + bonusScore2;
+            totalStar += mainScore + bonusScore1 + bonusScore2;
         }
         // Each open riddle has three sub-levels of up to 3 stars, so 2 riddles give 18 possible
         // stars.
         int fullTotalStar = openRiddle.Count * 3 * 3;
-        if (totlaStar >= fullTotalStar)
+        if (totalStar >= fullTotalStar)
         {
-            starCount.text = string.Format(Localization.Get("HudTotalStarFull"), totlaStar, fullTotalStar);
+            starCount.text = string.Format(Localization.Get("HudTotalStarFull"), totalStar, fullTotalStar);
         }
         else
         {
-            starCount.text = string.Format(Localization.Get("HudTotalStar"), totlaStar, fullTotalStar);
+            starCount.text = string.Format(Localization.Get("HudTotalStar"), totalStar, fullTotalStar);
         }
     }
 }

@@ -141,14 +141,14 @@ public class UIInGameNotice : UIWindow
 			
 		// Any count at or above the reward count shows "Finish" and the finish sprite; below it,
 		// e.g. 3 of 10, the label reads "3/10" and the sprite is hidden.
-		if (CollectionManager.Instance.CollectCount >= CollectionManager.Instance.GetRweardNeedCount ())
+		if (CollectionManager.Instance.CollectCount >= CollectionManager.Instance.GetRewardNeedCount ())
 		{
 			GetChildComponent<UILabel> ("LabelCollectCount").text = "Finish";
 			GetChildComponent<UISprite> ("SpriteCollectFinish").gameObject.SetActive (true);
 		}
 		else
 		{
-			GetChildComponent<UILabel> ("LabelCollectCount").text = CollectionManager.Instance.CollectCount + "/" + CollectionManager.Instance.GetRweardNeedCount ();
+			GetChildComponent<UILabel> ("LabelCollectCount").text = CollectionManager.Instance.CollectCount + "/" + CollectionManager.Instance.GetRewardNeedCount ();
 			GetChildComponent<UISprite> ("SpriteCollectFinish").gameObject.SetActive (false);
 		}
 
