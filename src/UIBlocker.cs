@@ -7,13 +7,13 @@ using static BaseApplication;
 public class UIBlocker : UIWindow
 {
     private UILabel m_leftStar;
-    private UILabel m_goldCost;
+    private UILabel m_goldCostLabel;
     private UILabel m_starCount;
     private UILabel m_dialogContent;
     private UILabel m_askLabel;
     private UIButton m_askbtn;
     private List<CloudMessageData> m_listmsg;
-    private NumberDrawer m_goldcost;
+    private NumberDrawer m_goldCostDrawer;
     private Transform[] m_socialHeads = new Transform[3];
     private UISprite m_dialogImg;
 
@@ -34,8 +34,8 @@ public class UIBlocker : UIWindow
         }
 
         m_leftStar = m_body.FindComponent<UILabel>("CollectLeftLabel");
-        m_goldCost = m_body.FindComponent<UILabel>("CostGoldLabel");
-        m_goldcost = m_body.FindComponent<NumberDrawer>("GoldCost");
+        m_goldCostLabel = m_body.FindComponent<UILabel>("CostGoldLabel");
+        m_goldCostDrawer = m_body.FindComponent<NumberDrawer>("GoldCost");
         m_starCount = m_body.FindComponent<UILabel>("StarCountLabel");
         m_askLabel = m_body.FindComponent<UILabel>("AskBtnLabel");
         m_askbtn = m_body.FindComponent<UIButton>("AskBtn");
@@ -175,8 +175,8 @@ public class UIBlocker : UIWindow
         int times = DB.GetInt(key);
 
         m_leftStar.text = string.Format(Localization.Get("UIUnlockCollectStars"), CapsConfig.Blockers[GlobalVars.CurBlockerIndex].UnLockStar);
-        m_goldCost.text = string.Format(Localization.Get("UIUnlockCostGold"), CapsConfig.GetItemPrice(PurchasedItem.ItemPreGame_UnlockLevel));
-        m_goldcost.SetNumberRapid( CapsConfig.GetItemPrice(PurchasedItem.ItemPreGame_UnlockLevel));
+        m_goldCostLabel.text = string.Format(Localization.Get("UIUnlockCostGold"), CapsConfig.GetItemPrice(PurchasedItem.ItemPreGame_UnlockLevel));
+        m_goldCostDrawer.SetNumberRapid( CapsConfig.GetItemPrice(PurchasedItem.ItemPreGame_UnlockLevel));
         m_starCount.text = totalStar + "/" + CapsConfig.Blockers[GlobalVars.CurBlockerIndex].UnLockStar;
         // Videos left are recomputed from the stored count each time the window opens, so progress
         // from earlier sessions shows.
