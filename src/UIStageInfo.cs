@@ -1049,9 +1049,9 @@ public class UIStageInfo : UIWindow
         }
     }
 
-    private void SetRiddleVisible(bool b)
+    private void SetRiddleVisible(bool visible)
     {
-        if (b)
+        if (visible)
         {
             if (m_riddleUI == null)
             {
